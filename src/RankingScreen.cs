@@ -1,0 +1,90 @@
+using Core.Facebook;
+using Core.Utils;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class RankingScreen : BaseBehaviour
+{
+
+    [SerializeField]
+    RankingCell m_cellPrefab = null;
+
+    [SerializeField]
+    private RectTransform m_scrollTransform = null;
+
+    private List<RankingCell> m_cells = new List<RankingCell>();
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+    }
+
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+    }
+
+
+    #region Public Functions
+
+    public void FetchData()
+    {
+        FacebookHelper.GetLeaderboard(GotLeaderboard, GetLeaderboardError);
+    }
+
+
+    #endregion
+
+    #region Private Functions
+
+    private void GotLeaderboard(string result)
+    {
+        var data = JsonUtility.FromJson<FBLeaderboardData>(result);
+
+        // Nothing is shown when parsing yields no object.
+        if (data == null)
+        {
+            return;
+        }
+
+        // Cells are reused by index and only instantiated when this leaderboard has more entries
+        // than before; cells past the new length are not touched.
+        for (int i = 0; i < data.data.Length; ++i)
+        {
+            RankingCell cell = null;
+            if (m_cells.Count > i)
+            {
+                cell = m_cells[i];
+            }
+            else
+            {
+                cell = Instantiate(m_cellPrefab);
+                // Passing false keeps the prefab's local layout instead of preserving its world
+                // position, which the scroll layout relies on.
+                cell.transform.SetParent(m_scrollTransform, false);
+                m_cells.Add(cell);
+            }
+
+            // The zero-based index is passed as the rank, so the first entry gets 0.
+            cell.Configure(data.data[i], i);
+        }
+    }
+
+    private void GetLeaderboardError()
+    {
+    }
+
+   
+
+
+    #endregion
+
+    // @button
+    public void OnBackClicked()
+    {
+
+        gameObject.SetActive(false);
+    }
+}
