@@ -1,0 +1,4 @@
+// Stand-in for the Unity engine: placeholder until the core lands.
+namespace UnityEngine
+{
+}
