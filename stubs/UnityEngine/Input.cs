@@ -1,0 +1,118 @@
+// Stand-in for UnityEngine.Input: mouse button 0, one touch and keys, set through EngineHost.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Return = 13,
+		Escape = 27,
+		Space = 32
+	}
+
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4
+	}
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public TouchPhase phase { get; set; }
+		public int tapCount { get; set; }
+	}
+
+	public static class Input
+	{
+		private static bool s_held;
+		private static bool s_pendingDown;
+		private static bool s_pendingUp;
+		private static bool s_down;
+		private static bool s_up;
+		private static bool s_moved;
+		private static Vector3 s_position;
+		private static Vector3 s_lastPosition;
+		private static readonly HashSet<KeyCode> s_pendingKeys = new HashSet<KeyCode>();
+		private static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
+
+		public static bool multiTouchEnabled { get; set; } = true;
+
+		public static bool touchSupported => true;
+
+		public static Vector3 mousePosition => s_position;
+
+		public static bool GetMouseButton(int button) => button == 0 && (s_held || s_down);
+
+		public static bool GetMouseButtonDown(int button) => button == 0 && s_down;
+
+		public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
+
+		public static bool GetKeyDown(KeyCode key) => s_keysDown.Contains(key);
+
+		public static bool anyKeyDown => s_keysDown.Count > 0 || s_down;
+
+		public static int touchCount => s_held || s_down || s_up ? 1 : 0;
+
+		public static Touch GetTouch(int index)
+		{
+			TouchPhase phase = s_down ? TouchPhase.Began : s_up ? TouchPhase.Ended : s_moved ? TouchPhase.Moved : TouchPhase.Stationary;
+			return new Touch { fingerId = 0, position = s_position, deltaPosition = s_position - s_lastPosition, phase = phase, tapCount = 1 };
+		}
+
+		public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
+
+		internal static void PointerDown(float x, float y)
+		{
+			s_position = new Vector3(x, y, 0f);
+			s_held = true;
+			s_pendingDown = true;
+		}
+
+		internal static void PointerMove(float x, float y) => s_position = new Vector3(x, y, 0f);
+
+		internal static void PointerUp()
+		{
+			s_held = false;
+			s_pendingUp = true;
+		}
+
+		internal static void KeyDown(KeyCode key) => s_pendingKeys.Add(key);
+
+		internal static void BeginFrame()
+		{
+			s_down = s_pendingDown;
+			s_up = s_pendingUp;
+			s_pendingDown = false;
+			s_pendingUp = false;
+			s_moved = s_position != s_lastPosition;
+			s_keysDown.Clear();
+			s_keysDown.UnionWith(s_pendingKeys);
+			s_pendingKeys.Clear();
+		}
+
+		internal static void EndFrame()
+		{
+			s_down = false;
+			s_up = false;
+			s_lastPosition = s_position;
+			s_keysDown.Clear();
+		}
+
+		internal static void ResetInput()
+		{
+			s_held = s_pendingDown = s_pendingUp = s_down = s_up = s_moved = false;
+			s_position = s_lastPosition = Vector3.zero;
+			s_pendingKeys.Clear();
+			s_keysDown.Clear();
+			multiTouchEnabled = true;
+		}
+	}
+}
