@@ -14,8 +14,8 @@ namespace UnityEngine
 			GameObject sourceRoot = original as GameObject ?? (original as Component)?.gameObject;
 			if (sourceRoot == null)
 			{
-				Object copy = (Object)Serialization.CreateInstance(original.GetType());
-				Serialization.CopyFields(original, copy, null);
+				Object copy = (Object)Serializer.CreateInstance(original.GetType());
+				Serializer.CopyFields(original, copy, null);
 				copy.name = original.name + "(Clone)";
 				if (copy is ScriptableObject so)
 				{
@@ -30,7 +30,7 @@ namespace UnityEngine
 			{
 				if (pair.Key is Component c && !(c is Transform))
 				{
-					Serialization.CopyFields(c, pair.Value, remap);
+					Serializer.CopyFields(c, pair.Value, remap);
 				}
 			}
 			Transform t = root.transform;
@@ -84,7 +84,7 @@ namespace UnityEngine
 			{
 				if (!(c is Transform) && !c.m_destroyed)
 				{
-					Component copy = (Component)Serialization.CreateInstance(c.GetType());
+					Component copy = (Component)Serializer.CreateInstance(c.GetType());
 					go.Attach(copy);
 					remap[c] = copy;
 				}

@@ -31,7 +31,7 @@ namespace UnityEngine
 		private static void WriteObject(Utf8JsonWriter writer, object obj)
 		{
 			writer.WriteStartObject();
-			foreach (FieldInfo f in Serialization.Fields(obj.GetType()))
+			foreach (FieldInfo f in Serializer.Fields(obj.GetType()))
 			{
 				writer.WritePropertyName(f.Name);
 				WriteValue(writer, f.GetValue(obj), f.FieldType);
@@ -89,7 +89,7 @@ namespace UnityEngine
 					writer.WriteNumberValue(Convert.ToInt64(value));
 					return;
 			}
-			WriteObject(writer, value ?? Serialization.CreateInstance(type));
+			WriteObject(writer, value ?? Serializer.CreateInstance(type));
 		}
 
 		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
@@ -100,7 +100,7 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			object obj = Serialization.CreateInstance(type);
+			object obj = Serializer.CreateInstance(type);
 			FromJsonOverwrite(json, obj);
 			return obj;
 		}
@@ -119,7 +119,7 @@ namespace UnityEngine
 
 		private static void ReadObject(JsonElement json, object target)
 		{
-			foreach (FieldInfo f in Serialization.Fields(target.GetType()))
+			foreach (FieldInfo f in Serializer.Fields(target.GetType()))
 			{
 				if (json.TryGetProperty(f.Name, out JsonElement value))
 				{
@@ -155,7 +155,7 @@ namespace UnityEngine
 			}
 			if (json.ValueKind == JsonValueKind.Object)
 			{
-				object nested = existing ?? Serialization.CreateInstance(type);
+				object nested = existing ?? Serializer.CreateInstance(type);
 				ReadObject(json, nested);
 				return nested;
 			}

@@ -78,7 +78,7 @@ namespace UnityEngine
 
 		internal static Object Placeholder(Type t, string name)
 		{
-			Object o = (Object)Serialization.CreateInstance(t);
+			Object o = (Object)Serializer.CreateInstance(t);
 			o.name = name;
 			EngineHost.s_assets.Add(o);
 			return o;
@@ -145,7 +145,7 @@ namespace UnityEngine
 		{
 			if (json.TryGetProperty("scriptableObject", out JsonElement soType))
 			{
-				ScriptableObject so = (ScriptableObject)Serialization.CreateInstance(TypeNames.Find(soType.GetString()));
+				ScriptableObject so = (ScriptableObject)Serializer.CreateInstance(TypeNames.Find(soType.GetString()));
 				so.name = Path.GetFileName(m_path);
 				cache[m_path] = so;
 				EngineHost.s_assets.Add(so);
@@ -228,7 +228,7 @@ namespace UnityEngine
 					field.SetValue(target, Value(prop.Value, field.FieldType));
 					continue;
 				}
-				PropertyInfo property = Serialization.IsEngineType(type) ? type.GetProperty(prop.Name, BindingFlags.Instance | BindingFlags.Public) : null;
+				PropertyInfo property = Serializer.IsEngineType(type) ? type.GetProperty(prop.Name, BindingFlags.Instance | BindingFlags.Public) : null;
 				if (property == null || !property.CanWrite)
 				{
 					throw new ArgumentException("Resource " + m_path + ": " + type.Name + " has no serialized field " + prop.Name);
@@ -239,7 +239,7 @@ namespace UnityEngine
 
 		private static FieldInfo FindField(Type type, string name)
 		{
-			foreach (FieldInfo f in Serialization.Fields(type))
+			foreach (FieldInfo f in Serializer.Fields(type))
 			{
 				if (f.Name == name)
 				{
@@ -281,7 +281,7 @@ namespace UnityEngine
 			}
 			if (json.ValueKind == JsonValueKind.Object)
 			{
-				object nested = Serialization.CreateInstance(type);
+				object nested = Serializer.CreateInstance(type);
 				SetFields(nested, json);
 				return nested;
 			}

@@ -7,7 +7,7 @@ namespace UnityEngine
 	{
 		public static ScriptableObject CreateInstance(Type type)
 		{
-			ScriptableObject so = (ScriptableObject)Serialization.CreateInstance(type);
+			ScriptableObject so = (ScriptableObject)Serializer.CreateInstance(type);
 			so.Awaken();
 			return so;
 		}

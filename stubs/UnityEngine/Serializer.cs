@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	internal static class Serialization
+	internal static class Serializer
 	{
 		private static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
 		private static readonly Assembly s_engine = typeof(Object).Assembly;
