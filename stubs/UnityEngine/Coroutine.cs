@@ -137,7 +137,7 @@ namespace UnityEngine
 				case WaitForSeconds _:
 					return phase == EngineHost.Phase.Update && m_waitFrame < Time.frameCount && Time.time >= m_waitUntil;
 				case Coroutine other:
-					return phase == EngineHost.Phase.Update && other.m_done;
+					return other.m_done;
 				case AsyncOperation op:
 					return phase == EngineHost.Phase.Update && op.isDone;
 				default:
@@ -171,6 +171,13 @@ namespace UnityEngine
 					if (m_stack.Count == 0)
 					{
 						m_done = true;
+						foreach (Coroutine waiter in EngineHost.s_coroutines.ToArray())
+						{
+							if (waiter.m_wait == this && !waiter.m_done)
+							{
+								waiter.Resume();
+							}
+						}
 						return;
 					}
 					continue;

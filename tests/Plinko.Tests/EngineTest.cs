@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+// Base of the tests: a fresh engine and a fresh persistent data folder for each test.
+public abstract class EngineTest
+{
+	protected EngineTest()
+	{
+		Environment.SetEnvironmentVariable("PLINKO_DATA_PATH", Path.Combine(Path.GetTempPath(), "plinko-test-" + Guid.NewGuid().ToString("N")));
+		EngineHost.Reset();
+	}
+
+	// Sets a serialized field as the editor's inspector would.
+	protected static void SetField(object target, string name, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null)
+			{
+				f.SetValue(target, value);
+				return;
+			}
+		}
+		throw new ArgumentException(name);
+	}
+}
