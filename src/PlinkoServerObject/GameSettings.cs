@@ -5,7 +5,7 @@ namespace PlinkoServerObject
 	/// <summary>
 	/// Holds no fields of its own; it only groups the server setting types nested below.
 	/// </summary>
-	public class GameSettings
+	public class GameSettings : KangaObjects.GameSettings
 	{
 		[Serializable]
 		public class AdSettings : Evrario.ServerObjectBase
