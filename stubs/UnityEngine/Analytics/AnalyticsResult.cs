@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Analytics: the namespace the scripts import; they call none of it.
+namespace UnityEngine.Analytics
+{
+	public enum AnalyticsResult
+	{
+		Ok
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Purchasing (Unity IAP): the product kinds; the billing stand-in is the ads area's.
+namespace UnityEngine.Purchasing
+{
+	public enum ProductType
+	{
+		Consumable,
+		NonConsumable,
+		Subscription
+	}
+}
