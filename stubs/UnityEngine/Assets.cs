@@ -7,10 +7,32 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
+		public int width { get; protected set; }
+
+		public int height { get; protected set; }
 	}
 
+	public enum TextureFormat
+	{
+		RGB24 = 3
+	}
+
+	// Nothing is rendered, so pixels read from the screen are blank.
 	public sealed class Texture2D : Texture
 	{
+		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+		{
+			this.width = width;
+			this.height = height;
+		}
+
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+		}
+
+		public void Apply()
+		{
+		}
 	}
 
 	public class Material : Object

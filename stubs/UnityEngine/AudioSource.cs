@@ -1,11 +1,13 @@
-// Stand-in for UnityEngine.AudioSource: holds its clip, volume and loop; plays nothing, so it is never playing.
+// Stand-in for UnityEngine.AudioSource: holds its clip and settings; plays nothing, so it is never playing.
 namespace UnityEngine
 {
 	public sealed class AudioSource : Behaviour
 	{
 		[SerializeField] private AudioClip m_audioClip;
 		[SerializeField] private float m_Volume = 1f;
+		[SerializeField] private float m_Pitch = 1f;
 		[SerializeField] private bool m_Loop;
+		[SerializeField] private bool m_Mute;
 
 		public AudioClip clip
 		{
@@ -16,7 +18,13 @@ namespace UnityEngine
 		public float volume
 		{
 			get { return m_Volume; }
-			set { m_Volume = value; }
+			set { m_Volume = Mathf.Clamp01(value); }
+		}
+
+		public float pitch
+		{
+			get { return m_Pitch; }
+			set { m_Pitch = value; }
 		}
 
 		public bool loop
@@ -25,20 +33,26 @@ namespace UnityEngine
 			set { m_Loop = value; }
 		}
 
+		public bool mute
+		{
+			get { return m_Mute; }
+			set { m_Mute = value; }
+		}
+
 		public bool isPlaying
 		{
 			get { return false; }
 		}
 
-		public void Play()
-		{
-		}
-
-		public void Stop()
+		public void PlayDelayed(float delay)
 		{
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+		}
+
+		public void Stop()
 		{
 		}
 	}
