@@ -1,0 +1,46 @@
+public static class AudioClips
+{
+	public const string BALL_BLAST_MENU_BG = "BALL_BLAST_MENU_BG";
+	public const string B_BUCKET_APPEARS = "B_BUCKET_APPEARS";
+	public const string B_BUCKET_BALL_IN = "B_BUCKET_BALL_IN";
+	public const string B_BUCKET_REQUIREMENT_DONE = "B_BUCKET_REQUIREMENT_DONE";
+	public const string INGAME_BALL_FIRED = "INGAME_BALL_FIRED";
+	public const string INGAME_BALL_IN = "INGAME_BALL_IN";
+	public const string INGAME_BALL_IN_LONG = "INGAME_BALL_IN_LONG";
+	public const string INGAME_BALL_OUT = "INGAME_BALL_OUT";
+	public const string INGAME_BALL_WALL = "INGAME_BALL_WALL";
+	public const string INGAME_BALL_WALL_2 = "INGAME_BALL_WALL_2";
+	public const string INGAME_BALL_WALL_3 = "INGAME_BALL_WALL_3";
+	public const string INGAME_BALL_WALL_4 = "INGAME_BALL_WALL_4";
+	public const string INGAME_BONUSBALL_REQUIREMENT_DONE = "INGAME_BONUSBALL_REQUIREMENT_DONE";
+	public const string INGAME_PEGS_ADVANCE = "INGAME_PEGS_ADVANCE";
+	public const string INGAME_YOULOSE = "INGAME_YOULOSE";
+	public const string INGAME_YOUWIN = "INGAME_YOUWIN";
+	public const string MENU_BACK = "MENU_BACK";
+	public const string MENU_SELECT = "MENU_SELECT";
+	public const string MENU_START = "MENU_START";
+	public const string MENU_TOGGLE_OFF = "MENU_TOGGLE_OFF";
+	public const string MENU_TOGGLE_ON = "MENU_TOGGLE_ON";
+	public const string PEG_DEATH_HIT = "PEG_DEATH_HIT";
+	public const string PEG_FORCEFIELD_HIT = "PEG_FORCEFIELD_HIT";
+	public const string PEG_SHRINK_HIT = "PEG_SHRINK_HIT";
+	public const string PEG_SNAIL_HIT = "PEG_SNAIL_HIT";
+	public const string PEG_SPINNING_HIT = "PEG_SPINNING_HIT";
+	public const string PEG_SPINNING_LOOP = "PEG_SPINNING_LOOP";
+	public const string POWERUP_BUTTON_PRESSED = "POWERUP_BUTTON_PRESSED";
+	public const string POWERUP_CANNON_REPLACED = "POWERUP_CANNON_REPLACED";
+	public const string POWERUP_RANDOMISER_MOVE = "POWERUP_RANDOMISER_MOVE";
+	public const string POWERUP_SPINNER_SELECTED = "POWERUP_SPINNER_SELECTED";
+	public const string P_BOMB_EQUIPPED = "P_BOMB_EQUIPPED";
+	public const string P_BOMB_FIRED = "P_BOMB_FIRED";
+	public const string P_BOMB_HITANDEXPLODE = "P_BOMB_HITANDEXPLODE";
+	public const string P_BUMPER_EQUIPPED = "P_BUMPER_EQUIPPED";
+	public const string P_EXTRAAIM_EQUIPPED = "P_EXTRAAIM_EQUIPPED";
+	public const string P_LASER_CHARGED = "P_LASER_CHARGED";
+	public const string P_LASER_EQUIPPED = "P_LASER_EQUIPPED";
+	public const string P_LASER_FIRED = "P_LASER_FIRED";
+	public const string P_NOBUDGE_EQUIPPED = "P_NOBUDGE_EQUIPPED";
+	public const string P_NOBUDGE_PEGJAMMED = "P_NOBUDGE_PEGJAMMED";
+	public const string P_SHOTGUN_EQUIPPED = "P_SHOTGUN_EQUIPPED";
+	public const string P_XLBASKET_EQUIPPED = "P_XLBASKET_EQUIPPED";
+}

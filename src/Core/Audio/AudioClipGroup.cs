@@ -1,0 +1,10 @@
+using System;
+
+namespace Core.Audio
+{
+	[Serializable]
+	public class AudioClipGroup
+	{
+		public AudioClipReference[] audioClips;
+	}
+}

@@ -1,0 +1,8 @@
+using Core.Utils;
+
+namespace Core.UI
+{
+	public class Screen : BaseBehaviour
+	{
+	}
+}
