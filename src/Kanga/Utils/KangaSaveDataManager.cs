@@ -11,6 +11,7 @@ namespace Kanga.Utils
 		protected override void CreateBuckets()
 		{
 			base.CreateBuckets();
+			AddBucket(new BucketUseStats());
 			AddBucket(new BucketAds());
 			AddBucket(new BucketCrossPromotion());
 			AddBucket(new BucketAnalyticsUAEvents());
