@@ -261,12 +261,20 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in s_objects.ToArray())
+			// OnDestroy handlers may create objects (a singleton touched again): those go too.
+			for (int pass = 0; pass < 10 && s_objects.Count > 0; pass++)
 			{
-				if (!go.m_destroyed && go.transform.parent == null)
+				foreach (GameObject go in s_objects.ToArray())
 				{
-					DestroyNow(go);
+					if (!go.m_destroyed && go.transform.parent == null)
+					{
+						DestroyNow(go);
+					}
 				}
+			}
+			foreach (GameObject go in s_objects)
+			{
+				go.m_destroyed = true;
 			}
 			foreach (Object asset in s_assets)
 			{
@@ -300,7 +308,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in Behaviours())
 			{
-				if (mb.m_awoken && !mb.m_destroyed)
+				if (mb.m_awoken && !mb.m_destroyed && mb.gameObject.activeInHierarchy)
 				{
 					Messages.Send(mb, message, value);
 				}

@@ -194,6 +194,10 @@ namespace UnityEngine
 				foreach (JsonElement c in components.EnumerateArray())
 				{
 					Type type = TypeNames.Find(c.GetProperty("type").GetString());
+					if (type == typeof(RectTransform) && !(t is RectTransform))
+					{
+						t = t.ToRectTransform();
+					}
 					Component component = typeof(Transform).IsAssignableFrom(type) ? t : Component.Create(type, go);
 					if (c.TryGetProperty("enabled", out JsonElement enabled) && component is Behaviour b)
 					{
