@@ -136,6 +136,9 @@ namespace UnityEngine
 
 		public string error => isDone ? m_task.Result.error : null;
 
+		// Nothing is drawn, so a downloaded image is a blank texture.
+		public Texture2D texture => new Texture2D(8, 8, TextureFormat.RGB24, false) { name = url };
+
 		public Dictionary<string, string> responseHeaders => isDone ? m_task.Result.headers : new Dictionary<string, string>();
 
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s).Replace("%20", "+");
