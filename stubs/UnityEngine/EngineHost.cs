@@ -26,7 +26,7 @@ namespace UnityEngine
 		internal static long s_tick;
 		private static float s_fixedAccumulator;
 
-		public const float FrameTime = 1f / 60f;
+		private const float FrameTime = 1f / 60f;
 
 		internal static void Register(GameObject go) => s_objects.Add(go);
 
@@ -212,8 +212,8 @@ namespace UnityEngine
 					{
 						go.Deactivate();
 					}
-					DestroyTree(go);
 					go.transform.SetParentInternal(null);
+					DestroyTree(go);
 					break;
 				case Transform t:
 					Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
@@ -224,8 +224,8 @@ namespace UnityEngine
 					{
 						c.OnEngineDestroy();
 					}
-					c.m_destroyed = true;
 					c.gameObject.m_components.Remove(c);
+					c.m_destroyed = true;
 					break;
 				case ScriptableObject so:
 					Messages.Send(so, "OnDisable", null);
@@ -255,8 +255,8 @@ namespace UnityEngine
 			{
 				c.m_destroyed = true;
 			}
-			go.m_destroyed = true;
 			s_objects.Remove(go);
+			go.m_destroyed = true;
 		}
 
 		public static void Reset()

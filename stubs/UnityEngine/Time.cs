@@ -7,10 +7,14 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float smoothDeltaTime => deltaTime;
-		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
+		private static double s_time;
+		private static double s_unscaledTime;
+		private static double s_realtime;
+
+		public static float time => (float)s_time;
+		public static float unscaledTime => (float)s_unscaledTime;
 		public static float timeSinceLevelLoad => time;
-		public static float realtimeSinceStartup { get; private set; }
+		public static float realtimeSinceStartup => (float)s_realtime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; private set; }
@@ -20,9 +24,9 @@ namespace UnityEngine
 			frameCount++;
 			unscaledDeltaTime = step;
 			deltaTime = step * timeScale;
-			time += deltaTime;
-			unscaledTime += step;
-			realtimeSinceStartup += step;
+			s_time += (double)step * timeScale;
+			s_unscaledTime += step;
+			s_realtime += step;
 		}
 
 		internal static void ResetTime()
@@ -30,8 +34,8 @@ namespace UnityEngine
 			timeScale = 1f;
 			deltaTime = 0f;
 			unscaledDeltaTime = 0f;
-			time = 0f;
-			unscaledTime = 0f;
+			s_time = 0.0;
+			s_unscaledTime = 0.0;
 			fixedTime = 0f;
 			fixedDeltaTime = 0.02f;
 			frameCount = 0;
