@@ -33,9 +33,15 @@ namespace UnityEngine
 					ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y)) * Mathf.Rad2Deg;
 					ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z)) * Mathf.Rad2Deg;
 				}
-				return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
+				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
 			}
 			set { this = Euler(value); }
+		}
+
+		private static float Wrap(float degrees)
+		{
+			float d = Mathf.Repeat(degrees, 360f);
+			return d > 359.9999f ? 0f : d;
 		}
 
 		public static Quaternion Euler(float x, float y, float z)
