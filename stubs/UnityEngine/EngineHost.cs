@@ -26,7 +26,7 @@ namespace UnityEngine
 		internal static long s_tick;
 		private static float s_fixedAccumulator;
 
-		public const float FrameTime = 1f / 60f;
+		private const float FrameTime = 1f / 60f;
 
 		internal static void Register(GameObject go) => s_objects.Add(go);
 
@@ -212,8 +212,8 @@ namespace UnityEngine
 					{
 						go.Deactivate();
 					}
-					DestroyTree(go);
 					go.transform.SetParentInternal(null);
+					DestroyTree(go);
 					break;
 				case Transform t:
 					Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
@@ -224,8 +224,8 @@ namespace UnityEngine
 					{
 						c.OnEngineDestroy();
 					}
-					c.m_destroyed = true;
 					c.gameObject.m_components.Remove(c);
+					c.m_destroyed = true;
 					break;
 				case ScriptableObject so:
 					Messages.Send(so, "OnDisable", null);
@@ -255,18 +255,26 @@ namespace UnityEngine
 			{
 				c.m_destroyed = true;
 			}
-			go.m_destroyed = true;
 			s_objects.Remove(go);
+			go.m_destroyed = true;
 		}
 
 		public static void Reset()
 		{
-			foreach (GameObject go in s_objects.ToArray())
+			// OnDestroy handlers may create objects (a singleton touched again): those go too.
+			for (int pass = 0; pass < 10 && s_objects.Count > 0; pass++)
 			{
-				if (!go.m_destroyed && go.transform.parent == null)
+				foreach (GameObject go in s_objects.ToArray())
 				{
-					DestroyNow(go);
+					if (!go.m_destroyed && go.transform.parent == null)
+					{
+						DestroyNow(go);
+					}
 				}
+			}
+			foreach (GameObject go in s_objects)
+			{
+				go.m_destroyed = true;
 			}
 			foreach (Object asset in s_assets)
 			{
@@ -300,7 +308,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in Behaviours())
 			{
-				if (mb.m_awoken && !mb.m_destroyed)
+				if (mb.m_awoken && !mb.m_destroyed && mb.gameObject.activeInHierarchy)
 				{
 					Messages.Send(mb, message, value);
 				}
