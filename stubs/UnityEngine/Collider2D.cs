@@ -5,6 +5,7 @@ namespace UnityEngine
 	{
 		[SerializeField] internal bool m_IsTrigger;
 		[SerializeField] internal PhysicsMaterial2D m_Material;
+		internal Rigidbody2D m_body;
 		internal Vector2 m_worldCenter;
 		internal float m_worldRadius;
 		internal Vector2[] m_worldPoints;
@@ -21,8 +22,7 @@ namespace UnityEngine
 			m_worldPoints = new Vector2[points.Length];
 			for (int i = 0; i < points.Length; ++i)
 			{
-				Vector3 world = transform.TransformPoint(new Vector3(points[i].x, points[i].y, 0f));
-				m_worldPoints[i] = new Vector2(world.x, world.y);
+				m_worldPoints[i] = transform.TransformPoint(points[i]);
 			}
 		}
 	}
@@ -39,7 +39,7 @@ namespace UnityEngine
 		internal override void UpdateWorldShape()
 		{
 			Vector3 scale = transform.lossyScale;
-			m_worldCenter = new Vector2(transform.position.x, transform.position.y);
+			m_worldCenter = transform.position;
 			m_worldRadius = m_Radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y));
 		}
 	}
@@ -103,8 +103,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				Rigidbody2D body = m_Collider.Body();
-				return body != null ? body.gameObject : m_Collider.gameObject;
+				return m_Collider.m_body != null ? m_Collider.m_body.gameObject : m_Collider.gameObject;
 			}
 		}
 

@@ -7,8 +7,8 @@ namespace UnityEngine
 	{
 		private const float CONTACT_SLOP = 0.01f;
 
-		public static bool autoSimulation = true;
-		public static Vector2 gravity = new Vector2(0f, -9.81f);
+		public static bool autoSimulation { get; set; } = true;
+		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
 		private static readonly uint[] s_layerIgnored = new uint[32];
 		private static readonly HashSet<(Collider2D, Collider2D)> s_ignored = new HashSet<(Collider2D, Collider2D)>();
@@ -63,10 +63,10 @@ namespace UnityEngine
 				{
 					Collider2D a = colliders[i];
 					Collider2D b = colliders[j];
-					Rigidbody2D bodyA = a.Body();
-					Rigidbody2D bodyB = b.Body();
+					Rigidbody2D bodyA = a.m_body;
+					Rigidbody2D bodyB = b.m_body;
 					// Box2D only makes contacts where a dynamic body takes part.
-					if (bodyA == bodyB || !(IsDynamic(bodyA) || IsDynamic(bodyB)) || s_ignored.Contains((a, b))
+					if (!(IsDynamic(bodyA) || IsDynamic(bodyB)) || bodyA == bodyB || s_ignored.Contains((a, b))
 						|| (s_layerIgnored[a.gameObject.layer] & (1u << b.gameObject.layer)) != 0
 						|| !Contact(a, b, out Vector2 normal, out float depth, out Vector2 point))
 					{
@@ -108,7 +108,7 @@ namespace UnityEngine
 			foreach ((string message, Collider2D receiver, object argument) in messages)
 			{
 				receiver.gameObject.SendMessage(message, argument, SendMessageOptions.DontRequireReceiver);
-				Rigidbody2D body = receiver.Body();
+				Rigidbody2D body = receiver.m_body;
 				if (body != null && body.gameObject != receiver.gameObject)
 				{
 					body.gameObject.SendMessage(message, argument, SendMessageOptions.DontRequireReceiver);
@@ -123,6 +123,7 @@ namespace UnityEngine
 			{
 				if (collider.enabled)
 				{
+					collider.m_body = collider.Body();
 					collider.UpdateWorldShape();
 					colliders.Add(collider);
 				}
@@ -185,7 +186,7 @@ namespace UnityEngine
 		{
 			if (body != null && delta != Vector2.zero)
 			{
-				body.transform.position += new Vector3(delta.x, delta.y, 0f);
+				body.transform.position += (Vector3)delta;
 			}
 		}
 

@@ -8,8 +8,8 @@ namespace UnityEngine
 		Static
 	}
 
-	[System.Serializable]
-	public class PhysicsMaterial2D : Object
+	// A ScriptableObject here (an Object in Unity), so that a resource file can carry its values.
+	public class PhysicsMaterial2D : ScriptableObject
 	{
 		public float bounciness;
 	}
@@ -58,7 +58,7 @@ namespace UnityEngine
 				m_velocity += (Physics2D.gravity * m_GravityScale + m_force / m_Mass) * step;
 			}
 			m_force = Vector2.zero;
-			transform.position += new Vector3(m_velocity.x * step, m_velocity.y * step, 0f);
+			transform.position += (Vector3)(m_velocity * step);
 		}
 	}
 }
