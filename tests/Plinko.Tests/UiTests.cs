@@ -3,12 +3,11 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-public class UiTests
+public class UiTests : EngineTest
 {
 	[Fact]
 	public void DigitValidatorKeepsDigitsAndAdvancesCaretOnly()
 	{
-		EngineHost.Reset();
 		TMP_DigitValidator validator = ScriptableObject.CreateInstance<TMP_DigitValidator>();
 		string text = "12";
 		int pos = 2;
@@ -24,7 +23,6 @@ public class UiTests
 	[Fact]
 	public void DragCorrectorScalesDragThresholdWithScreenDpi()
 	{
-		EngineHost.Reset();
 		GameObject go = new GameObject("EventSystem");
 		go.AddComponent<EventSystem>();
 		go.AddComponent<DragCorrector>();
@@ -38,7 +36,6 @@ public class UiTests
 	[Fact]
 	public void MoreLevelsPopupClosesWhenPressed()
 	{
-		EngineHost.Reset();
 		MoreLevelsPopup popup = new GameObject("MoreLevels").AddComponent<MoreLevelsPopup>();
 
 		popup.OnPressed();
