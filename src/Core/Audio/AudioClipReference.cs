@@ -9,8 +9,6 @@ namespace Core.Audio
 	[Serializable]
 	public class AudioClipReference
 	{
-		private const string CLIP_PATH = "Audio/";
-
 		[SerializeField]
 		private string m_name;
 
@@ -19,9 +17,9 @@ namespace Core.Audio
 			return new AudioClipReference { m_name = name };
 		}
 
-		public AudioClip Load()
+		public string Name
 		{
-			return UnityEngine.Resources.Load<AudioClip>(CLIP_PATH + m_name);
+			get { return m_name; }
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Core.Utils;
 using UnityEngine;
 
@@ -22,8 +23,10 @@ namespace Core.Audio
 		}
 
 		private const int CHANNEL_COUNT = 6;
+		private const string CLIP_PATH = "Audio/";
 
 		private AudioChannel[] m_channels;
+		private Dictionary<string, AudioClip> m_clips = new Dictionary<string, AudioClip>();
 		private bool m_audioEnabled;
 
 		public bool AudioEnabled
@@ -53,7 +56,7 @@ namespace Core.Audio
 		public void PlayOneShot(AudioClipReference clip, int channel = -1, float volume = 1f)
 		{
 			AudioSource source = GetChannel(channel < 0 ? (int)Channels.EFFECTS : channel).GetAudioSource();
-			source.PlayOneShot(clip.Load(), volume);
+			source.PlayOneShot(GetClip(clip), volume);
 		}
 
 		/// <summary>
@@ -65,7 +68,7 @@ namespace Core.Audio
 			AudioChannel audioChannel = GetChannel(channel);
 			audioChannel.IsMusic = music;
 			AudioSource source = audioChannel.GetAudioSource();
-			source.clip = clip.Load();
+			source.clip = GetClip(clip);
 			source.loop = loop;
 			if (volume.HasValue)
 			{
@@ -76,6 +79,17 @@ namespace Core.Audio
 				source.pitch = pitch.Value;
 			}
 			source.PlayDelayed(delay);
+		}
+
+		private AudioClip GetClip(AudioClipReference reference)
+		{
+			AudioClip clip;
+			if (!m_clips.TryGetValue(reference.Name, out clip))
+			{
+				clip = UnityEngine.Resources.Load<AudioClip>(CLIP_PATH + reference.Name);
+				m_clips[reference.Name] = clip;
+			}
+			return clip;
 		}
 
 		public void Stop(int channel)
