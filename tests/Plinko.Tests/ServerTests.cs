@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Evrario;
+using KangaObjects;
+using KangaServer;
+using PlinkoServerObject;
+using UnityEngine;
+using Xunit;
+
+public class ServerTests : IDisposable, BankServer.IDelegate, PlayerServer.IDelegateCreate
+{
+	private GameServer.Program m_server;
+	private readonly List<string> m_calls = new List<string>();
+	private KangaObjects.Player m_player;
+
+	public ServerTests()
+	{
+		EngineHost.Reset();
+		Environment.SetEnvironmentVariable("PLINKO_DATA_PATH", Path.Combine(Path.GetTempPath(), "plinko-server-" + Guid.NewGuid().ToString("N")));
+		StartServer();
+	}
+
+	public void Dispose()
+	{
+		m_server.Stop();
+		EngineHost.Reset();
+		Directory.Delete(Application.persistentDataPath, true);
+	}
+
+	private void StartServer()
+	{
+		m_server = GameServer.Program.Start(0);
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
+	}
+
+	private static void StepUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 300 && !done(); i++)
+		{
+			EngineHost.Step();
+		}
+		Assert.True(done());
+	}
+
+	private string RegisterPlayer()
+	{
+		PlinkoServer.Instance.Touch();
+		new PlayerServer(this).CreatePlayer();
+		StepUntil(() => m_player != null);
+		return m_player.objectID;
+	}
+
+	[Fact]
+	public void NewPlayerIsRegisteredAndKeptAcrossRuns()
+	{
+		string playerId = RegisterPlayer();
+		Assert.Equal(new[] { "PlayerCreated" }, m_calls);
+		Assert.StartsWith("player_", playerId);
+
+		EngineHost.Reset();
+		m_player = null;
+		AuthDetails auth = PlinkoServer.Instance.AuthDetails;
+		Assert.Equal(playerId, auth.authPlayerId);
+		Assert.Equal("pancake", auth.authGameId);
+		new PlayerServer(this).GetPlayer();
+		StepUntil(() => m_player != null);
+		Assert.Equal(playerId, m_player.objectID);
+	}
+
+	[Fact]
+	public void GameSettingsArriveAndFillPlinkoGameSettings()
+	{
+		int updates = 0;
+		PlinkoServerEvents.GameSettingsUpdatedDelegate onUpdated = () => updates++;
+		PlinkoServerEvents.GameSettingsUpdated += onUpdated;
+		PlinkoServer.Instance.Touch();
+		Assert.Null(PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings);
+		StepUntil(() => updates > 0);
+		PlinkoServerEvents.GameSettingsUpdated -= onUpdated;
+
+		PlinkoGameSettings settings = PlinkoGameSettingsManager.Instance.GetGameSettings();
+		Assert.Equal("pancake", settings.gameID);
+		Assert.Equal(2, settings.cannonSettings.extraAimActiveTurns);
+		Assert.Equal(60000L, settings.adSettings.interstitialGlobalCooldown);
+		Assert.Equal(new[] { 10, 30, 30, 30, 10, 3, 1 }, settings.pegSpawnSettings.pegSpawnChance);
+		Assert.Equal(0.3f, settings.powerUpSettings.probabilities[1].turnProbabilities[0]);
+		Assert.False(settings.interstitialLocations.Single(l => l.location == "interstitial_pause_quit").canShow);
+		Assert.Equal(3, settings.ratingsSettings.ratingReviewThreshold);
+		Assert.Equal("cannon", settings.xpSystemSettings.customiseSettings[1].customiseCategories[0]);
+		Assert.Equal(3600000L, settings.inProgressPushNotificationInfos[0].timeInMilliSeconds);
+	}
+
+	[Fact]
+	public void LevelsArriveInNumberOrderAndStayFromTheDiskCache()
+	{
+		PlinkoServer.Instance.Touch();
+		LevelManager.Instance.FetchLevels();
+		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3);
+		Assert.Equal(new[] { 1, 2, 3 }, LevelManager.Instance.GetLevels().Select(l => l.levelNumber));
+		Level.LevelCell spinner = LevelManager.Instance.GetLevelFromIndex(2).cells[0];
+		Assert.Equal(1, spinner.rotationalDirection);
+		Assert.Equal(90, spinner.rotationalSpeed);
+
+		m_server.Stop();
+		EngineHost.Reset();
+		PlinkoServer.Instance.Touch();
+		LevelManager.Instance.FetchLevels();
+		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3);
+		Assert.Equal(new[] { "level_1", "level_2", "level_3" }, LevelManager.Instance.GetLevels().Select(l => l.objectID));
+		StartServer();
+	}
+
+	[Fact]
+	public void FailingRequestReachesTheErrorCallback()
+	{
+		PlinkoServer.Instance.Touch();
+		new BankServer(this).GetBank();
+		StepUntil(() => m_calls.Count > 0);
+		Assert.Equal(new[] { "GetBankFail" }, m_calls);
+	}
+
+	[Fact]
+	public void CachedAnswerIsServedWithinItsTimeout()
+	{
+		RegisterPlayer();
+		m_calls.Clear();
+		BankServer bank = new BankServer(this);
+		bank.GetBank();
+		StepUntil(() => m_calls.Contains("GetBankSuccess"));
+
+		m_server.Stop();
+		m_calls.Clear();
+		bank.GetBank(60);
+		EngineHost.Step(5);
+		Assert.Equal(new[] { "GetBankCacheSuccess" }, m_calls);
+
+		m_calls.Clear();
+		bank.GetBank(0);
+		StepUntil(() => m_calls.Count == 2);
+		Assert.Equal(new[] { "GetBankCacheSuccess", "GetBankFail" }, m_calls);
+		StartServer();
+	}
+
+	void BankServer.IDelegate.GetBankSuccess(ResponseObjectHandler objHandler) { m_calls.Add("GetBankSuccess"); }
+	void BankServer.IDelegate.GetBankCacheSuccess(ResponseObjectHandler objHandler) { m_calls.Add("GetBankCacheSuccess"); }
+	void BankServer.IDelegate.GetBankFail() { m_calls.Add("GetBankFail"); }
+	void BankServer.IDelegate.GetCurrenciesSuccess(List<Currency> currencies) { }
+	void BankServer.IDelegate.GetCurrenciesFail() { }
+	void PlayerServer.IDelegateCreate.PlayerCreated(KangaObjects.Player player) { m_calls.Add("PlayerCreated"); m_player = player; }
+	void PlayerServer.IDelegateCreate.SetPlayer(KangaObjects.Player player) { m_player = player; }
+	void PlayerServer.IDelegateCreate.Error() { m_calls.Add("Error"); }
+}
