@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Core.Ads;
 using Core.Utils;
+using KangaRequests;
 
 namespace Evrario
 {
@@ -50,6 +51,17 @@ namespace Evrario
 
 		private void RequestPromotions()
 		{
+			ServerObjectFactory.RegisterType<CrossPromotion>("cross_promotion");
+			new BaseOptions().Queue("GET", "cross-promotions", null, null, error => { }, PromotionsReceived, PromotionsReceived);
+		}
+
+		private void PromotionsReceived(ResponseObjectHandler response)
+		{
+			m_promotions.Clear();
+			for (int i = 0; i < response.GetNumHits(); i++)
+			{
+				m_promotions.Add(response.GetHitFromIndex<CrossPromotion>(i));
+			}
 		}
 	}
 }

@@ -29,25 +29,14 @@ namespace KangaRequests
 		}
 
 		/// <summary>
-		/// Posts the player's consent entries; the server keeps the latest per consent id.
+		/// Posts the player's consent entries.
 		/// </summary>
 		public static void Update(GDPROptions options,
 			Action<Hashtable> errorCallback,
 			Action<ResponseObjectHandler> successCallback,
 			Action<ResponseObjectHandler> cacheCallback)
 		{
-			Request request = new Request();
-			request.method = "POST";
-			request.endpoint = "gdpr";
-
-			options.UpdateArgs(request.requestData.args);
-
-			Server.Instance.QueueRequest(request,
-				options.requestGroupId,
-				errorCallback,
-				successCallback,
-				cacheCallback,
-				options.cacheTimeOut);
+			options.Queue("POST", "gdpr", null, null, errorCallback, successCallback, cacheCallback);
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using Core.Ads;
 using Core.Analytics;
 using Core.Utils;
 using KangaServer;
@@ -49,7 +48,6 @@ namespace Core.GDPR
 			SaveDataManager.SetInt(BucketGDPR.AGREED, m_data.version, agreed ? 1 : 0);
 			SaveDataManager.SetLong(BucketGDPR.TIME_AGREED, m_data.version, time);
 			m_server.UpdateGDPRAgreed(m_data.version, agreed, time);
-			AdsManager.Instance.SetConsent(agreed);
 			AppsFlyerSetup.Instance.InitialiseAppsFlyer();
 		}
 	}

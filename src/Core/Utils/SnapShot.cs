@@ -10,12 +10,11 @@ namespace Core.Utils
 	{
 		public static void TakeCanvasSnapshot(RectTransform target, Action<Texture2D> onDone)
 		{
-			Vector3[] corners = new Vector3[4];
-			target.GetWorldCorners(corners);
+			Rect rect = target.rect;
 			Canvas canvas = target.GetComponentInParent<Canvas>();
 			Camera camera = canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.worldCamera : null;
-			Vector2 min = RectTransformUtility.WorldToScreenPoint(camera, corners[0]);
-			Vector2 max = RectTransformUtility.WorldToScreenPoint(camera, corners[2]);
+			Vector2 min = RectTransformUtility.WorldToScreenPoint(camera, target.TransformPoint(new Vector3(rect.xMin, rect.yMin, 0f)));
+			Vector2 max = RectTransformUtility.WorldToScreenPoint(camera, target.TransformPoint(new Vector3(rect.xMax, rect.yMax, 0f)));
 
 			int width = Mathf.RoundToInt(max.x - min.x);
 			int height = Mathf.RoundToInt(max.y - min.y);
