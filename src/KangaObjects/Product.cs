@@ -1,0 +1,6 @@
+namespace KangaObjects
+{
+	public class Product : EvrarioObjects.Product
+	{
+	}
+}
