@@ -9,7 +9,7 @@ using PlinkoServerObject;
 using UnityEngine;
 using Xunit;
 
-public class ServerTests : IDisposable, BankServer.IDelegate, PlayerServer.IDelegateCreate
+public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate, PlayerServer.IDelegateCreate
 {
 	private GameServer.Program m_server;
 	private readonly List<string> m_calls = new List<string>();
@@ -17,8 +17,6 @@ public class ServerTests : IDisposable, BankServer.IDelegate, PlayerServer.IDele
 
 	public ServerTests()
 	{
-		EngineHost.Reset();
-		Environment.SetEnvironmentVariable("PLINKO_DATA_PATH", Path.Combine(Path.GetTempPath(), "plinko-server-" + Guid.NewGuid().ToString("N")));
 		StartServer();
 	}
 
