@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Core.GDPR;
 using Facebook.Unity;
 using Core.Notifications;
+using Core.Utils;
+using Kanga.Utils;
 using KangaObjects;
 using KangaServer;
 using UI;
@@ -15,9 +17,9 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 {
 	private Player m_player;
 
-	public void PlayerCreated(Player player) { m_player = player; }
-	public void SetPlayer(Player player) { m_player = player; }
-	public void Error() { }
+	void PlayerServer.IDelegateCreate.PlayerCreated(Player player) { m_player = player; }
+	void PlayerServer.IDelegateCreate.SetPlayer(Player player) { m_player = player; }
+	void PlayerServer.IDelegateCreate.Error() { }
 
 	private static void StepUntil(Func<bool> done)
 	{
@@ -49,6 +51,7 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 		try
 		{
 			Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + server.Port + "/");
+			SaveDataManager.GetTypedInstance<KangaSaveDataManager>();
 			PlinkoServer.Instance.Touch();
 			new PlayerServer(this).CreatePlayer();
 			StepUntil(() => m_player != null);
@@ -65,6 +68,7 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 
 			EngineHost.ApplicationPause(true);
 			EngineHost.Reset();
+			SaveDataManager.GetTypedInstance<KangaSaveDataManager>();
 			ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
 			GDPRManager.Instance.SetGDPRData(data);
 			GDPRManager.Instance.CheckGPDR();
