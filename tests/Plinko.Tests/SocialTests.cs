@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
 using Core.GDPR;
+using Facebook.Unity;
 using Core.Notifications;
+using Core.Utils;
+using Kanga.Utils;
 using KangaObjects;
 using KangaServer;
 using UI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -13,9 +17,9 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 {
 	private Player m_player;
 
-	public void PlayerCreated(Player player) { m_player = player; }
-	public void SetPlayer(Player player) { m_player = player; }
-	public void Error() { }
+	void PlayerServer.IDelegateCreate.PlayerCreated(Player player) { m_player = player; }
+	void PlayerServer.IDelegateCreate.SetPlayer(Player player) { m_player = player; }
+	void PlayerServer.IDelegateCreate.Error() { }
 
 	private static void StepUntil(Func<bool> done)
 	{
@@ -33,6 +37,13 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 		return go;
 	}
 
+	private static T Child<T>(Component parent, string name) where T : Component
+	{
+		GameObject child = new GameObject(name);
+		child.transform.SetParent(parent.transform, false);
+		return child.AddComponent<T>();
+	}
+
 	[Fact]
 	public void GdprAnswerIsSentKeptAndNotAskedAgain()
 	{
@@ -40,6 +51,7 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 		try
 		{
 			Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + server.Port + "/");
+			SaveDataManager.GetTypedInstance<KangaSaveDataManager>();
 			PlinkoServer.Instance.Touch();
 			new PlayerServer(this).CreatePlayer();
 			StepUntil(() => m_player != null);
@@ -56,6 +68,7 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 
 			EngineHost.ApplicationPause(true);
 			EngineHost.Reset();
+			SaveDataManager.GetTypedInstance<KangaSaveDataManager>();
 			ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
 			GDPRManager.Instance.SetGDPRData(data);
 			GDPRManager.Instance.CheckGPDR();
@@ -91,5 +104,29 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 
 		NotificationRefresher.Instance.SetNotificationsRead(watched);
 		Assert.False(badge.activeSelf);
+	}
+
+	[Fact]
+	public void RankingListsTheFriendsScoresTheGraphAnswers()
+	{
+		FB.Init();
+		FB.SetLoggedInUser("42");
+		FB.SetGraphAnswer(HttpMethod.GET, "app/scores?fields=score,user",
+			"{\"data\":[{\"score\":120,\"user\":{\"name\":\"Ann\",\"id\":\"42\"}},{\"score\":80,\"user\":{\"name\":\"Bob\",\"id\":\"7\"}}]}");
+		RankingCell cell = new GameObject("Cell").AddComponent<RankingCell>();
+		SetField(cell, "m_nameField", Child<Text>(cell, "Name"));
+		SetField(cell, "m_score", Child<Text>(cell, "Score"));
+		RankingScreen ranking = new GameObject("Ranking").AddComponent<RankingScreen>();
+		SetField(ranking, "m_cellPrefab", cell);
+		SetField(ranking, "m_scrollTransform", new GameObject("Scroll", typeof(RectTransform)).GetComponent<RectTransform>());
+
+		ranking.FetchData();
+
+		Transform list = GameObject.Find("Scroll").transform;
+		Assert.Equal(2, list.childCount);
+		Text[] second = list.GetChild(1).GetComponentsInChildren<Text>();
+		Assert.Equal(new[] { "Bob", "80" }, new[] { second[0].text, second[1].text });
+		Assert.Contains("API GET 7/picture?type=normal&redirect=false", FB.Calls);
+		FB.SetLoggedInUser(null);
 	}
 }
