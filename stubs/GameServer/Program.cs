@@ -28,6 +28,11 @@ namespace GameServer
 
 		public int Port { get; private set; }
 
+		public JsonArray Analytics
+		{
+			get { lock (m_players) { return m_analytics.DeepClone().AsArray(); } }
+		}
+
 		public static void Main()
 		{
 			Program server = Start(int.Parse(Environment.GetEnvironmentVariable("PLINKO_SERVER_PORT") ?? "5080"));

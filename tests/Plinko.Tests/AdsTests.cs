@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using Core.Ads;
+using Core.Analytics;
+using Evrario;
+using Kanga.Market;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+public class AdsTests : EngineTest
+{
+	private static string Page(int index)
+	{
+		return Path.Combine(Application.persistentDataPath, "cached_analytics_" + index);
+	}
+
+	[Fact]
+	public void RewardedVideoReachesItsRewardCallbackOnTheNextFrame()
+	{
+		AdsManager.VideoResult? result = null;
+		Assert.True(AdsManager.Instance.CanShowUserRequestedAd("endless_continue"));
+		AdsManager.Instance.ShowUserRequestedAd(r => result = r, "endless_continue");
+		Assert.Null(result);
+		EngineHost.Step();
+		Assert.Equal(AdsManager.VideoResult.Finished, result);
+	}
+
+	[Fact]
+	public void PurchaseAnswersUnpaidAndRestoreFindsOnlyWhatTheStoreOwns()
+	{
+		ProductManager.Instance.RegisterProducts(new PlinkoProducts());
+		Evrario.Market.ProductManager.PurchaseResult? bought = null;
+		Evrario.Market.ProductManager.Instance.BuyNoAds((product, result) => bought = result);
+		Assert.Equal(Evrario.Market.ProductManager.PurchaseResult.Cancelled, bought);
+
+		GameObject restoreText = new GameObject("RestoreText");
+		SettingsPopUp settings = new GameObject("Settings").AddComponent<SettingsPopUp>();
+		SetField(settings, "m_restoreText", restoreText.AddComponent<Text>());
+		settings.OnRestorePurchases();
+		Assert.True(restoreText.activeSelf);
+		AdsManager.Instance.LoadInterstitial();
+		Assert.True(AdsManager.Instance.TryToShowInterstitial("interstitial_game_over_retry", null));
+
+		StoreHost.SetOwned(PlinkoProducts.NO_ADS_CLIENT_ID, true);
+		try
+		{
+			settings.OnRestorePurchases();
+			Assert.False(restoreText.activeSelf);
+			Assert.False(AdsManager.Instance.TryToShowInterstitial("interstitial_game_over_retry", null));
+		}
+		finally
+		{
+			StoreHost.SetOwned(PlinkoProducts.NO_ADS_CLIENT_ID, false);
+		}
+	}
+
+	[Fact]
+	public void EventWaitsInOfflinePagesUntilThePlayerExistsThenReachesTheServer()
+	{
+		GameServer.Program server = GameServer.Program.Start(0);
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + server.Port + "/");
+		try
+		{
+			Handler.Initialize(null);
+			EveryplayManager.Instance.SendReplayPressedAnalyticEvent("home");
+			Handler.FlushSession();
+			Assert.Contains("replay_moment_clicked", File.ReadAllText(Page(0)));
+
+			Handler.SetPlayerRecordKangaAnalytics(true);
+			Assert.False(File.Exists(Page(0)));
+			for (int i = 0; i < 300 && server.Analytics.Count == 0; i++)
+			{
+				EngineHost.Step();
+			}
+			Assert.Contains("replay_moment_clicked", server.Analytics.ToJsonString());
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void RewardedVideoMilestoneFiresFromItsSettings()
+	{
+		var settings = new KangaObjects.GameSettings();
+		settings.userAdquisitionEventsSettings = new EvrarioObjects.GameSettings.UserAcquisitionEventsSettings();
+		settings.userAdquisitionEventsSettings.YRewardAdsWatchedInXMilliseconds = new EvrarioObjects.GameSettings.YInXSettings { Y = 2, X = 60000 };
+		SetField(GameSettingsManager.Instance, "m_gameSettings", settings);
+		Handler.Initialize(null);
+		for (int i = 0; i < 2; i++)
+		{
+			Handler.FlushSession();
+			AdsManager.Instance.ShowUserRequestedAd(r => { }, "endless_continue");
+			EngineHost.Step();
+		}
+		Handler.FlushSession();
+		Assert.DoesNotContain("2RewardAdsWatchedIn60000Milliseconds", File.ReadAllText(Page(0)));
+		Assert.Contains("2RewardAdsWatchedIn60000Milliseconds", File.ReadAllText(Page(1)));
+	}
+}
