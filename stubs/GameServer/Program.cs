@@ -141,6 +141,10 @@ namespace GameServer
 			{
 				return Hits(m_economy["currencies"].AsArray().ToArray());
 			}
+			if (call == "GET economy/special-offers")
+			{
+				return Hits(m_economy["special_offers"].AsArray().ToArray());
+			}
 			if (call == "GET economy/inventory-items")
 			{
 				JsonObject answer = Hits(m_economy["items"].AsArray().ToArray());

@@ -3,17 +3,28 @@ using System.IO;
 using Core.Ads;
 using Core.Analytics;
 using Evrario;
+using Evrario.Market;
 using Kanga.Market;
+using UI;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
+using ProductManager = Kanga.Market.ProductManager;
 
 public class AdsTests : EngineTest
 {
 	private static string Page(int index)
 	{
 		return Path.Combine(Application.persistentDataPath, "cached_analytics_" + index);
+	}
+
+	private static GameServer.Program StartServer()
+	{
+		GameServer.Program server = GameServer.Program.Start(0);
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + server.Port + "/");
+		return server;
 	}
 
 	[Fact]
@@ -28,13 +39,36 @@ public class AdsTests : EngineTest
 	}
 
 	[Fact]
-	public void PurchaseAnswersUnpaidAndRestoreFindsOnlyWhatTheStoreOwns()
+	public void SpecialOfferPurchaseAnswersUnpaidAndTheOfferWaitsItsCooldown()
+	{
+		GameServer.Program server = StartServer();
+		try
+		{
+			ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
+			ProductManager.Instance.RegisterProducts(new PlinkoProducts());
+			for (int i = 0; i < 300 && !SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false); i++)
+			{
+				EngineHost.Step();
+			}
+			SpecialOfferPopup popup = Object.FindObjectOfType<SpecialOfferPopup>();
+			Assert.Equal("Now $0.01", popup.transform.Find("CTAButton/Text").GetComponent<Text>().text);
+
+			popup.OnCTAPressed();
+			EngineHost.Step();
+			Assert.True(popup != null);
+			Assert.False(ProductManager.Instance.HasPurchasedNoAds());
+			Assert.False(SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void RestoreFindsOnlyWhatTheStoreOwnsAndOwnedNoAdsStopsInterstitials()
 	{
 		ProductManager.Instance.RegisterProducts(new PlinkoProducts());
-		Evrario.Market.ProductManager.PurchaseResult? bought = null;
-		Evrario.Market.ProductManager.Instance.BuyNoAds((product, result) => bought = result);
-		Assert.Equal(Evrario.Market.ProductManager.PurchaseResult.Cancelled, bought);
-
 		GameObject restoreText = new GameObject("RestoreText");
 		SettingsPopUp settings = new GameObject("Settings").AddComponent<SettingsPopUp>();
 		SetField(settings, "m_restoreText", restoreText.AddComponent<Text>());
@@ -59,8 +93,7 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void EventWaitsInOfflinePagesUntilThePlayerExistsThenReachesTheServer()
 	{
-		GameServer.Program server = GameServer.Program.Start(0);
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + server.Port + "/");
+		GameServer.Program server = StartServer();
 		try
 		{
 			Handler.Initialize(null);

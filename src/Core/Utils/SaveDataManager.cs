@@ -106,6 +106,11 @@ namespace Core.Utils
 			return Get(key, key, defaultValue);
 		}
 
+		public static long GetLong(string group, string key, long defaultValue)
+		{
+			return Get(group, group + key, defaultValue);
+		}
+
 		public static void SetLong(string key, long value)
 		{
 			Set(key, key, value);

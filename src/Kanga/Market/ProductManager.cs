@@ -56,7 +56,7 @@ namespace Kanga.Market
 			{
 				return null;
 			}
-			return new KangaObjects.Product { code = productCode, localizedPrice = storeProduct.metadata.localizedPriceString };
+			return new KangaObjects.Product { code = productCode, localizedPrice = storeProduct.metadata.localizedPriceString, owned = storeProduct.hasReceipt };
 		}
 
 		public KangaObjects.Product GetNoAdsProduct()
@@ -70,8 +70,8 @@ namespace Kanga.Market
 			{
 				return false;
 			}
-			UnityEngine.Purchasing.Product storeProduct = GetStoreProduct(m_products.GetNoAdsProduct());
-			return m_products.HasPurchasedNoAds() || (storeProduct != null && storeProduct.hasReceipt);
+			KangaObjects.Product noAds = GetNoAdsProduct();
+			return m_products.HasPurchasedNoAds() || (noAds != null && noAds.owned);
 		}
 
 		public void BuyNoAds(Action<KangaObjects.Product, PurchaseResult> callback)
