@@ -25,6 +25,7 @@ namespace GameServer
 		private readonly Dictionary<string, JsonObject> m_players = new Dictionary<string, JsonObject>();
 		private readonly Dictionary<string, JsonArray> m_consents = new Dictionary<string, JsonArray>();
 		private readonly JsonArray m_analytics = new JsonArray();
+		private readonly Dictionary<string, JsonObject> m_inventories = new Dictionary<string, JsonObject>();
 
 		public int Port { get; private set; }
 
@@ -159,6 +160,28 @@ namespace GameServer
 			if (path[0] == "players" && path.Length == 2 && m_players.ContainsKey(path[1]))
 			{
 				return method == "GET" ? Hits(m_players[path[1]]) : Hits(UpdatePlayer(m_players[path[1]], args));
+			}
+			if (player != null && call == "POST economy/inventory")
+			{
+				if (!m_inventories.ContainsKey(playerId))
+				{
+					m_inventories[playerId] = m_economy["inventory"].DeepClone().AsObject();
+					m_inventories[playerId]["objectID"] = "inventory_" + playerId;
+				}
+				JsonObject inventory = m_inventories[playerId];
+				JsonNode entry = inventory["items"].AsArray().FirstOrDefault(i => (string)i["item"] == (string)args["item"]);
+				if (entry == null)
+				{
+					entry = new JsonObject() { ["item"] = (string)args["item"], ["quantity"] = 0 };
+					inventory["items"].AsArray().Add(entry);
+				}
+				entry["quantity"] = (int)entry["quantity"] + (int)args["quantity"];
+				inventory["version"] = (int)inventory["version"] + 1;
+				return Hits(inventory);
+			}
+			if (player != null && call == "GET economy/inventory" && m_inventories.ContainsKey(playerId))
+			{
+				return Hits(m_inventories[playerId]);
 			}
 			if (player != null && (call == "GET economy/bank" || call == "GET economy/inventory"))
 			{
