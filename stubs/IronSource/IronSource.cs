@@ -20,14 +20,11 @@ public class IronSource
 
 	List<string> m_adUnits = new List<string>();
 	bool m_interstitialLoaded;
-	IronSourceBannerPosition? m_banner;
-	bool m_consent;
 
 	public void init(string appKey, params string[] adUnits)
 	{
 		m_adUnits = new List<string>(adUnits);
 		m_interstitialLoaded = false;
-		m_banner = null;
 		Debug.Log("IronSource init " + appKey + ": " + string.Join(", ", adUnits));
 		if (m_adUnits.Contains(IronSourceAdUnits.REWARDED_VIDEO))
 		{
@@ -98,14 +95,13 @@ public class IronSource
 
 	public void setConsent(bool consent)
 	{
-		m_consent = consent;
+		Debug.Log("IronSource setConsent " + consent);
 	}
 
 	public void loadBanner(IronSourceBannerSize size, IronSourceBannerPosition position)
 	{
 		if (m_adUnits.Contains(IronSourceAdUnits.BANNER))
 		{
-			m_banner = position;
 			Debug.Log("IronSource banner " + size.Description + " at " + position);
 			IronSourceEvents.Post(IronSourceEvents.Kind.BannerLoaded);
 		}
@@ -117,12 +113,7 @@ public class IronSource
 
 	public void destroyBanner()
 	{
-		m_banner = null;
-	}
-
-	public bool IsBannerShown()
-	{
-		return m_banner != null;
+		Debug.Log("IronSource destroyBanner");
 	}
 }
 

@@ -23,7 +23,6 @@ namespace Core.Ads
 
 		AdsProviderBase m_provider;
 		Func<string, bool> m_canShowInterstitialAtLocation;
-		bool m_bannerEnabled;
 		string m_location;
 		Action m_onInterstitialClosed;
 		Action<VideoResult> m_onVideoResult;
@@ -75,7 +74,6 @@ namespace Core.Ads
 
 		public void EnableBannerAds(bool enable)
 		{
-			m_bannerEnabled = enable;
 			if (enable && !HasNoAds())
 			{
 				m_provider.loadBanner();
@@ -211,7 +209,7 @@ namespace Core.Ads
 		void RewardedVideoRewarded(AdPlacement placement)
 		{
 			m_rewarded = true;
-			Dispatcher.SendEvent(AnalyticsEvents.AD_REWARD_REWARDED, new Dispatcher.Param(Params.LOCATION, m_location), new Dispatcher.Param(Params.NAME, placement.rewardName), new Dispatcher.Param(Params.AMOUNT, placement.rewardAmount));
+			Dispatcher.SendEvent(AnalyticsEvents.AD_REWARD_REWARDED, new Dispatcher.Param(Params.LOCATION, placement.placementName), new Dispatcher.Param(Params.NAME, placement.rewardName), new Dispatcher.Param(Params.AMOUNT, placement.rewardAmount));
 		}
 
 		void RewardedVideoClosed()
