@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using EvrarioObjects;
-using EvrarioObjects.Player;
+using static EvrarioObjects.Player;
 using Core.Utils;
 
 public class AppsFlyerTrackerCallbacks : MonoSingleton<AppsFlyerTrackerCallbacks>

@@ -9,11 +9,10 @@ using PlinkoServerObject;
 using UnityEngine;
 using Xunit;
 
-public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate, PlayerServer.IDelegateCreate
+public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 {
 	private GameServer.Program m_server;
 	private readonly List<string> m_calls = new List<string>();
-	private KangaObjects.Player m_player;
 
 	public ServerTests()
 	{
@@ -42,29 +41,30 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate, Player
 		Assert.True(done());
 	}
 
-	private string RegisterPlayer()
+	private static string RegisterPlayer()
 	{
 		PlinkoServer.Instance.Touch();
-		new PlayerServer(this).CreatePlayer();
-		StepUntil(() => m_player != null);
-		return m_player.objectID;
+		PlayerHandler.Instance.Touch();
+		Core.Analytics.Handler.Initialize(PlinkoServer.Instance.AuthDetails.authPlayerId);
+		StepUntil(() => PlayerHandler.Instance.GetPlayer() != null);
+		return PlayerHandler.Instance.GetPlayerID();
 	}
 
 	[Fact]
 	public void NewPlayerIsRegisteredAndKeptAcrossRuns()
 	{
+		EvrarioObjects.Player newPlayer = null;
+		Action<EvrarioObjects.Player> onNewPlayer = player => newPlayer = player;
+		Evrario.Utils.EvrarioEvents.NewPlayer += onNewPlayer;
 		string playerId = RegisterPlayer();
-		Assert.Equal(new[] { "PlayerCreated" }, m_calls);
+		Evrario.Utils.EvrarioEvents.NewPlayer -= onNewPlayer;
 		Assert.StartsWith("player_", playerId);
+		Assert.Equal(playerId, newPlayer.objectID);
 
 		EngineHost.Reset();
-		m_player = null;
-		AuthDetails auth = PlinkoServer.Instance.AuthDetails;
-		Assert.Equal(playerId, auth.authPlayerId);
-		Assert.Equal("pancake", auth.authGameId);
-		new PlayerServer(this).GetPlayer();
-		StepUntil(() => m_player != null);
-		Assert.Equal(playerId, m_player.objectID);
+		Assert.Equal("pancake", PlinkoServer.Instance.AuthDetails.authGameId);
+		Assert.Equal(playerId, RegisterPlayer());
+		Assert.Equal(playerId, PlayerHandler.Instance.GetPlayer().objectID);
 	}
 
 	[Fact]
@@ -146,7 +146,4 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate, Player
 	void BankServer.IDelegate.GetBankFail() { m_calls.Add("GetBankFail"); }
 	void BankServer.IDelegate.GetCurrenciesSuccess(List<Currency> currencies) { }
 	void BankServer.IDelegate.GetCurrenciesFail() { }
-	void PlayerServer.IDelegateCreate.PlayerCreated(KangaObjects.Player player) { m_calls.Add("PlayerCreated"); m_player = player; }
-	void PlayerServer.IDelegateCreate.SetPlayer(KangaObjects.Player player) { m_player = player; }
-	void PlayerServer.IDelegateCreate.Error() { m_calls.Add("Error"); }
 }
