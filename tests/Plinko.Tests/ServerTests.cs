@@ -91,6 +91,16 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 	}
 
 	[Fact]
+	public void SettingsOfAnotherGameAreNeverNewer()
+	{
+		PlinkoServer.Instance.Touch();
+		PlinkoGameSettings current = new PlinkoGameSettings();
+		Assert.True(new PlinkoGameSettings() { gameID = "pancake", version = 2 }.IsNewer(current));
+		Assert.False(new PlinkoGameSettings() { gameID = "tens", version = 2 }.IsNewer(current));
+		Assert.False(new PlinkoGameSettings() { gameID = "pancake" }.IsNewer(current));
+	}
+
+	[Fact]
 	public void LevelsArriveInNumberOrderAndStayFromTheDiskCache()
 	{
 		PlinkoServer.Instance.Touch();
