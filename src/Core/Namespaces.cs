@@ -10,6 +10,7 @@ namespace Core.Notification { }
 namespace Core.PopUps { }
 namespace Core.Race { }
 namespace Core.Resources { }
+namespace Core.Screens { }
 namespace Core.Signals { }
 namespace Core.Silo { }
 namespace Core.State { }

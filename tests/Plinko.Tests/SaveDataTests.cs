@@ -5,11 +5,9 @@ using Xunit;
 
 public class SaveDataTests : EngineTest
 {
-	// A restart: the app quits (the save manager writes its buckets), the engine is torn down and
-	// the save manager loads again from PlayerPrefs.
+	// A restart: the engine is torn down and the save manager loads again from PlayerPrefs.
 	private static void Restart()
 	{
-		EngineHost.ApplicationQuit();
 		EngineHost.Reset();
 		StartSaveData();
 	}
@@ -20,7 +18,7 @@ public class SaveDataTests : EngineTest
 	}
 
 	[Fact]
-	public void UseStatsKeepCountsAcrossRestartAndResetPerVersionCountsOnNewVersion()
+	public void UseStatsSurviveRestartAndPerVersionCountsResetOnNewVersion()
 	{
 		StartSaveData();
 		SaveDataManager.SetInt(BucketUseStats.SESSION_COUNT, 7);
@@ -34,5 +32,10 @@ public class SaveDataTests : EngineTest
 		Restart();
 		Assert.Equal(0, SaveDataManager.GetInt(BucketUseStats.SESSION_COUNT_THIS_VERSION));
 		Assert.Equal(7, SaveDataManager.GetInt(BucketUseStats.SESSION_COUNT));
+
+		// The reset happened on load, so it reaches the disk when the app goes to the background.
+		EngineHost.ApplicationPause(true);
+		Restart();
+		Assert.Equal(0, SaveDataManager.GetInt(BucketUseStats.SESSION_COUNT_THIS_VERSION));
 	}
 }

@@ -8,7 +8,8 @@ namespace Core.Utils
 	/// <summary>
 	/// Save values live in buckets, each kept in PlayerPrefs; a key goes to the bucket that
 	/// registered it, a grouped key (group + key) to the bucket that registered the group, and any
-	/// other key to the default bucket. The buckets load from disk when the manager starts.
+	/// other key to the default bucket. The buckets load from disk when the manager starts, and a
+	/// bucket is written back to PlayerPrefs whenever one of its values changes.
 	/// </summary>
 	public class SaveDataManager : MonoSingleton<SaveDataManager>
 	{
@@ -73,12 +74,16 @@ namespace Core.Utils
 
 		private static void Set(string registeredKey, string key, object value)
 		{
-			FindBucket(registeredKey).SetValue(key, value);
+			BucketBase bucket = FindBucket(registeredKey);
+			bucket.SetValue(key, value);
+			bucket.Save();
 		}
 
 		public static void DeleteKey(string key)
 		{
-			FindBucket(key).DeleteValue(key);
+			BucketBase bucket = FindBucket(key);
+			bucket.DeleteValue(key);
+			bucket.Save();
 		}
 
 		public static int GetInt(string key, int defaultValue = 0)

@@ -4,7 +4,8 @@ using Core.Utils;
 namespace Kanga.Utils
 {
 	/// <summary>
-	/// Adds the framework's buckets and writes every bucket to disk when the app pauses or quits.
+	/// Adds the framework's buckets and writes every bucket to disk when the app pauses or quits
+	/// (buckets may change their own values, as BucketUseStats does on load).
 	/// </summary>
 	public class KangaSaveDataManager : SaveDataManager
 	{
