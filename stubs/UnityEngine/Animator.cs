@@ -20,12 +20,6 @@ namespace UnityEngine
 		public string stringParameter = "";
 		public int intParameter;
 		public float floatParameter;
-
-		public string functionName
-		{
-			get { return function; }
-			set { function = value; }
-		}
 	}
 
 	[Serializable]
@@ -40,15 +34,9 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal AnimatorState m_state;
-		internal float m_time;
-		internal float m_speed;
 
 		public float length => m_state == null ? 0f : m_state.length;
 		public bool loop => m_state != null && m_state.loop;
-		public float normalizedTime => m_state == null || m_state.length <= 0f ? 0f : m_time / m_state.length;
-		public float speed => m_speed;
-		public int shortNameHash => m_state == null ? 0 : Animator.StringToHash(m_state.name);
-		public int fullPathHash => m_state == null ? 0 : Animator.StringToHash("Base Layer." + m_state.name);
 		public bool IsName(string name) => m_state != null && (m_state.name == name || "Base Layer." + m_state.name == name);
 	}
 
@@ -62,17 +50,10 @@ namespace UnityEngine
 		private float m_time;
 		[NonSerialized]
 		private bool m_fresh;
-		private readonly Dictionary<string, object> m_parameters = new Dictionary<string, object>();
 
 		public float speed { get; set; } = 1f;
 
 		public AnimatorUpdateMode updateMode { get; set; }
-
-		public bool applyRootMotion { get; set; }
-
-		public bool keepAnimatorControllerStateOnDisable { get; set; }
-
-		public static int StringToHash(string name) => name == null ? 0 : name.GetHashCode();
 
 		private AnimatorState Find(string stateName)
 		{
@@ -85,21 +66,12 @@ namespace UnityEngine
 			return states.Find(s => s.name == shortName);
 		}
 
-		private AnimatorState Find(int hash) => states.Find(s => StringToHash(s.name) == hash || StringToHash("Base Layer." + s.name) == hash);
-
 		public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
 
-		public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
-
-		public void Play(string stateName, int layer, float normalizedTime) => Play(Find(stateName), stateName, normalizedTime);
-
-		public void Play(int stateNameHash) => Play(Find(stateNameHash), stateNameHash.ToString(), float.NegativeInfinity);
-
-		public void Play(int stateNameHash, int layer, float normalizedTime) => Play(Find(stateNameHash), stateNameHash.ToString(), normalizedTime);
-
 		// A jump forward inside the state that is playing sends the events it passes over.
-		private void Play(AnimatorState state, string stateName, float normalizedTime)
+		public void Play(string stateName, int layer, float normalizedTime)
 		{
+			AnimatorState state = Find(stateName);
 			if (!isActiveAndEnabled)
 			{
 				Debug.LogWarning("Animator is not playing: " + name + " is inactive");
@@ -137,46 +109,12 @@ namespace UnityEngine
 			m_fresh = true;
 		}
 
-		public void SetTrigger(string name)
-		{
-			AnimatorState state = Find(name);
-			if (state != null)
-			{
-				Play(name, -1, 0f);
-			}
-			else
-			{
-				m_parameters[name] = true;
-			}
-		}
+		// A trigger named after a state starts that state again.
+		public void SetTrigger(string name) => Play(name, -1, 0f);
 
-		public void ResetTrigger(string name) => m_parameters.Remove(name);
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_state = m_current };
 
-		public void SetBool(string name, bool value) => m_parameters[name] = value;
-
-		public bool GetBool(string name) => m_parameters.TryGetValue(name, out object v) && v is bool b && b;
-
-		public void SetInteger(string name, int value) => m_parameters[name] = value;
-
-		public int GetInteger(string name) => m_parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-
-		public void SetFloat(string name, float value) => m_parameters[name] = value;
-
-		public float GetFloat(string name) => m_parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_state = m_current, m_time = m_time, m_speed = speed };
-
-		public void Rebind() => m_current = null;
-
-		public void Update(float deltaTime) => Advance(deltaTime);
-
-		internal override void OnEngineDisable()
-		{
-			if (!keepAnimatorControllerStateOnDisable)
-			{
-				m_current = null;
-			}
-		}
+		internal override void OnEngineDisable() => m_current = null;
 
 		internal void Tick() => Advance((updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed);
 

@@ -73,10 +73,7 @@ namespace UnityEngine
 			t.m_localScale = st.m_localScale;
 			if (st is RectTransform srt && t is RectTransform rt)
 			{
-				rt.m_anchorMin = srt.m_anchorMin;
-				rt.m_anchorMax = srt.m_anchorMax;
 				rt.m_sizeDelta = srt.m_sizeDelta;
-				rt.m_pivot = srt.m_pivot;
 			}
 			remap[source] = go;
 			remap[st] = t;

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component and UnityEngine.Behaviour.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -26,8 +25,6 @@ namespace UnityEngine
 			get { return m_gameObject.tag; }
 			set { m_gameObject.tag = value; }
 		}
-
-		public bool CompareTag(string tag) => m_gameObject.CompareTag(tag);
 
 		internal virtual bool IsEnabled => true;
 
@@ -66,27 +63,14 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => m_gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
-		public Component GetComponent(string type) => m_gameObject.GetComponent(type);
-		public bool TryGetComponent<T>(out T component) => m_gameObject.TryGetComponent(out component);
 		public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
-		public Component[] GetComponents(Type type) => m_gameObject.GetComponents(type);
 		public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => m_gameObject.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type) => m_gameObject.GetComponentInChildren(type, false);
 		public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => m_gameObject.GetComponentsInChildren(includeInactive, result);
-		public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>(false);
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_gameObject.GetComponentsInParent<T>(includeInactive);
-
-		public void SendMessage(string methodName) => m_gameObject.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => m_gameObject.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => m_gameObject.SendMessage(methodName, options);
+		public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
+		public bool CompareTag(string tag) => m_gameObject.CompareTag(tag);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => m_gameObject.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName) => m_gameObject.BroadcastMessage(methodName);
-		public void BroadcastMessage(string methodName, object parameter) => m_gameObject.BroadcastMessage(methodName, parameter);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => m_gameObject.BroadcastMessage(methodName, options);
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => m_gameObject.BroadcastMessage(methodName, parameter, options);
 	}
 
 	public class Behaviour : Component

@@ -20,10 +20,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -39,11 +35,10 @@ namespace UnityEngine
 
 	public class WaitForSecondsRealtime : CustomYieldInstruction
 	{
+		private readonly float m_waitTime;
 		private float m_waitUntil = -1f;
 
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-		public float waitTime { get; set; }
+		public WaitForSecondsRealtime(float time) { m_waitTime = time; }
 
 		public override bool keepWaiting
 		{
@@ -51,7 +46,7 @@ namespace UnityEngine
 			{
 				if (m_waitUntil < 0f)
 				{
-					m_waitUntil = Time.realtimeSinceStartup + waitTime;
+					m_waitUntil = Time.realtimeSinceStartup + m_waitTime;
 				}
 				bool wait = Time.realtimeSinceStartup < m_waitUntil;
 				if (!wait)
@@ -60,41 +55,6 @@ namespace UnityEngine
 				}
 				return wait;
 			}
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		private readonly Func<bool> m_predicate;
-
-		public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-
-		public override bool keepWaiting => !m_predicate();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		private readonly Func<bool> m_predicate;
-
-		public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-
-		public override bool keepWaiting => m_predicate();
-	}
-
-	public class AsyncOperation : YieldInstruction
-	{
-		public virtual bool isDone { get; internal set; }
-
-		public float progress => isDone ? 1f : 0f;
-
-		public bool allowSceneActivation { get; set; } = true;
-
-		public event Action<AsyncOperation> completed;
-
-		internal void Complete()
-		{
-			isDone = true;
-			completed?.Invoke(this);
 		}
 	}
 
@@ -132,14 +92,10 @@ namespace UnityEngine
 			{
 				case WaitForEndOfFrame _:
 					return phase == EngineHost.Phase.EndOfFrame && m_waitTick < EngineHost.s_tick;
-				case WaitForFixedUpdate _:
-					return phase == EngineHost.Phase.FixedUpdate && m_waitTick < EngineHost.s_tick;
 				case WaitForSeconds _:
 					return phase == EngineHost.Phase.Update && m_waitFrame < Time.frameCount && Time.time >= m_waitUntil;
 				case Coroutine other:
 					return other.m_done;
-				case AsyncOperation op:
-					return phase == EngineHost.Phase.Update && op.isDone;
 				default:
 					return phase == EngineHost.Phase.Update && m_waitFrame < Time.frameCount;
 			}

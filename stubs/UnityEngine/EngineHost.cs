@@ -7,21 +7,12 @@ namespace UnityEngine
 {
 	public static class EngineHost
 	{
-		internal enum Phase { Start, FixedUpdate, Update, EndOfFrame }
-
-		internal class PendingInvoke
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float time;
-			public float repeat;
-		}
+		internal enum Phase { Update, EndOfFrame }
 
 		private static readonly List<GameObject> s_objects = new List<GameObject>();
 		private static readonly List<(Object obj, float time)> s_destroys = new List<(Object, float)>();
 		private static readonly List<Task> s_pendingWeb = new List<Task>();
 		internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		internal static readonly List<PendingInvoke> s_invokes = new List<PendingInvoke>();
 		internal static readonly List<Object> s_assets = new List<Object>();
 		internal static long s_tick;
 		private static float s_fixedAccumulator;
@@ -132,31 +123,12 @@ namespace UnityEngine
 				{
 					Physics2D.Simulate(Time.fixedDeltaTime);
 				}
-				RunCoroutines(Phase.FixedUpdate);
 			}
 
 			SendToLive("Update");
 
 			WaitForWeb();
 			RunCoroutines(Phase.Update);
-			foreach (PendingInvoke inv in s_invokes.ToArray())
-			{
-				if (inv.time <= Time.time && s_invokes.Contains(inv))
-				{
-					if (inv.repeat > 0f)
-					{
-						inv.time += inv.repeat;
-					}
-					else
-					{
-						s_invokes.Remove(inv);
-					}
-					if (!inv.owner.m_destroyed)
-					{
-						Messages.Send(inv.owner, inv.method, null);
-					}
-				}
-			}
 
 			foreach (Animator animator in Object.FindObjectsOfType<Animator>())
 			{
@@ -284,7 +256,6 @@ namespace UnityEngine
 			s_assets.Clear();
 			s_destroys.Clear();
 			s_coroutines.Clear();
-			s_invokes.Clear();
 			s_fixedAccumulator = 0f;
 			WaitForWeb();
 			Resources.ClearCache();

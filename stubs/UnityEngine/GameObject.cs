@@ -132,16 +132,6 @@ namespace UnityEngine
 			{
 				return m_transform is RectTransform ? null : m_transform.ToRectTransform();
 			}
-			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-			{
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-				{
-					if (t != null && GetComponent(t) == null)
-					{
-						AddComponent(t);
-					}
-				}
-			}
 			Component c = Component.Create(componentType, this);
 			if (activeInHierarchy)
 			{
@@ -180,41 +170,10 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components)
-			{
-				if (c.GetType().Name == type && !c.m_destroyed)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
 			Collect(found, false, true, false);
-			return found.ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> found = new List<Component>();
-			foreach (Component c in m_components)
-			{
-				if (type.IsInstanceOfType(c) && !c.m_destroyed)
-				{
-					found.Add(c);
-				}
-			}
 			return found.ToArray();
 		}
 
@@ -226,29 +185,6 @@ namespace UnityEngine
 			return found.Length > 0 ? found[0] : default(T);
 		}
 
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			if (includeInactive || activeInHierarchy)
-			{
-				Component c = GetComponent(type);
-				if (c != null)
-				{
-					return c;
-				}
-			}
-			foreach (Transform child in m_transform.ChildrenSnapshot())
-			{
-				Component c = child.gameObject.GetComponentInChildren(type, includeInactive);
-				if (c != null)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -256,12 +192,6 @@ namespace UnityEngine
 			List<T> found = new List<T>();
 			Collect(found, includeInactive, true, true);
 			return found.ToArray();
-		}
-
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-		{
-			result.Clear();
-			Collect(result, includeInactive, true, true);
 		}
 
 		private void Collect<T>(List<T> found, bool includeInactive, bool self, bool children)
@@ -285,13 +215,11 @@ namespace UnityEngine
 			}
 		}
 
-		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-
-		public T GetComponentInParent<T>(bool includeInactive)
+		public T GetComponentInParent<T>()
 		{
 			for (Transform t = m_transform; t != null; t = t.parent)
 			{
-				if (includeInactive || t.gameObject.activeInHierarchy)
+				if (t.gameObject.activeInHierarchy)
 				{
 					T c = t.gameObject.GetComponent<T>();
 					if (c != null)
@@ -303,24 +231,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = m_transform; t != null; t = t.parent)
-			{
-				if (includeInactive || t.gameObject.activeInHierarchy)
-				{
-					found.AddRange(t.gameObject.GetComponents<T>());
-				}
-			}
-			return found.ToArray();
-		}
-
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -335,25 +245,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-		public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
-			{
-				received |= Messages.Send(mb, methodName, parameter);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 			}
 		}
 
@@ -388,27 +279,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] found = FindGameObjectsWithTag(tag);
-			return found.Length > 0 ? found[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject go in EngineHost.SceneObjects())
-			{
-				if (go.activeInHierarchy && go.tag == tag)
-				{
-					found.Add(go);
-				}
-			}
-			return found.ToArray();
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: mouse button 0, one touch and keys, set through EngineHost.
+// Stand-in for UnityEngine.Input: mouse button 0 (a touch simulates it) and keys, set through EngineHost.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,28 +6,7 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0,
-		Backspace = 8,
-		Return = 13,
-		Escape = 27,
-		Space = 32
-	}
-
-	public enum TouchPhase
-	{
-		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
-	}
-
-	public struct Touch
-	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
+		Escape = 27
 	}
 
 	public static class Input
@@ -37,15 +16,11 @@ namespace UnityEngine
 		private static bool s_pendingUp;
 		private static bool s_down;
 		private static bool s_up;
-		private static bool s_moved;
 		private static Vector3 s_position;
-		private static Vector3 s_lastPosition;
 		private static readonly HashSet<KeyCode> s_pendingKeys = new HashSet<KeyCode>();
 		private static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
 
 		public static bool multiTouchEnabled { get; set; } = true;
-
-		public static bool touchSupported => true;
 
 		public static Vector3 mousePosition => s_position;
 
@@ -56,18 +31,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
 
 		public static bool GetKeyDown(KeyCode key) => s_keysDown.Contains(key);
-
-		public static bool anyKeyDown => s_keysDown.Count > 0 || s_down;
-
-		public static int touchCount => s_held || s_down || s_up ? 1 : 0;
-
-		public static Touch GetTouch(int index)
-		{
-			TouchPhase phase = s_down ? TouchPhase.Began : s_up ? TouchPhase.Ended : s_moved ? TouchPhase.Moved : TouchPhase.Stationary;
-			return new Touch { fingerId = 0, position = s_position, deltaPosition = s_position - s_lastPosition, phase = phase, tapCount = 1 };
-		}
-
-		public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
 
 		internal static void PointerDown(float x, float y)
 		{
@@ -92,7 +55,6 @@ namespace UnityEngine
 			s_up = s_pendingUp;
 			s_pendingDown = false;
 			s_pendingUp = false;
-			s_moved = s_position != s_lastPosition;
 			s_keysDown.Clear();
 			s_keysDown.UnionWith(s_pendingKeys);
 			s_pendingKeys.Clear();
@@ -102,14 +64,13 @@ namespace UnityEngine
 		{
 			s_down = false;
 			s_up = false;
-			s_lastPosition = s_position;
 			s_keysDown.Clear();
 		}
 
 		internal static void ResetInput()
 		{
-			s_held = s_pendingDown = s_pendingUp = s_down = s_up = s_moved = false;
-			s_position = s_lastPosition = Vector3.zero;
+			s_held = s_pendingDown = s_pendingUp = s_down = s_up = false;
+			s_position = Vector3.zero;
 			s_pendingKeys.Clear();
 			s_keysDown.Clear();
 			multiTouchEnabled = true;

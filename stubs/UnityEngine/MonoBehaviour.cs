@@ -26,11 +26,8 @@ namespace UnityEngine
 		internal override void OnEngineDestroy()
 		{
 			StopAllCoroutines();
-			CancelInvoke();
 			Messages.Send(this, "OnDestroy", null);
 		}
-
-		public bool useGUILayout { get; set; } = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -79,22 +76,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			EngineHost.s_invokes.Add(new EngineHost.PendingInvoke { owner = this, method = methodName, time = Time.time + time, repeat = repeatRate });
-		}
-
-		public void CancelInvoke() => EngineHost.s_invokes.RemoveAll(i => i.owner == this);
-
-		public void CancelInvoke(string methodName) => EngineHost.s_invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-
-		public bool IsInvoking() => EngineHost.s_invokes.Exists(i => i.owner == this);
-
-		public bool IsInvoking(string methodName) => EngineHost.s_invokes.Exists(i => i.owner == this && i.method == methodName);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	// Finds message methods by name on a behaviour and its base classes, whatever their access.
@@ -122,8 +103,6 @@ namespace UnityEngine
 			}
 			return found;
 		}
-
-		internal static bool Has(MonoBehaviour target, string name) => Find(target.GetType(), name).Length > 0;
 
 		// Calls the method with one argument if it takes one (the value, or a default), else with none.
 		internal static bool Send(Object target, string name, object value)

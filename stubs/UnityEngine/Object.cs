@@ -4,20 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
 	public class Object
 	{
 		private static int s_nextId;
@@ -41,8 +27,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID() => m_instanceId;
 
@@ -95,14 +79,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!IsNull(obj))
-			{
-				EngineHost.DestroyNow(obj);
-			}
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 		}
@@ -117,8 +93,6 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-		public static Object[] FindObjectsOfType(Type type) => new List<Object>(EngineHost.FindAll(type)).ToArray();
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{

@@ -10,7 +10,6 @@ namespace UnityEngine
 		private class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -31,12 +30,11 @@ namespace UnityEngine
 			}
 		}
 
-		private static void Write() => File.WriteAllText(s_file, JsonSerializer.Serialize(s_store));
+		private static void Write(Store s) => File.WriteAllText(s_file, JsonSerializer.Serialize(s));
 
 		private static void Remove(Store store, string key)
 		{
 			store.ints.Remove(key);
-			store.floats.Remove(key);
 			store.strings.Remove(key);
 		}
 
@@ -45,15 +43,7 @@ namespace UnityEngine
 			Store s = Current;
 			Remove(s, key);
 			s.ints[key] = value;
-			Write();
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			Store s = Current;
-			Remove(s, key);
-			s.floats[key] = value;
-			Write();
+			Write(s);
 		}
 
 		public static void SetString(string key, string value)
@@ -61,48 +51,13 @@ namespace UnityEngine
 			Store s = Current;
 			Remove(s, key);
 			s.strings[key] = value;
-			Write();
+			Write(s);
 		}
-
-		public static int GetInt(string key) => GetInt(key, 0);
 
 		public static int GetInt(string key, int defaultValue) => Current.ints.TryGetValue(key, out int v) ? v : defaultValue;
 
-		public static float GetFloat(string key) => GetFloat(key, 0f);
-
-		public static float GetFloat(string key, float defaultValue) => Current.floats.TryGetValue(key, out float v) ? v : defaultValue;
-
-		public static string GetString(string key) => GetString(key, "");
-
 		public static string GetString(string key, string defaultValue) => Current.strings.TryGetValue(key, out string v) ? v : defaultValue;
 
-		public static bool HasKey(string key)
-		{
-			Store s = Current;
-			return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Remove(Current, key);
-			Write();
-		}
-
-		public static void DeleteAll()
-		{
-			Store s = Current;
-			s.ints.Clear();
-			s.floats.Clear();
-			s.strings.Clear();
-			Write();
-		}
-
-		public static void Save()
-		{
-			if (Current != null)
-			{
-				Write();
-			}
-		}
+		public static void Save() => Write(Current);
 	}
 }

@@ -18,7 +18,7 @@ namespace UnityEngine
 
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
-		public static Object Load(string path, Type systemTypeInstance)
+		internal static Object Load(string path, Type systemTypeInstance)
 		{
 			if (!s_cache.TryGetValue(path, out Object asset))
 			{
@@ -42,35 +42,6 @@ namespace UnityEngine
 				return go.GetComponent(type);
 			}
 			return type.IsInstanceOfType(asset) ? asset : null;
-		}
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> found = new List<T>();
-			string dir = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-			if (Directory.Exists(dir))
-			{
-				foreach (string file in Directory.GetFiles(dir, "*.json"))
-				{
-					T asset = Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(file)).Replace('\\', '/'));
-					if (asset != null)
-					{
-						found.Add(asset);
-					}
-				}
-			}
-			return found.ToArray();
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
-		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			AsyncOperation op = new AsyncOperation();
-			op.Complete();
-			return op;
 		}
 
 		// Art, sound and fonts: blank objects that carry only a name.
@@ -362,11 +333,8 @@ namespace UnityEngine
 			}
 			if (type == typeof(Vector2)) return new Vector2(v[0], v[1]);
 			if (type == typeof(Vector3)) return new Vector3(v[0], v[1], v[2]);
-			if (type == typeof(Vector4)) return new Vector4(v[0], v[1], v[2], v[3]);
 			if (type == typeof(Quaternion)) return new Quaternion(v[0], v[1], v[2], v[3]);
-			if (type == typeof(Rect)) return new Rect(v[0], v[1], v[2], v[3]);
 			if (type == typeof(Color)) return new Color(v[0], v[1], v[2], i > 3 ? v[3] : 1f);
-			if (type == typeof(Color32)) return new Color32((byte)v[0], (byte)v[1], (byte)v[2], i > 3 ? (byte)v[3] : (byte)255);
 			throw new ArgumentException("Cannot read an array as " + type.Name);
 		}
 	}

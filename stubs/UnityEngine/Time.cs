@@ -6,14 +6,10 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime => deltaTime;
 		private static double s_time;
-		private static double s_unscaledTime;
 		private static double s_realtime;
 
 		public static float time => (float)s_time;
-		public static float unscaledTime => (float)s_unscaledTime;
-		public static float timeSinceLevelLoad => time;
 		public static float realtimeSinceStartup => (float)s_realtime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float fixedTime { get; internal set; }
@@ -25,7 +21,6 @@ namespace UnityEngine
 			unscaledDeltaTime = step;
 			deltaTime = step * timeScale;
 			s_time += (double)step * timeScale;
-			s_unscaledTime += step;
 			s_realtime += step;
 		}
 
@@ -35,7 +30,6 @@ namespace UnityEngine
 			deltaTime = 0f;
 			unscaledDeltaTime = 0f;
 			s_time = 0.0;
-			s_unscaledTime = 0.0;
 			fixedTime = 0f;
 			fixedDeltaTime = 0.02f;
 			frameCount = 0;
