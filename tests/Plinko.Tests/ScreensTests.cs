@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Core.Audio;
+using Core.Localisation;
 using Core.Utils;
 using Kanga.Utils;
 using UI;
@@ -132,5 +133,14 @@ public class ScreensTests : EngineTest
 		EngineHost.Step(40);
 
 		Assert.True(finished);
+	}
+
+	[Fact]
+	public void TextManagerServesTheEnglishTableAndEchoesUnknownKeys()
+	{
+		TextManager.Initialize();
+
+		Assert.Equal("BEST: 12", string.Format(TextManager.Get("GameOver.BestScore"), 12));
+		Assert.Equal("Missing.Key", TextManager.Get("Missing.Key"));
 	}
 }
