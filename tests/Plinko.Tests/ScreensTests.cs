@@ -98,8 +98,12 @@ public class ScreensTests : EngineTest
 		Animator animator = MakeAudioToggle();
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn"));
 
+		AudioManager.Instance.Play(AudioClips.BALL_BLAST_MENU_BG, (int)AudioManager.Channels.MENU, 0, true, true);
+
 		animator.GetComponent<AudioToggle>().OnToggleSFX();
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn2Off"));
+		Assert.False(AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().mute);
+		Assert.True(AudioManager.Instance.GetChannel((int)AudioManager.Channels.EFFECTS).GetAudioSource().mute);
 		EngineHost.ApplicationQuit();
 		EngineHost.Reset();
 
