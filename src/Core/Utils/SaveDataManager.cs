@@ -33,7 +33,8 @@ namespace Core.Utils
 		}
 
 		/// <summary>
-		/// With replaceExisting, the bucket takes the place of the one added with the same bucket key.
+		/// With replaceExisting, the bucket takes the place of the one added with the same bucket key
+		/// (a game's subclass of a framework bucket, as BucketAdsPlinko is of BucketAds).
 		/// </summary>
 		protected void AddBucket(BucketBase bucket, bool replaceExisting = false)
 		{
