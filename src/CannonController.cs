@@ -230,7 +230,7 @@ public class CannonController : PlinkoCore.PlinkoBaseBehaviour, Cannon.IDelegate
                         AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_CANNON_REPLACED);
                     }
 
-                    if (GameManager.Instance.IsPowerUpAlwaysOn() && GameManager.Instance.GetGameType() == GameManager.GameType.FLICK)
+                    if (GameManager.Instance.IsPowerUpAlwaysOn() && GameManager.Instance.GetGameType() == GameManager.GameType.ENDLESS)
                     {
                         GameEvents.SendPowerUpWonEvent();
                     }

@@ -239,7 +239,7 @@ public class InventoryItemCellBase : BaseBehaviour
 		MonoSingleton<InventoryItemThemeManager>.Instance.EquipItem(m_item);
 		// Only the state field changes here. Refresh rebuilds the visuals from the managers.
 		SetState(CellState.EQUIPPED);
-		UI.UIEvents.SendItemEquipped();
+		UIEvents.SendItemEquipped();
 	}
 
 	public void Refresh()

@@ -11,12 +11,12 @@ public class NormalBasket : Basket
 	public bool m_requiresMoveUp;
 
     /// <summary>
-    /// In NORMAL games the remaining requirement is persisted so a resumed game keeps its count;
+    /// In endless games the remaining requirement is persisted so a resumed game keeps its count;
     /// any value of zero or below means none is stored and it is recomputed.
     /// </summary>
     protected override int GetBucketCountFromBalls(int gameBalls)
 	{
-        if(MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.NORMAL)
+        if(MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.ENDLESS)
         {
             int currentRequirement = SaveDataManager.GetInt("NORMAL_BASKET_BALL_COUNT", -1);
 
@@ -60,7 +60,7 @@ public class NormalBasket : Basket
 			AudioManager.Instance.PlayOneShot(AudioClips.INGAME_BONUSBALL_REQUIREMENT_DONE, 2, 1.0f);
 		}
 		
-        if(MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.NORMAL)
+        if(MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.ENDLESS)
         {
             // Clears the stored requirement so the next level recomputes it from its ball count.
             SaveDataManager.SetInt("NORMAL_BASKET_BALL_COUNT", -1);
@@ -78,7 +78,7 @@ public class NormalBasket : Basket
 		base.CapturedBall();
 
 		// Save how many normal basket balls are required.
-        if(MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.NORMAL)
+        if(MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.ENDLESS)
         {
             // Counts down the stored requirement per captured ball; if nothing was stored this
             // turns -1 into -2, which still reads as unset.

@@ -81,8 +81,8 @@ public class PauseMenu : PlinkoCore.PlinkoBaseBehaviour
 	{
 		AudioManager.Instance.PlayOneShot(AudioClips.MENU_START, 0);
 
-        // Only NORMAL games ask for confirmation before a restart; other modes restart at once.
-        if(MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.NORMAL)
+        // Only endless games ask for confirmation before a restart; other modes restart at once.
+        if(MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.ENDLESS)
         {
             CreateAreYouSure("AreYouSureMenu.Restart", ConfirmRestart);
         }

@@ -19,7 +19,7 @@ public class PowerUpFTUE : MonoBehaviour
 	/// </summary>
 	public void OnContinuePressed()
 	{
-		MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(allowed: true);
+		MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(allow: true);
 		MonoSingleton<FTUEManager>.Instance.CreatePowerUpHandFTUE();
 		MonoSingleton<FTUEManager>.Instance.RemovePowerUpFTUE();
 		MonoSingleton<SaveHelpers>.Instance.SetHasSeenPowerUpFTUE();

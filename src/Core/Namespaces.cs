@@ -17,6 +17,7 @@ namespace Core.Utils.DebugMenu { }
 namespace Core.Utils.MathUtils { }
 namespace Evrario.Achievement { }
 namespace Evrario.Purchasing { }
+namespace Evrario.Screens { }
 namespace EvrarioIAP { }
 namespace EvrarioPurchasing { }
 namespace EvrarioScreens { }

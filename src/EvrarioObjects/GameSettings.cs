@@ -36,6 +36,7 @@ namespace EvrarioObjects
 			public bool xpSystemOn;
 			public int forceFTUEAfterXLevels;
 			public bool watchVideoToEquip;
+			public int xpPerLevel = 100;
 			public CustomiseSettings[] customiseSettings;
 
 			protected override void AddMappings()
@@ -43,6 +44,7 @@ namespace EvrarioObjects
 				AddMapping("xp_system_on", () => xpSystemOn);
 				AddMapping("force_ftue_after_x_levels", () => forceFTUEAfterXLevels);
 				AddMapping("watch_video_to_equip", () => watchVideoToEquip);
+				AddMapping("xp_per_level", () => xpPerLevel);
 				AddMapping("customise_settings", () => customiseSettings);
 			}
 		}

@@ -69,7 +69,7 @@ namespace UI
         }
 
 
-        public void HideXPBar( bool isHidden )
+        public void HideXPBar( bool isHidden = true )
         {
             if (m_XPBarGO != null)
             {

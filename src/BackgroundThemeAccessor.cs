@@ -1,0 +1,6 @@
+/// <summary>
+/// A background theme item.
+/// </summary>
+public class BackgroundThemeAccessor : InventoryItemAccessor
+{
+}
