@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using Core.Essentials;
+using Core.Localisation;
+using Core.XP;
+using TMPro;
+using UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class GameTests : EngineTest, IDisposable
+{
+	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
+
+	public GameTests()
+	{
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
+		TextManager.Initialize();
+		PlinkoServer.Instance.Touch();
+		PlinkoGameSettingsManager.Instance.Touch();
+	}
+
+	public void Dispose()
+	{
+		m_server.Stop();
+		EngineHost.Reset();
+		Directory.Delete(Application.persistentDataPath, true);
+	}
+
+	private static void StepUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 300 && !done(); i++)
+		{
+			EngineHost.Step();
+		}
+		Assert.True(done());
+	}
+
+	private static Level CreateLevel(Level.SaveState saveState)
+	{
+		Level level = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Levels/Level")).GetComponent<Level>();
+		level.Initialise(saveState);
+		return level;
+	}
+
+	private static InventoryItemCellBase CreateCell(string clientID)
+	{
+		StepUntil(() => InventoryItemManager.Instance.GetInventoryItems().Count > 0);
+		InventoryItemCellBase cell = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Customise/InventoryItemCell")).GetComponent<InventoryItemCellBase>();
+		cell.Config(InventoryItemManager.Instance.GetInventoryItemWithClientID(clientID));
+		return cell;
+	}
+
+	[Fact]
+	public void LevelSaveStateRoundTripsThroughTheGameSaveJson()
+	{
+		GameManager.SaveState saveState = new GameManager.SaveState();
+		saveState.FillFromLevel(new PlinkoServerObject.Level() { cannon_balls = 7 });
+		Level level = CreateLevel(saveState.m_levelSaveState);
+		level.AwardNewGameBall();
+		saveState.m_levelSaveState = level.GenerateSaveState();
+		string json = JsonUtility.ToJson(saveState);
+
+		EngineHost.Reset();
+		Level resumed = CreateLevel(JsonUtility.FromJson<GameManager.SaveState>(json).m_levelSaveState);
+		Assert.Equal(8, resumed.GetCannonController().GetGameBallsCount());
+		Assert.Equal("8", resumed.GetCannonController().GetCurrentCannon().transform.Find("Count").GetComponent<TextMeshPro>().text);
+		Assert.Equal(CannonController.CannonType.NORMAL, resumed.GetCannonType());
+		Assert.Equal(-1, resumed.GenerateSaveState().m_basketSaveState.m_levelForBonusCannon);
+	}
+
+	[Fact]
+	public void PowerUpDescriptionShowsUntilContinuedAndNeverAgain()
+	{
+		SetField(GameManager.Instance, "m_canvas", new GameObject("Canvas").AddComponent<Canvas>());
+		GameEvents.SendPowerUpSelectedEvent(GameManager.PowerUpType.BASKET_XL);
+		Assert.True(FTUEManager.Instance.IsFTUEShowing());
+		PowerUpDescriptionFTUE card = Object.FindObjectOfType<PowerUpDescriptionFTUE>();
+		Assert.Equal(TextManager.Get("FTUEPowerUp.XLTitle"), card.transform.Find("Title").GetComponent<Text>().text);
+
+		card.OnContinuePressed();
+		EngineHost.Step();
+		Assert.True(card == null);
+		Assert.False(FTUEManager.Instance.IsFTUEShowing());
+		GameEvents.SendPowerUpSelectedEvent(GameManager.PowerUpType.BASKET_XL);
+		Assert.False(FTUEManager.Instance.IsFTUEShowing());
+	}
+
+	[Fact]
+	public void XPReachingALevelUnlocksItsItemAndShowsItAsAReward()
+	{
+		ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
+		XPBar bar = Object.Instantiate(Resources.Load<XPBar>("Prefabs/UI/XPBar"));
+		InventoryItemCellBase cell = CreateCell("ball_fire");
+		Assert.Equal(InventoryItemCellBase.CellState.LOCKED, cell.GetState());
+
+		XPManager.Instance.GiveXP(299);
+		Assert.Equal(2, XPManager.Instance.GetLevel());
+		cell.Refresh();
+		Assert.Equal(InventoryItemCellBase.CellState.LOCKED, cell.GetState());
+		XPManager.Instance.GiveXP(1);
+		cell.Refresh();
+		Assert.Equal(InventoryItemCellBase.CellState.UNLOCKED, cell.GetState());
+
+		bool done = false;
+		bar.InterruptBar(() => done = true, true);
+		XPRewardPopup reward = Object.FindObjectOfType<XPRewardPopup>();
+		Assert.Equal("Theme.ball_fire", reward.transform.Find("Title").GetComponent<Text>().text);
+		Assert.False(done);
+		reward.OnClosePressed();
+		EngineHost.Step();
+		Assert.True(done);
+	}
+
+	[Fact]
+	public void EquippingABallThemeChangesTheBallTheCannonFires()
+	{
+		InventoryItemCellBase cell = CreateCell("ball_fire");
+		XPManager.Instance.GiveXP(300);
+		cell.Refresh();
+		cell.OnCellPressed();
+
+		GameManager.SaveState saveState = new GameManager.SaveState();
+		saveState.FillFromLevel(new PlinkoServerObject.Level() { cannon_balls = 1 });
+		CreateLevel(saveState.m_levelSaveState);
+		GameManager.Instance.SetCannonInteractionAllowed(true);
+		EngineHost.PointerDown(540, 1200);
+		EngineHost.Step();
+		EngineHost.PointerUp();
+		StepUntil(() => Object.FindObjectOfType<Ball>() != null);
+		Assert.Equal("BallFire(Clone)", Object.FindObjectOfType<Ball>().name);
+	}
+}
