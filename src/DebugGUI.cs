@@ -19,6 +19,7 @@ using Ionic.Zip;
 using Core.Analytics;
 using Core.Race;
 using Core.XP;
+using Level = PlinkoServerObject.Level;
 
 public class DebugGUI : MonoBehaviour
 {
