@@ -170,7 +170,7 @@ namespace UnityEngine
 		private void SendEvent(AnimationEvent e)
 		{
 			bool received = false;
-			foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+			foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
 			{
 				foreach (MethodInfo m in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{

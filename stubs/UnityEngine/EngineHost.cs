@@ -117,7 +117,6 @@ namespace UnityEngine
 			while (s_fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
 			{
 				s_fixedAccumulator -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				SendToLive("FixedUpdate");
 				if (Physics2D.autoSimulation)
 				{

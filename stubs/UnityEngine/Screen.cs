@@ -31,7 +31,7 @@ namespace UnityEngine
 			{
 				foreach (Camera c in FindObjectsOfType<Camera>())
 				{
-					if (c.enabled && c.CompareTag("MainCamera"))
+					if (c.enabled && c.gameObject.CompareTag("MainCamera"))
 					{
 						return c;
 					}

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static float time => (float)s_time;
 		public static float realtimeSinceStartup => (float)s_realtime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float step)
@@ -30,7 +29,6 @@ namespace UnityEngine
 			deltaTime = 0f;
 			unscaledDeltaTime = 0f;
 			s_time = 0.0;
-			fixedTime = 0f;
 			fixedDeltaTime = 0.02f;
 			frameCount = 0;
 		}
