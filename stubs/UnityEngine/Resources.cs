@@ -25,11 +25,19 @@ namespace UnityEngine
 				string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
 				if (!File.Exists(file))
 				{
-					return IsPlaceholderType(systemTypeInstance) ? Placeholder(systemTypeInstance, Path.GetFileName(path)) : null;
+					if (!IsPlaceholderType(systemTypeInstance))
+					{
+						return null;
+					}
+					asset = Placeholder(systemTypeInstance, Path.GetFileName(path));
+					s_cache[path] = asset;
 				}
-				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+				else
 				{
-					asset = new PrefabReader(path).Read(doc.RootElement.Clone(), s_cache);
+					using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+					{
+						asset = new PrefabReader(path).Read(doc.RootElement.Clone(), s_cache);
+					}
 				}
 			}
 			return AsType(asset, systemTypeInstance);
