@@ -5,19 +5,15 @@ using UnityEngine;
 
 /// <summary>
 /// The themes (cannon, ball, background) behind inventory items, and which one is equipped in each
-/// category; a category nobody equipped in uses its default theme.
+/// category; a category nobody equipped in uses its default theme. The themes are set on the
+/// instance in the scene.
 /// </summary>
 public class InventoryItemThemeManager : MonoSingleton<InventoryItemThemeManager>
 {
-	private const string THEMES_PATH = "Themes";
 	private const string EQUIPPED_GROUP = "equipped_theme";
 
-	private List<InventoryItemAccessor> m_accessors;
-
-	protected override void Init()
-	{
-		m_accessors = new List<InventoryItemAccessor>(Resources.LoadAll<InventoryItemAccessor>(THEMES_PATH));
-	}
+	[SerializeField]
+	private List<InventoryItemAccessor> m_accessors = new List<InventoryItemAccessor>();
 
 	public List<InventoryItemAccessor> GetAllAccessors()
 	{

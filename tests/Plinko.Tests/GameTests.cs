@@ -17,9 +17,16 @@ public class GameTests : EngineTest, IDisposable
 	public GameTests()
 	{
 		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
+		StartGame();
+	}
+
+	// What the bootstrap scene holds for these tests.
+	private static void StartGame()
+	{
 		TextManager.Initialize();
 		PlinkoServer.Instance.Touch();
 		PlinkoGameSettingsManager.Instance.Touch();
+		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Managers/InventoryItemThemeManager"));
 	}
 
 	public void Dispose()
@@ -64,6 +71,7 @@ public class GameTests : EngineTest, IDisposable
 		string json = JsonUtility.ToJson(saveState);
 
 		EngineHost.Reset();
+		StartGame();
 		Level resumed = CreateLevel(JsonUtility.FromJson<GameManager.SaveState>(json).m_levelSaveState);
 		Assert.Equal(8, resumed.GetCannonController().GetGameBallsCount());
 		Assert.Equal("8", resumed.GetCannonController().GetCurrentCannon().transform.Find("Count").GetComponent<TextMeshPro>().text);
