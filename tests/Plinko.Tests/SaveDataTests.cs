@@ -38,4 +38,44 @@ public class SaveDataTests : EngineTest
 		Restart();
 		Assert.Equal(0, SaveDataManager.GetInt(BucketUseStats.SESSION_COUNT_THIS_VERSION));
 	}
+
+	private static void RestartPlinko()
+	{
+		EngineHost.Reset();
+		PlinkoSaveData.Instance.Touch();
+	}
+
+	[Fact]
+	public void BestEndlessLevelAndUnlockedChallengeOnlyRiseAcrossRestarts()
+	{
+		PlinkoSaveData.Instance.Touch();
+		SaveHelpers.Instance.SetHighestEndlessLevel(5);
+		SaveHelpers.Instance.ChallengeCompleted(3);
+
+		RestartPlinko();
+		SaveHelpers.Instance.SetHighestEndlessLevel(4);
+		SaveHelpers.Instance.ChallengeCompleted(1);
+
+		RestartPlinko();
+		Assert.Equal(5, SaveHelpers.Instance.GetHighestEndlessLevel());
+		Assert.Equal(4, SaveHelpers.Instance.HighestChallengeLevel());
+	}
+
+	[Fact]
+	public void ClearingTheEndlessSaveResetsBothBasketCountsForTheNextRun()
+	{
+		PlinkoSaveData.Instance.Touch();
+		SaveHelpers.Instance.PerformEndlessSaveLevel("{\"m_score\":3}");
+		SaveDataManager.SetInt(BucketBasket.NORMAL_BASKET_BALL_COUNT, 4);
+		SaveDataManager.SetInt(BucketBasket.BONUS_BASKET_BALL_COUNT, 2);
+
+		RestartPlinko();
+		Assert.Equal("{\"m_score\":3}", SaveHelpers.Instance.GetEndlessSave());
+		SaveHelpers.Instance.ClearEndlessSaveLevel();
+
+		RestartPlinko();
+		Assert.Equal(string.Empty, SaveHelpers.Instance.GetEndlessSave());
+		Assert.Equal(-1, SaveDataManager.GetInt(BucketBasket.NORMAL_BASKET_BALL_COUNT, 0));
+		Assert.Equal(-1, SaveDataManager.GetInt(BucketBasket.BONUS_BASKET_BALL_COUNT, 0));
+	}
 }
