@@ -64,7 +64,7 @@ namespace UnityEngine
 		private static void Write(object message, LogType type, string stackTrace = "")
 		{
 			string text = message == null ? "Null" : message.ToString();
-			Console.WriteLine(text);
+			Console.WriteLine(type == LogType.Exception ? text + "\n" + stackTrace : text);
 			Application.RaiseLog(text, stackTrace, type);
 		}
 

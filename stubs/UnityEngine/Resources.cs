@@ -43,6 +43,26 @@ namespace UnityEngine
 			return AsType(asset, systemTypeInstance);
 		}
 
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			List<T> found = new List<T>();
+			string dir = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+			if (Directory.Exists(dir))
+			{
+				string[] files = Directory.GetFiles(dir, "*.json");
+				Array.Sort(files, StringComparer.Ordinal);
+				foreach (string file in files)
+				{
+					T asset = Load<T>(path + "/" + Path.GetFileNameWithoutExtension(file));
+					if (asset != null)
+					{
+						found.Add(asset);
+					}
+				}
+			}
+			return found.ToArray();
+		}
+
 		private static Object AsType(Object asset, Type type)
 		{
 			if (asset is GameObject go && typeof(Component).IsAssignableFrom(type))
