@@ -10,6 +10,7 @@ namespace Core.Notification { }
 namespace Core.PopUps { }
 namespace Core.Race { }
 namespace Core.Resources { }
+namespace Core.Screens { }
 namespace Core.Signals { }
 namespace Core.Silo { }
 namespace Core.State { }
@@ -17,6 +18,7 @@ namespace Core.Utils.DebugMenu { }
 namespace Core.Utils.MathUtils { }
 namespace Evrario.Achievement { }
 namespace Evrario.Purchasing { }
+namespace Evrario.Screens { }
 namespace EvrarioIAP { }
 namespace EvrarioPurchasing { }
 namespace EvrarioScreens { }
