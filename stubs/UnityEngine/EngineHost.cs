@@ -260,6 +260,7 @@ namespace UnityEngine
 			Resources.ClearCache();
 			Time.ResetTime();
 			Input.ResetInput();
+			Physics2D.ResetSettings();
 		}
 
 		public static void PointerDown(float x, float y) => Input.PointerDown(x, y);

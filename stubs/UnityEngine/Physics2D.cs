@@ -34,6 +34,15 @@ namespace UnityEngine
 			}
 		}
 
+		internal static void ResetSettings()
+		{
+			autoSimulation = true;
+			gravity = new Vector2(0f, -9.81f);
+			System.Array.Clear(s_layerIgnored);
+			s_ignored.Clear();
+			s_touching.Clear();
+		}
+
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
 		{
 			List<Collider2D> hits = new List<Collider2D>();
