@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class StartTests : EngineTest, IDisposable
+{
+	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
+
+	public StartTests()
+	{
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
+	}
+
+	public void Dispose()
+	{
+		m_server.Stop();
+		EngineHost.Reset();
+		Directory.Delete(Application.persistentDataPath, true);
+	}
+
+	// As example/ runs the game: the first scene's bootstrap prefab, then frames; the run before ends as a quit.
+	private static T Boot<T>() where T : UI.Screen
+	{
+		EngineHost.ApplicationQuit();
+		EngineHost.Reset();
+		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		for (int i = 0; i < 300 && Object.FindObjectOfType<T>() == null; i++)
+		{
+			EngineHost.Step();
+		}
+		EngineHost.Step();
+		return Object.FindObjectOfType<T>();
+	}
+
+	[Fact]
+	public void AReturningPlayerGoesFromTheLoadingScreenToTheHomeMenu()
+	{
+		Assert.NotNull(Boot<GameplayScreen>());
+		string playerId = PlinkoServer.Instance.AuthDetails.authPlayerId;
+
+		HomeMenu home = Boot<HomeMenu>();
+		Assert.NotNull(home);
+		Assert.Null(Object.FindObjectOfType<LoadingScreen>());
+		Assert.Equal(playerId, PlinkoServer.Instance.AuthDetails.authPlayerId);
+		Assert.Equal("PLAY", home.transform.Find("PlayButton/Text").GetComponent<UnityEngine.UI.Text>().text);
+	}
+}
