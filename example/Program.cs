@@ -15,7 +15,7 @@ public static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			string[] words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 			{
 				continue;
