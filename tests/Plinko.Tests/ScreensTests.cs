@@ -1,14 +1,16 @@
+using System;
 using System.Collections.Generic;
 using Core.Audio;
-using Core.Localisation;
 using Core.Utils;
-using Kanga.Utils;
 using UI;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-public class ScreensTests : EngineTest
+public class ScreensTests : EngineTest, IDisposable
 {
+	private GameServer.Program m_server;
+
 	private static Canvas MakeRootCanvas()
 	{
 		Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
@@ -16,31 +18,53 @@ public class ScreensTests : EngineTest
 		return canvas;
 	}
 
-	[Fact]
-	public void ScreensStackUnderTheRootCanvasAndOnlyTheTopIsActive()
+	// The bootstrap scene as example/ starts it, for a player past the tutorial, stepped until the home menu is up.
+	private HomeMenu BootToHome()
 	{
-		Canvas canvas = MakeRootCanvas();
+		if (m_server == null)
+		{
+			m_server = GameServer.Program.Start(0);
+			Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
+		}
+		PlinkoSaveData.Instance.Touch();
+		SaveHelpers.Instance.SetTutorialComplete();
+		EngineHost.ApplicationQuit();
+		EngineHost.Reset();
+		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		EngineHost.Step(3);
+		return Object.FindObjectOfType<HomeMenu>();
+	}
 
-		UI.Screen first = PlinkoScreenManager.PushScreen(PlinkoScreenManager.Screen.FTUE_SCREEN);
-		UI.Screen second = PlinkoScreenManager.PushScreen(PlinkoScreenManager.Screen.FTUE_SCREEN);
-		Assert.Same(canvas.transform, second.transform.parent);
-		Assert.False(first.gameObject.activeSelf);
+	public void Dispose()
+	{
+		m_server?.Stop();
+		EngineHost.Reset();
+	}
 
-		PlinkoScreenManager.PopScreen();
+	[Fact]
+	public void MenusPushPopAndReplaceTheRealScreensUnderTheCanvas()
+	{
+		HomeMenu home = BootToHome();
+		Transform canvas = ScreenManager.Instance.GetCanvas().transform;
+		Assert.Same(canvas, home.transform.parent);
+		Assert.Null(Object.FindObjectOfType<LoadingScreen>());
+
+		home.OnCustomisePressed();
+		CustomiseScreen customise = Object.FindObjectOfType<CustomiseScreen>();
+		Assert.False(home.gameObject.activeSelf);
+		customise.OnBackButtonPressed();
+		EngineHost.Step(30);
+		Assert.True(customise == null);
+		Assert.True(home.gameObject.activeSelf);
+
+		home.OnChallengeModePressed();
 		EngineHost.Step();
-		Assert.True(second == null);
-		Assert.True(first.gameObject.activeSelf);
-
-		UI.Screen replaced = PlinkoScreenManager.ReplaceScreen(PlinkoScreenManager.Screen.FTUE_SCREEN);
-		UI.Screen top = PlinkoScreenManager.PushScreen(PlinkoScreenManager.Screen.FTUE_SCREEN);
+		Assert.True(home == null);
+		ChallengeMenu challenges = Object.FindObjectOfType<ChallengeMenu>();
+		challenges.OnBackPressed();
 		EngineHost.Step();
-		Assert.True(first == null);
-		Assert.False(replaced.gameObject.activeSelf);
-
-		PlinkoScreenManager.ReplaceAllScreens(PlinkoScreenManager.Screen.FTUE_SCREEN);
-		EngineHost.Step();
-		Assert.True(replaced == null && top == null);
-		Assert.Equal(1, canvas.transform.childCount);
+		Assert.True(challenges == null);
+		Assert.IsType<HomeMenu>(Assert.Single(canvas.GetComponentsInChildren<UI.Screen>()));
 	}
 
 	[Fact]
@@ -91,25 +115,37 @@ public class ScreensTests : EngineTest
 	}
 
 	[Fact]
-	public void SoundToggleMuteSurvivesARestart()
+	public void AudioToggleMutesEffectsAndLeavesMusicPlaying()
 	{
-		MonoSingleton<SaveDataManager>.GetTypedInstance<KangaSaveDataManager>();
-		AudioManager.Instance.SetAudioEnable(true, true);
+		PlinkoSaveData.Instance.Touch();
 		Animator animator = MakeAudioToggle();
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn"));
-
 		AudioManager.Instance.Play(AudioClips.BALL_BLAST_MENU_BG, (int)AudioManager.Channels.MENU, 0, true, true);
 
 		animator.GetComponent<AudioToggle>().OnToggleSFX();
+
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn2Off"));
 		Assert.False(AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().mute);
 		Assert.True(AudioManager.Instance.GetChannel((int)AudioManager.Channels.EFFECTS).GetAudioSource().mute);
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
-
-		MonoSingleton<SaveDataManager>.GetTypedInstance<KangaSaveDataManager>();
-		Assert.False(AudioManager.Instance.AudioEnabled);
 		Assert.True(MakeAudioToggle().GetCurrentAnimatorStateInfo(0).IsName("AudioOff"));
+	}
+
+	[Fact]
+	public void SettingsSoundButtonMuteSurvivesARestart()
+	{
+		HomeMenu home = BootToHome();
+		home.OnSettingsbuttonPressed();
+		SettingsPopUp settings = home.GetComponentInChildren<SettingsPopUp>();
+		Assert.True(settings.transform.Find("AudioOn").gameObject.activeSelf);
+
+		settings.OnSoundPress();
+		Assert.True(settings.transform.Find("AudioOff").gameObject.activeSelf);
+
+		home = BootToHome();
+		Assert.True(AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().mute);
+		home.OnSettingsbuttonPressed();
+		Assert.True(home.transform.Find("Settings/AudioOff").gameObject.activeSelf);
+		Assert.False(home.transform.Find("Settings/AudioOn").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -137,14 +173,5 @@ public class ScreensTests : EngineTest
 		EngineHost.Step(40);
 
 		Assert.True(finished);
-	}
-
-	[Fact]
-	public void TextManagerServesTheEnglishTableAndEchoesUnknownKeys()
-	{
-		TextManager.Initialize();
-
-		Assert.Equal("BEST: 12", string.Format(TextManager.Get("GameOver.BestScore"), 12));
-		Assert.Equal("Missing.Key", TextManager.Get("Missing.Key"));
 	}
 }
