@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Core.Audio;
+using Core.Localisation;
 using Core.Utils;
 using Kanga.Utils;
 using UI;
@@ -97,8 +98,12 @@ public class ScreensTests : EngineTest
 		Animator animator = MakeAudioToggle();
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn"));
 
+		AudioManager.Instance.Play(AudioClips.BALL_BLAST_MENU_BG, (int)AudioManager.Channels.MENU, 0, true, true);
+
 		animator.GetComponent<AudioToggle>().OnToggleSFX();
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn2Off"));
+		Assert.False(AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().mute);
+		Assert.True(AudioManager.Instance.GetChannel((int)AudioManager.Channels.EFFECTS).GetAudioSource().mute);
 		EngineHost.ApplicationQuit();
 		EngineHost.Reset();
 
@@ -132,5 +137,14 @@ public class ScreensTests : EngineTest
 		EngineHost.Step(40);
 
 		Assert.True(finished);
+	}
+
+	[Fact]
+	public void TextManagerServesTheEnglishTableAndEchoesUnknownKeys()
+	{
+		TextManager.Initialize();
+
+		Assert.Equal("BEST: 12", string.Format(TextManager.Get("GameOver.BestScore"), 12));
+		Assert.Equal("Missing.Key", TextManager.Get("Missing.Key"));
 	}
 }
