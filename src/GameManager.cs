@@ -473,6 +473,7 @@ public class GameManager : MonoSingleton<GameManager>
         else
         {
             GameEvents.SendEndlessGameOver();
+            SaveHelpers.Instance.SetEndlessGamesSinceInterstitial(SaveHelpers.Instance.GetEndlessGamesSinceInterstitial() + 1);
             m_gameOverTimerCoroutine = StartCoroutine(ShowLevelFinishedScreen());
         }
     }
@@ -492,6 +493,7 @@ public class GameManager : MonoSingleton<GameManager>
     public void GameOverChallengeMode(bool win)
     {
         GameEvents.SendChallengeGameOver(win);
+        SaveHelpers.Instance.SetChallengeGamesSinceInterstitial(SaveHelpers.Instance.GetChallengeGamesSinceInterstitial() + 1);
 
         Instance.SetCannonInteractionAllowed(false);
 
@@ -558,6 +560,7 @@ public class GameManager : MonoSingleton<GameManager>
     IEnumerator GameOverAfterShowingPegsFall()
     {
         GameEvents.SendEndlessGameOver();
+        SaveHelpers.Instance.SetEndlessGamesSinceInterstitial(SaveHelpers.Instance.GetEndlessGamesSinceInterstitial() + 1);
         // Same 1.5 seconds as GAME_OVER_PEG_FALL_DELAY.
         yield return new WaitForSeconds(1.5f);
         SetupForLevelFinished();

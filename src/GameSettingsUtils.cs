@@ -33,10 +33,12 @@ public class GameSettingsUtils : MonoSingleton<GameSettingsUtils> {
 
     public void SetInterstialTimeChallenges(long time) {
         m_timeSinceLastChallengeInterstitial = time;
+        SaveHelpers.Instance.SetChallengeGamesSinceInterstitial(0);
     }
 
     public void SetInterstialTimeEndless(long time) {
         m_timeSinceLastEndlessInterstitial = time;
+        SaveHelpers.Instance.SetEndlessGamesSinceInterstitial(0);
     }
 
     public bool CanShowAnyInterstitial() {

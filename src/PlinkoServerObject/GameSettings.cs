@@ -3,7 +3,7 @@ using System;
 namespace PlinkoServerObject
 {
 	/// <summary>
-	/// Holds no fields of its own; it only groups the server setting types nested below.
+	/// Holds no fields of its own: the framework's settings, with the server setting types nested below.
 	/// </summary>
 	public class GameSettings : KangaObjects.GameSettings
 	{

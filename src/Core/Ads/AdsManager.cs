@@ -94,18 +94,20 @@ namespace Core.Ads
 
 		/// <summary>
 		/// Returns true when an interstitial is shown; onClosed then runs once it closes or fails.
-		/// When false, nothing is shown and onClosed is not called.
+		/// When false, nothing is shown and onClosed runs at once, as the callers go on in it.
 		/// </summary>
 		public bool TryToShowInterstitial(string location, Action onClosed)
 		{
 			if (HasNoAds() || (m_canShowInterstitialAtLocation != null && !m_canShowInterstitialAtLocation(location)))
 			{
+				onClosed?.Invoke();
 				return false;
 			}
 			if (!m_provider.isInterstitialReady() || m_provider.isInterstitialPlacementCapped(location))
 			{
 				Dispatcher.SendEvent(AnalyticsEvents.AD_INTERSTITIAL_NOT_LOADED, Params.LOCATION, location);
 				m_provider.LoadInterstitial();
+				onClosed?.Invoke();
 				return false;
 			}
 			m_location = location;
