@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core.Utils;
+using Level = PlinkoServerObject.Level;
 
 public class LevelLose : MonoBehaviour {
     [SerializeField]
