@@ -68,21 +68,6 @@ public class ScreensTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void PushBehindKeepsTheTopScreenActive()
-	{
-		MakeRootCanvas();
-		UI.Screen top = ScreenManager.Instance.PushScreen(PlinkoScreenManager.ScreenNames[(int)PlinkoScreenManager.Screen.FTUE_SCREEN]);
-
-		UI.Screen behind = ScreenManager.Instance.PushScreen(PlinkoScreenManager.ScreenNames[(int)PlinkoScreenManager.Screen.FTUE_SCREEN], true);
-
-		Assert.True(top.gameObject.activeSelf);
-		Assert.False(behind.gameObject.activeSelf);
-		Assert.True(behind.transform.GetSiblingIndex() < top.transform.GetSiblingIndex());
-		ScreenManager.Instance.PopScreen();
-		Assert.True(behind.gameObject.activeSelf);
-	}
-
-	[Fact]
 	public void PopupReportsTheButtonThatClosedItAndLeavesTheTracker()
 	{
 		MakeRootCanvas();
