@@ -150,13 +150,13 @@ public class MendTests : EngineTest, IDisposable
 		FetchSettings();
 		GameSettingsUtils.Instance.Touch();
 		EngineHost.ApplicationPause(true);
-		Assert.Equal(new[] { "Push.ComeBackTitle" }, NotificationServices.scheduledLocalNotifications.Select(n => n.alertTitle));
+		Assert.Equal(new[] { "The pegs miss you" }, NotificationServices.scheduledLocalNotifications.Select(n => n.alertTitle));
 		EngineHost.ApplicationPause(false);
 		Assert.Empty(NotificationServices.scheduledLocalNotifications);
 
 		SaveHelpers.Instance.PerformEndlessSaveLevel("{}");
 		EngineHost.ApplicationPause(true);
-		Assert.Equal(new[] { "Push.InProgressTitle" }, NotificationServices.scheduledLocalNotifications.Select(n => n.alertTitle));
+		Assert.Equal(new[] { "Your game is waiting" }, NotificationServices.scheduledLocalNotifications.Select(n => n.alertTitle));
 		EngineHost.ApplicationPause(false);
 	}
 

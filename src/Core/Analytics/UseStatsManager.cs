@@ -1,5 +1,6 @@
 using Core.Utils;
 using Evrario;
+using Evrario.Utils;
 
 namespace Core.Analytics
 {
@@ -9,8 +10,11 @@ namespace Core.Analytics
 	/// </summary>
 	public class UseStatsManager : MonoSingleton<UseStatsManager>
 	{
+		private bool m_timeSpentBegun;
+
 		protected override void Init()
 		{
+			EvrarioEvents.GameSettingsUpdated += BeginTimeSpentIfNeeded;
 			Increment(BucketUseStats.BOOT_COUNT);
 			Increment(BucketUseStats.BOOT_COUNT_THIS_VERSION);
 			StartSession();
@@ -20,7 +24,11 @@ namespace Core.Analytics
 		{
 			if (paused)
 			{
-				AnalyticUAEvents.EndYTimeSpentInXHours();
+				if (m_timeSpentBegun)
+				{
+					AnalyticUAEvents.EndYTimeSpentInXHours();
+					m_timeSpentBegun = false;
+				}
 			}
 			else
 			{
@@ -33,7 +41,24 @@ namespace Core.Analytics
 			Increment(BucketUseStats.SESSION_COUNT);
 			Increment(BucketUseStats.SESSION_COUNT_THIS_VERSION);
 			AnalyticUAEvents.TryToSendEventYSessionsInXHours();
-			AnalyticUAEvents.BeginYTimeSpentInXHours();
+			BeginTimeSpentIfNeeded();
+		}
+
+		// The time-spent period needs the server's acquisition settings: a session that starts before they
+		// arrive begins it when they do, so a pause never ends a period that was not begun.
+		void BeginTimeSpentIfNeeded()
+		{
+			if (!m_timeSpentBegun && MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().userAdquisitionEventsSettings != null)
+			{
+				m_timeSpentBegun = true;
+				AnalyticUAEvents.BeginYTimeSpentInXHours();
+			}
+		}
+
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			EvrarioEvents.GameSettingsUpdated -= BeginTimeSpentIfNeeded;
 		}
 
 		static void Increment(string key)
