@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using Core.Utils;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static FlowTests;
+using Object = UnityEngine.Object;
+
+public class MenuTests : EngineTest, IDisposable
+{
+	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
+
+	public MenuTests()
+	{
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
+	}
+
+	public void Dispose()
+	{
+		m_server.Stop();
+		EngineHost.Reset();
+	}
+
+	private static string Text(Component root, string path)
+	{
+		return root.transform.Find(path).GetComponent<Text>().text;
+	}
+
+	private static HomeMenu Home(GameManager game)
+	{
+		game.SetupForMainMenu();
+		EngineHost.Step();
+		return Find<HomeMenu>();
+	}
+
+	[Fact]
+	public void HomeButtonsFollowTheMainGameModeAndShowTheBestRound()
+	{
+		GameManager game = Boot();
+		Assert.Equal(" - ", Text(Find<HomeMenu>(), "Best"));
+		SaveHelpers.Instance.SetHighestEndlessLevel(12);
+		PlinkoGameSettingsManager.Instance.GetGameSettings().isChallengeMainGameMode = true;
+		HomeMenu home = Home(game);
+		Assert.Equal(new[] { "BEST: ROUND 12", "PLAY", "ENDLESS" }, new[] { Text(home, "Best"), Text(home, "PlayButton/Text"), Text(home, "ModeButton/Text") });
+
+		home.OnPlayPressed();
+		EngineHost.Step();
+		Assert.NotNull(Find<ChallengeMenu>());
+		Home(game).OnChallengeModePressed();
+		EngineHost.Step();
+		Assert.Equal(GameManager.GameType.ENDLESS, game.GetGameType());
+		Assert.NotNull(Find<GameplayScreen>());
+	}
+
+	[Fact]
+	public void HomeSettingsCloseOnBackNoAdsGoesToTheStoreAndRankingLoadsWhenLoggedIn()
+	{
+		Boot();
+		HomeMenu home = Find<HomeMenu>();
+		GameObject settings = home.transform.Find("Settings").gameObject;
+		home.OnSettingsbuttonPressed();
+		Assert.True(settings.activeSelf);
+		EngineHost.KeyDown(KeyCode.Escape);
+		EngineHost.Step();
+		Assert.False(settings.activeSelf);
+
+		List<string> logs = new List<string>();
+		Application.logMessageReceived += (text, stack, type) => logs.Add(text);
+		home.OnNoAdsPressed();
+		Assert.Contains(logs, l => l.Contains("purchase of") && l.Contains("cancelled"));
+		Assert.False(home.transform.Find("NoAdsButton").gameObject.activeSelf);
+
+		FB.SetLoggedInUser("42");
+		FB.Calls.Clear();
+		home.OnRankingPressed();
+		FB.SetLoggedInUser(null);
+		Assert.True(home.transform.Find("Ranking").gameObject.activeSelf);
+		Assert.Contains(FB.Calls, c => c.StartsWith("API GET app/scores"));
+	}
+
+	[Fact]
+	public void PauseResumesOnTheBackKeyAndTheGamePausesOnReturningToTheApp()
+	{
+		GameManager game = Boot();
+		game.PlayFromHome();
+		EngineHost.Step();
+		Find<GameplayScreen>().OnPausePressed();
+		Assert.True(game.IsPaused());
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(game.GetCannonInteractionAllowed());
+
+		EngineHost.KeyDown(KeyCode.Escape);
+		EngineHost.Step();
+		Assert.False(game.IsPaused());
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(game.GetCannonInteractionAllowed());
+		EngineHost.KeyDown(KeyCode.Escape);
+		EngineHost.Step();
+		Assert.True(game.IsPaused());
+
+		Find<PauseMenu>().OnPauseClosedPressed();
+		EngineHost.ApplicationPause(true);
+		Assert.False(game.IsPaused());
+		EngineHost.ApplicationPause(false);
+		Assert.True(game.IsPaused());
+	}
+
+	[Fact]
+	public void PauseQuitGoesHomeFromEndlessAndToTheGridFromAChallenge()
+	{
+		GameManager game = Boot();
+		game.PlayFromHome();
+		game.PauseGame();
+		Find<PauseMenu>().OnQuitPressed();
+		StepUntil(() => Find<HomeMenu>() != null);
+		Assert.Equal(1f, Time.timeScale);
+
+		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3);
+		game.LoadChallengeLevel(LevelManager.Instance.GetLevelFromIndex(0));
+		game.PauseGame();
+		Find<PauseMenu>().OnQuitPressed();
+		StepUntil(() => Find<ChallengeMenu>() != null);
+		EngineHost.Step();
+		Assert.Null(Find<PauseMenu>());
+	}
+
+	[Fact]
+	public void WonPowerUpButtonShowsInTheHUDAndComesBackWithTheSavedRun()
+	{
+		GameManager game = Boot();
+		SaveHelpers.Instance.SetHasSeenPowerUpFTUE();
+		game.PlayFromHome();
+		EngineHost.Step();
+		Assert.Null(Find<PowerUpAvailable>());
+		GameEvents.SendPowerUpWonEvent();
+		Assert.Equal("PowerUp", Find<PowerUpAvailable>().transform.parent.name);
+		game.SaveProgress();
+
+		game = Boot();
+		game.PlayFromHome();
+		Assert.True(game.IsPowerUpAvailable());
+		Assert.NotNull(Find<PowerUpAvailable>());
+	}
+
+	[Fact]
+	public void LoadingScreenGivesUpWaitingForTheServerAfterThreeSecondsAndFinishesTheTutorial()
+	{
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:1/");
+		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		EngineHost.Step(170);
+		Assert.NotNull(Find<LoadingScreen>());
+		Assert.Null(Find<GameplayScreen>());
+		EngineHost.Step(20);
+		Assert.Null(Find<LoadingScreen>());
+		Assert.NotNull(Find<GameplayScreen>());
+		Assert.True(SaveHelpers.Instance.GetTutorialComplete());
+	}
+
+	[Fact]
+	public void DecliningTheContinueEndsTheRun()
+	{
+		GameManager game = Boot();
+		game.PlayFromHome();
+		game.GameOver();
+		StepUntil(() => Find<GameOverVideoOpportunityMenu>() != null);
+		GameOverVideoOpportunityMenu offer = Find<GameOverVideoOpportunityMenu>();
+		offer.OnWantsGameOverPressed();
+		StepUntil(() => Find<LevelFinished>() != null);
+		Assert.True(offer == null);
+	}
+}
