@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioSource: holds its clip and settings; plays nothing, so it is never playing.
+// Stand-in for UnityEngine.AudioSource: holds its clip and settings; plays nothing; a blank clip ends at once unless looped.
 namespace UnityEngine
 {
 	public sealed class AudioSource : Behaviour
@@ -8,6 +8,7 @@ namespace UnityEngine
 		[SerializeField] private float m_Pitch = 1f;
 		[SerializeField] private bool m_Loop;
 		[SerializeField] private bool m_Mute;
+		private bool m_playing;
 
 		public AudioClip clip
 		{
@@ -41,11 +42,12 @@ namespace UnityEngine
 
 		public bool isPlaying
 		{
-			get { return false; }
+			get { return m_playing && m_Loop; }
 		}
 
 		public void PlayDelayed(float delay)
 		{
+			m_playing = true;
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -54,6 +56,7 @@ namespace UnityEngine
 
 		public void Stop()
 		{
+			m_playing = false;
 		}
 	}
 }
