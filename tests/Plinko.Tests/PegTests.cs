@@ -7,6 +7,56 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 using Cell = PlinkoServerObject.Level.LevelCell;
+using static PegBoard;
+
+// The game as the bootstrap scene runs it, shared by the peg and tutorial tests.
+internal static class PegBoard
+{
+	public static void StepUntil(Func<bool> done)
+	{
+		for (int frames = 0; !done(); frames++)
+		{
+			Assert.True(frames < 600, "gave up waiting");
+			EngineHost.Step();
+		}
+	}
+
+	// The bootstrap scene for a player past the tutorial, with the server's settings in.
+	public static void Boot()
+	{
+		PlinkoSaveData.Instance.Touch();
+		SaveHelpers.Instance.SetTutorialComplete();
+		EngineHost.ApplicationQuit();
+		EngineHost.Reset();
+		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
+	}
+
+	public static Cell Cell(PegSpawner.TypeOfPegs type, int x, int y, int value = 1, int spin = 0)
+	{
+		return new Cell() { cellType = (int)type, positionX = x, positionY = y, value = value, rotationalDirection = spin, rotationalSpeed = 2 };
+	}
+
+	public static PegSpawner Challenge(params Cell[] cells)
+	{
+		Boot();
+		Load(2, cells);
+		return Object.FindObjectOfType<PegSpawner>();
+	}
+
+	public static void Load(int level, params Cell[] cells)
+	{
+		LevelManager.Instance.SetCurrentLevel(level);
+		GameManager.Instance.LoadChallengeLevel(new PlinkoServerObject.Level() { cannon_balls = 5, cells = cells });
+	}
+
+	public static void NextRound()
+	{
+		GameManager.Instance.CannonReadyForNextRoundStart();
+		GameManager.Instance.BasketReadyForNextRoundStart();
+		EngineHost.Step(30);
+	}
+}
 
 public class PegTests : EngineTest, IDisposable
 {
@@ -28,46 +78,6 @@ public class PegTests : EngineTest, IDisposable
 		public int m_dead;
 		public void BallDead(Ball ball) { m_dead++; }
 		public void SimulatedBallCollision(ContactPoint2D contactPoint) { }
-	}
-
-	private static void StepUntil(Func<bool> done)
-	{
-		for (int frames = 0; !done(); frames++)
-		{
-			Assert.True(frames < 600, "gave up waiting");
-			EngineHost.Step();
-		}
-	}
-
-	// The bootstrap scene for a player past the tutorial, with the server's settings in.
-	private static void Boot()
-	{
-		PlinkoSaveData.Instance.Touch();
-		SaveHelpers.Instance.SetTutorialComplete();
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
-	}
-
-	private static Cell Cell(PegSpawner.TypeOfPegs type, int x, int y, int value = 1, int spin = 0)
-	{
-		return new Cell() { cellType = (int)type, positionX = x, positionY = y, value = value, rotationalDirection = spin, rotationalSpeed = 2 };
-	}
-
-	private static PegSpawner Challenge(params Cell[] cells)
-	{
-		Boot();
-		LevelManager.Instance.SetCurrentLevel(2);
-		GameManager.Instance.LoadChallengeLevel(new PlinkoServerObject.Level() { cannon_balls = 5, cells = cells });
-		return Object.FindObjectOfType<PegSpawner>();
-	}
-
-	private static void NextRound()
-	{
-		GameManager.Instance.CannonReadyForNextRoundStart();
-		GameManager.Instance.BasketReadyForNextRoundStart();
-		EngineHost.Step(30);
 	}
 
 	private static Vector3 Grid(int x, int y)

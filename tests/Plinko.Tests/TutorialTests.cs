@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using Core.Localisation;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+using static PegBoard;
+using Kind = PegSpawner.TypeOfPegs;
+
+public class TutorialTests : EngineTest, IDisposable
+{
+	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
+
+	public TutorialTests()
+	{
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
+	}
+
+	public void Dispose()
+	{
+		m_server.Stop();
+		EngineHost.Reset();
+	}
+
+	private static string Text(Component ftue, string child)
+	{
+		return ftue.transform.Find(child).GetComponent<Text>().text;
+	}
+
+	[Fact]
+	public void PegTutorialShowsOncePerPegTypeThatIsNotRoundOrSquare()
+	{
+		Challenge(Cell(Kind.ROUND, 0, 0), Cell(Kind.SLOW, 3, 1), Cell(Kind.DEATH, 4, 1));
+		PegFTUE ftue = Object.FindObjectOfType<PegFTUE>();
+		Assert.Equal(TextManager.Get("FTUEPeg.SlowTitle"), Text(ftue, "Title"));
+		Assert.True(ftue.transform.Find("Sprites/0").gameObject.activeSelf);
+		ftue.OnContinuePressed();
+		EngineHost.Step();
+		Assert.True(ftue == null);
+
+		Load(2, Cell(Kind.SLOW, 3, 1), Cell(Kind.FORCE_FIELD, 4, 1));
+		ftue = Object.FindObjectOfType<PegFTUE>();
+		Assert.Equal(TextManager.Get("FTUEPeg.ForcefieldDesc"), Text(ftue, "Desc"));
+		Assert.True(ftue.transform.Find("Sprites/3").gameObject.activeSelf);
+		ftue.OnContinuePressed();
+		Load(2, Cell(Kind.SLOW, 3, 1), Cell(Kind.FORCE_FIELD, 4, 1), Cell(Kind.ROUND, 0, 0));
+		EngineHost.Step();
+		Assert.Null(Object.FindObjectOfType<PegFTUE>());
+	}
+
+	[Fact]
+	public void DeathLineTutorialLocksTheCannonUntilClosedAndShowsOnce()
+	{
+		Challenge(Cell(Kind.ROUND, 3, 5), Cell(Kind.ROUND, 0, 0));
+		Assert.Null(Object.FindObjectOfType<DeathLineFTUE>());
+		NextRound();
+		DeathLineFTUE ftue = Object.FindObjectOfType<DeathLineFTUE>();
+		Assert.False(GameManager.Instance.GetCannonInteractionAllowed());
+
+		ftue.OnClosePress();
+		EngineHost.Step();
+		Assert.True(ftue == null);
+		Assert.True(GameManager.Instance.GetCannonInteractionAllowed());
+		Assert.True(SaveHelpers.Instance.GetHasSeenDeathLineFTUE());
+	}
+
+	[Fact]
+	public void BasketTutorialShowsWithTheFirstBonusBasketOnly()
+	{
+		Boot();
+		GameManager.Instance.PlayFromHome();
+		StepUntil(() => { NextRound(); return Object.FindObjectOfType<BonusBasket>() != null; });
+		BasketFTUE ftue = Object.FindObjectOfType<BasketFTUE>();
+		ftue.OnContinuePressed();
+		EngineHost.Step();
+		Assert.True(ftue == null);
+		Assert.True(SaveHelpers.Instance.GetHasSeenBucketFTUE());
+	}
+
+	[Fact]
+	public void ChallengeTutorialTellsEachOfTheFirstTwoLevelsItsText()
+	{
+		Boot();
+		Load(0, Cell(Kind.ROUND, 0, 0));
+		ChallengeFTUE ftue = Object.FindObjectOfType<ChallengeFTUE>();
+		Assert.Equal(TextManager.Get("FTUEChallenge.TextLevel1"), Text(ftue, "Text"));
+		ftue.OnContinuePressed();
+		EngineHost.Step();
+		Assert.True(ftue == null);
+
+		Load(1, Cell(Kind.ROUND, 0, 0));
+		ftue = Object.FindObjectOfType<ChallengeFTUE>();
+		Assert.Equal(TextManager.Get("FTUEChallenge.TextLevel2"), Text(ftue, "Text"));
+		ftue.OnContinuePressed();
+		Load(1, Cell(Kind.ROUND, 0, 0));
+		EngineHost.Step();
+		Assert.Null(Object.FindObjectOfType<ChallengeFTUE>());
+	}
+
+	private static GameObject PowerUpHand(bool forced)
+	{
+		Boot();
+		PlinkoGameSettingsManager.Instance.GetGameSettings().ftueSettings.forcePowerUpFTUE = forced;
+		GameManager.Instance.PlayFromHome();
+		EngineHost.Step();
+		GameEvents.SendPowerUpWonEvent();
+		Assert.False(GameManager.Instance.GetCannonInteractionAllowed());
+		Object.FindObjectOfType<PowerUpFTUE>().OnContinuePressed();
+		EngineHost.Step();
+		return Object.FindObjectOfType<FTUEPowerUpHand>().gameObject;
+	}
+
+	[Fact]
+	public void ForcedPowerUpHandLocksTheCannonUntilThePowerUpIsPressed()
+	{
+		GameObject hand = PowerUpHand(true);
+		Assert.True(hand.transform.Find("Blocker").gameObject.activeSelf);
+		Assert.False(GameManager.Instance.GetCannonInteractionAllowed());
+		EngineHost.Step(300);
+		Assert.False(hand == null);
+
+		hand.GetComponent<FTUEPowerUpHand>().OnPowerUpButtonPress();
+		EngineHost.Step();
+		Assert.True(hand == null);
+	}
+
+	[Fact]
+	public void UnforcedPowerUpHandLeavesTheCannonFreeAndGoesAfterItsTime()
+	{
+		GameObject hand = PowerUpHand(false);
+		Assert.False(hand.transform.Find("Blocker").gameObject.activeSelf);
+		Assert.True(GameManager.Instance.GetCannonInteractionAllowed());
+		EngineHost.Step(170);
+		Assert.False(hand == null);
+		EngineHost.Step(15);
+		Assert.True(hand == null);
+	}
+
+	private static Animator Animated(GameObject go, params AnimatorState[] states)
+	{
+		Animator animator = go.AddComponent<Animator>();
+		animator.states.AddRange(states);
+		return animator;
+	}
+
+	private static AnimatorState State(string name, float length, params (float, string)[] events)
+	{
+		AnimatorState state = new AnimatorState { name = name, length = length };
+		foreach ((float time, string function) in events)
+		{
+			state.events.Add(new AnimationEvent { time = time, function = function });
+		}
+		return state;
+	}
+
+	[Fact]
+	public void FirstPlayTutorialFingerAimsAndFiresTheCannonThenATapFinishesIt()
+	{
+		Boot();
+		GameManager.Instance.PlayFromHome();
+		Core.Essentials.Level level = GameManager.Instance.GetLevel();
+		GameObject tutorial = new GameObject("Tutorial");
+		Animated(tutorial, State("IntroNone", 1f, (0.1f, "StartMoveCannon"), (0.5f, "FireBalls"), (0.8f, "AllowFinishPress")));
+		Transform finger = new GameObject("Finger").transform;
+		finger.SetParent(tutorial.transform, false);
+		finger.position = new Vector3(3f, 0f, 0f);
+		SetField(tutorial.AddComponent<Tutorial>(), "m_anim", tutorial.AddComponent<UI.UIAnimator>());
+		SetField(tutorial.GetComponent<Tutorial>(), "m_fingerTransform", finger);
+		GameManager.Instance.SetCannonInteractionAllowed(false);
+		Transform aim = Object.FindObjectOfType<Cannon>().transform.Find("RotationRoot");
+
+		tutorial.GetComponent<Tutorial>().Config();
+		EngineHost.Step(20);
+		Assert.True(Quaternion.Angle(Quaternion.identity, aim.rotation) > 5f);
+		Assert.Null(Object.FindObjectOfType<Ball>());
+		EngineHost.Step(30);
+		Assert.NotNull(Object.FindObjectOfType<Ball>());
+
+		EngineHost.Step(20);
+		EngineHost.PointerDown(540, 1200);
+		EngineHost.Step();
+		EngineHost.PointerUp();
+		Assert.False(tutorial.activeSelf);
+		Assert.NotSame(level, GameManager.Instance.GetLevel());
+		Assert.True(GameManager.Instance.GetCannonInteractionAllowed());
+		EngineHost.Step(70);
+		Assert.True(tutorial == null);
+	}
+
+	[Fact]
+	public void TutorialSpeechShowsChangesAndHidesItsText()
+	{
+		GameObject speech = new GameObject("Speech");
+		Animator animator = Animated(speech, State("Enter", 0.5f), State("CloseAndOpen", 0.5f), State("Exit", 0.5f));
+		Text text = new GameObject("Text").AddComponent<Text>();
+		TutorialSpeech tutorialSpeech = speech.AddComponent<TutorialSpeech>();
+		SetField(tutorialSpeech, "m_tutorialText", text);
+		SetField(tutorialSpeech, "m_animator", animator);
+
+		tutorialSpeech.ShowWithText("Aim");
+		Assert.Equal("Aim", text.text);
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Enter"));
+		tutorialSpeech.NextText("Fire");
+		Assert.Equal("Fire", text.text);
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("CloseAndOpen"));
+		tutorialSpeech.Hide();
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Exit"));
+	}
+}
