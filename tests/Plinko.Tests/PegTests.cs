@@ -95,7 +95,7 @@ public class PegTests : EngineTest, IDisposable
 	{
 		GameManager.Instance.SetCannonInteractionAllowed(false);
 		Ball ball = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Balls/" + prefab)).GetComponent<Ball>();
-		ball.transform.position = onto.transform.position + new Vector3(0.05f, 1.2f, 0f);
+		ball.transform.position = onto.transform.position + new Vector3(0.3f, 1.2f, 0f);
 		ball.Initialise(owner, new Vector3(0f, -1f, 0f), 3f);
 		return ball;
 	}
@@ -245,6 +245,8 @@ public class PegTests : EngineTest, IDisposable
 		NextRound();
 		Assert.Equal(Grid(2, 3).x, field.transform.position.x, 3);
 		Assert.Equal(Grid(2, 3).y, field.transform.position.y, 3);
+		NextRound();
+		Assert.Equal(Grid(2, 4).x, field.transform.position.x, 3);
 	}
 
 	[Fact]
