@@ -48,7 +48,7 @@ namespace UnityEngine
 
 		public static string version => "1.0";
 
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static int targetFrameRate { get; set; } = -1;
 

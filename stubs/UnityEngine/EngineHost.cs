@@ -261,6 +261,7 @@ namespace UnityEngine
 			Time.ResetTime();
 			Input.ResetInput();
 			Physics2D.ResetSettings();
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
 
 		public static void PointerDown(float x, float y) => Input.PointerDown(x, y);
@@ -274,6 +275,8 @@ namespace UnityEngine
 		public static void ApplicationPause(bool paused) => SendToAll("OnApplicationPause", paused);
 
 		public static void ApplicationQuit() => SendToAll("OnApplicationQuit", null);
+
+		public static void SetInternetReachability(NetworkReachability reachability) => Application.internetReachability = reachability;
 
 		private static void SendToAll(string message, object value)
 		{

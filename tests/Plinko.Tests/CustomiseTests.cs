@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Core.Localisation;
+using Core.XP;
+using EvrarioObjects;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+using State = InventoryItemCellBase.CellState;
+
+public class CustomiseTests : EngineTest, IDisposable
+{
+	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
+
+	public CustomiseTests()
+	{
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
+		PlinkoSaveData.Instance.Touch();
+		SaveHelpers.Instance.SetTutorialComplete();
+		// A player past the tutorial has had the server's settings before: they start from the cache.
+		PlinkoServer.Instance.Touch();
+		for (int i = 0; i < 600 && Evrario.GameSettingsManager.Instance.GetGameSettings().xpSystemSettings.customiseSettings == null; i++)
+		{
+			EngineHost.Step();
+		}
+	}
+
+	public void Dispose()
+	{
+		m_server.Stop();
+	}
+
+	// A run of the game from the bootstrap prefab, stepped until the home menu and the inventory are there.
+	private static HomeMenu BootToHome()
+	{
+		EngineHost.ApplicationQuit();
+		EngineHost.Reset();
+		TextManager.Initialize();
+		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		for (int i = 0; i < 600 && (Object.FindObjectOfType<HomeMenu>() == null || InventoryItemManager.Instance.GetInventoryItems().Count == 0); i++)
+		{
+			EngineHost.Step();
+		}
+		return Object.FindObjectOfType<HomeMenu>();
+	}
+
+	private static State[] States(Component row)
+	{
+		return row.GetComponentsInChildren<InventoryItemCellBase>().Select(c => c.GetState()).ToArray();
+	}
+
+	[Fact]
+	public void ScreenHasARowPerCategoryAndEquippingAfterTheVideoRefreshesItAndIsReported()
+	{
+		HomeMenu home = BootToHome();
+		XPManager.Instance.GiveXP(300);
+		FB.Init();
+		home.OnCustomisePressed();
+		EngineHost.Step();
+		CustomiseScreen screen = Object.FindObjectOfType<CustomiseScreen>();
+		Category[] rows = screen.GetComponentsInChildren<Category>();
+		Assert.Equal(new[] { "Customise.Balls", "Customise.Cannons", "Customise.Backgrounds" }.Select(TextManager.Get), rows.Select(r => r.transform.Find("Title").GetComponent<Text>().text));
+		InventoryItemCellBase[] balls = rows[0].GetComponentsInChildren<InventoryItemCellBase>();
+		Assert.Equal(new[] { State.EQUIPPED, State.UNLOCKED }, States(rows[0]));
+		Assert.True(balls[1].transform.Find("Equip/Video").gameObject.activeSelf);
+
+		balls[1].OnCellPressed();
+		Assert.Equal(State.EQUIPPED, balls[0].GetState());
+		EngineHost.Step();
+		Assert.Equal(new[] { State.UNLOCKED, State.EQUIPPED }, States(rows[0]));
+		Assert.Equal(new[] { State.EQUIPPED, State.LOCKED }, States(rows[1]));
+
+		FB.Calls.Clear();
+		screen.OnBackButtonPressed();
+		Assert.Contains("LogAppEvent costmetics_changed location=menu", FB.Calls);
+	}
+
+	[Fact]
+	public void CategoryPutsUnlockedItemsFirst()
+	{
+		BootToHome();
+		List<InventoryItem> items = new[] { "ball_fire", "ball_default" }.Select(InventoryItemManager.Instance.GetInventoryItemWithClientID).ToList();
+		Category row = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Customise/Category")).GetComponent<Category>();
+		row.Config(items, "Balls", new GameObject("Scroll").AddComponent<ScrollRect>());
+
+		Assert.Equal(new[] { "ball_default", "ball_fire" }, items.Select(i => i.clientID));
+		Assert.Equal(new[] { State.EQUIPPED, State.LOCKED }, States(row));
+	}
+
+	[Fact]
+	public void ButtonShowsItsTutorialOnceFromItsLevelAndTheCopyUnderTheHandOpensTheScreen()
+	{
+		XPManager.Instance.GiveXP(199);
+		BootToHome();
+		EngineHost.Step(10);
+		Assert.Null(Object.FindObjectOfType<CustomiseFTUE>());
+		XPManager.Instance.GiveXP(1);
+
+		BootToHome();
+		EngineHost.Step(10);
+		CustomiseFTUE ftue = Object.FindObjectOfType<CustomiseFTUE>();
+		CustomiseButton copy = ftue.m_buttonHolder.GetComponentInChildren<CustomiseButton>();
+		Assert.True(copy.FTUEIsPlaying());
+		copy.OnCustomisePressed();
+		EngineHost.Step();
+		Assert.True(ftue == null);
+		Assert.NotNull(Object.FindObjectOfType<CustomiseScreen>());
+
+		BootToHome();
+		EngineHost.Step(10);
+		Assert.Null(Object.FindObjectOfType<CustomiseFTUE>());
+	}
+}
