@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -10,6 +11,14 @@ public abstract class EngineTest
 	{
 		Environment.SetEnvironmentVariable("PLINKO_DATA_PATH", Path.Combine(Path.GetTempPath(), "plinko-test-" + Guid.NewGuid().ToString("N")));
 		EngineHost.Reset();
+		// A run starts with the game's static counters as at launch (another test's ads must not count here).
+		foreach (FieldInfo f in typeof(Evrario.AnalyticUAEvents).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+		{
+			if (!f.IsLiteral)
+			{
+				f.SetValue(null, f.FieldType == typeof(HashSet<string>) ? new HashSet<string>() : null);
+			}
+		}
 	}
 
 	// Sets a serialized field as the editor's inspector would.
