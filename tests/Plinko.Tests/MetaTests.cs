@@ -184,7 +184,7 @@ public class MetaTests : EngineTest, IDisposable, MenuObserver.IDelegate
 	}
 
 	[Fact]
-	public void SessionMilestoneIsSentOnTheThirdSessionInItsWindowAndOnlyOnce()
+	public void SessionMilestoneIsSentWhenTheThirdSessionFallsInItsWindow()
 	{
 		PlinkoServer.Instance.Touch();
 		for (int i = 0; i < 600 && PlinkoGameSettingsManager.Instance.GetGameSettings().userAdquisitionEventsSettings == null; i++)
