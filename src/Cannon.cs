@@ -508,8 +508,8 @@ public abstract class Cannon : PlinkoCore.PlinkoBaseBehaviour, Ball.IDelegate
         // only caller.
         if(ballCount == 0 && m_loadedBallsCount <= 0)
         {
-            GameManager.Instance.CannonReadyForNextRoundStart();
             GameEvents.SendAllBallsDeadEvent();
+            GameManager.Instance.CannonReadyForNextRoundStart();
             m_hasCannonFired = false;
         }
     }
