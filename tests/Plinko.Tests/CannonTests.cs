@@ -94,12 +94,13 @@ public class CannonTests : EngineTest, IDisposable
 		Assert.Empty(Object.FindObjectsOfType<Ball>());
 
 		EngineHost.PointerUp();
-		StepUntil(() => Label(level).text == "0");
+		StepUntil(() => Label(level).text == "5");
 		Ball[] balls = Object.FindObjectsOfType<Ball>();
-		Assert.Equal(10, balls.Length);
+		Assert.Equal(5, balls.Length);
 		// The latest ball leaves along the aim at the fire force of 12.
 		Assert.InRange(balls.OrderBy(b => b.transform.position.y).Last().GetComponent<Rigidbody2D>().velocity.x, -7f, -6.7f);
 		Assert.False(GameManager.Instance.GetCannonInteractionAllowed());
+		StepUntil(() => Label(level).text == "0");
 
 		StepUntil(() => GameManager.Instance.GetRoundNumber() == 2);
 		Assert.Empty(Object.FindObjectsOfType<Ball>());
@@ -153,11 +154,10 @@ public class CannonTests : EngineTest, IDisposable
 		Level level = Play();
 		SelectPowerUp(level, GameManager.PowerUpType.CANNON_EXPLOSIVE, CannonController.CannonType.EXPLOSIVE);
 		Tap(540, 1200);
+		StepUntil(() => Label(level).text == "9");
+		Assert.IsType<ExplosiveBall>(Assert.Single(Object.FindObjectsOfType<Ball>()));
 		StepUntil(() => Label(level).text == "0");
-		Ball[] balls = Object.FindObjectsOfType<Ball>();
-		Assert.Equal(10, balls.Length);
-		ExplosiveBall first = Assert.Single(balls.OfType<ExplosiveBall>());
-		Assert.Equal(balls.Min(b => b.transform.position.y), first.transform.position.y);
+		Assert.Equal(9, Object.FindObjectsOfType<Ball>().Count(b => !(b is ExplosiveBall)));
 	}
 
 	[Fact]
