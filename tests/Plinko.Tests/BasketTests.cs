@@ -7,19 +7,11 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class BasketTests : EngineTest, IDisposable
+public class BasketTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
-
 	public BasketTests()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
 		TextManager.Initialize();
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
 	}
 
 	// A ball handed to the level's cannon, as the cannon fires one; a fired cannon is locked, so its aim preview

@@ -8,19 +8,11 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class CannonTests : EngineTest, IDisposable
+public class CannonTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
-
 	public CannonTests()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
 		TextManager.Initialize();
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
 	}
 
 	internal static void StepUntil(Func<bool> done)

@@ -11,13 +11,10 @@ using Xunit;
 using Object = UnityEngine.Object;
 using State = InventoryItemCellBase.CellState;
 
-public class CustomiseTests : EngineTest, IDisposable
+public class CustomiseTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
-
 	public CustomiseTests()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
 		PlinkoSaveData.Instance.Touch();
 		SaveHelpers.Instance.SetTutorialComplete();
 		// A player past the tutorial has had the server's settings before: they start from the cache.
@@ -26,11 +23,6 @@ public class CustomiseTests : EngineTest, IDisposable
 		{
 			EngineHost.Step();
 		}
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
 	}
 
 	// A run of the game from the bootstrap prefab, stepped until the home menu and the inventory are there.

@@ -9,18 +9,11 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class FlowTests : EngineTest, IDisposable
+public class FlowTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
-
-	public FlowTests()
+	public override void Dispose()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
+		base.Dispose();
 		EngineHost.Reset();
 	}
 

@@ -10,13 +10,10 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class GameTests : EngineTest, IDisposable
+public class GameTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
-
 	public GameTests()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
 		StartGame();
 	}
 
@@ -29,9 +26,9 @@ public class GameTests : EngineTest, IDisposable
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Managers/InventoryItemThemeManager"));
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		m_server.Stop();
+		base.Dispose();
 		EngineHost.Reset();
 		Directory.Delete(Application.persistentDataPath, true);
 	}

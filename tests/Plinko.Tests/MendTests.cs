@@ -11,19 +11,11 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class MendTests : EngineTest, IDisposable
+public class MendTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
-
 	public MendTests()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
 		TextManager.Initialize();
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
 	}
 
 	private static void StepUntil(Func<bool> done)

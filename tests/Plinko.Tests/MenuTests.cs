@@ -8,18 +8,11 @@ using Xunit;
 using static FlowTests;
 using Object = UnityEngine.Object;
 
-public class MenuTests : EngineTest, IDisposable
+public class MenuTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
-
-	public MenuTests()
+	public override void Dispose()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
+		base.Dispose();
 		EngineHost.Reset();
 	}
 

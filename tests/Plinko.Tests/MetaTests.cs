@@ -13,23 +13,21 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class MetaTests : EngineTest, IDisposable, MenuObserver.IDelegate
+public class MetaTests : ServerTest, MenuObserver.IDelegate
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
 	private readonly List<string> m_logs = new List<string>();
 	private readonly List<object> m_notified = new List<object>();
 
 	public MetaTests()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
 		TextManager.Initialize();
 		Application.logMessageReceived += OnLog;
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		Application.logMessageReceived -= OnLog;
-		m_server.Stop();
+		base.Dispose();
 	}
 
 	public void Notify(object data)

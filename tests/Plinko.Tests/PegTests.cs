@@ -58,18 +58,11 @@ internal static class PegBoard
 	}
 }
 
-public class PegTests : EngineTest, IDisposable
+public class PegTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
-
-	public PegTests()
+	public override void Dispose()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
+		base.Dispose();
 		EngineHost.Reset();
 	}
 

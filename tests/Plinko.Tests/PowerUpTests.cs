@@ -11,22 +11,20 @@ using Xunit;
 using Object = UnityEngine.Object;
 using PowerUpSettings = PlinkoServerObject.PlinkoGameSettings.PowerUpSettings;
 
-public class PowerUpTests : EngineTest, IDisposable
+public class PowerUpTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
 	private readonly List<GameManager.PowerUpType> m_selected = new List<GameManager.PowerUpType>();
 
 	public PowerUpTests()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
 		TextManager.Initialize();
 		GameEvents.PowerUpSelected += m_selected.Add;
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		GameEvents.PowerUpSelected -= m_selected.Add;
-		m_server.Stop();
+		base.Dispose();
 	}
 
 	private static void StepUntil(Func<bool> done)

@@ -4,18 +4,11 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class StartTests : EngineTest, IDisposable
+public class StartTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
-
-	public StartTests()
+	public override void Dispose()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
+		base.Dispose();
 		EngineHost.Reset();
 		Directory.Delete(Application.persistentDataPath, true);
 	}

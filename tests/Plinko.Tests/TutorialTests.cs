@@ -8,18 +8,11 @@ using Object = UnityEngine.Object;
 using static PegBoard;
 using Kind = PegSpawner.TypeOfPegs;
 
-public class TutorialTests : EngineTest, IDisposable
+public class TutorialTests : ServerTest
 {
-	private readonly GameServer.Program m_server = GameServer.Program.Start(0);
-
-	public TutorialTests()
+	public override void Dispose()
 	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
+		base.Dispose();
 		EngineHost.Reset();
 	}
 
