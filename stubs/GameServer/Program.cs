@@ -25,7 +25,7 @@ namespace GameServer
 		private readonly Dictionary<string, JsonObject> m_players = new Dictionary<string, JsonObject>();
 		private readonly Dictionary<string, JsonArray> m_consents = new Dictionary<string, JsonArray>();
 		private readonly JsonArray m_analytics = new JsonArray();
-		private readonly Dictionary<string, JsonObject> m_inventories = new Dictionary<string, JsonObject>();
+		private readonly Dictionary<string, JsonObject> m_playerObjects = new Dictionary<string, JsonObject>();
 
 		public int Port { get; private set; }
 
@@ -161,32 +161,26 @@ namespace GameServer
 			{
 				return method == "GET" ? Hits(m_players[path[1]]) : Hits(UpdatePlayer(m_players[path[1]], args));
 			}
-			if (player != null && call == "POST economy/inventory")
+			if (player != null && (call == "GET economy/bank" || call == "GET economy/inventory" || call == "POST economy/inventory"))
 			{
-				if (!m_inventories.ContainsKey(playerId))
+				string objectID = path[1] + "_" + playerId;
+				if (!m_playerObjects.ContainsKey(objectID))
 				{
-					m_inventories[playerId] = m_economy["inventory"].DeepClone().AsObject();
-					m_inventories[playerId]["objectID"] = "inventory_" + playerId;
+					m_playerObjects[objectID] = m_economy[path[1]].DeepClone().AsObject();
+					m_playerObjects[objectID]["objectID"] = objectID;
 				}
-				JsonObject inventory = m_inventories[playerId];
-				JsonNode entry = inventory["items"].AsArray().FirstOrDefault(i => (string)i["item"] == (string)args["item"]);
-				if (entry == null)
+				JsonObject playerObject = m_playerObjects[objectID];
+				if (method == "POST")
 				{
-					entry = new JsonObject() { ["item"] = (string)args["item"], ["quantity"] = 0 };
-					inventory["items"].AsArray().Add(entry);
+					JsonNode entry = playerObject["items"].AsArray().FirstOrDefault(i => (string)i["item"] == (string)args["item"]);
+					if (entry == null)
+					{
+						entry = new JsonObject() { ["item"] = (string)args["item"], ["quantity"] = 0 };
+						playerObject["items"].AsArray().Add(entry);
+					}
+					entry["quantity"] = (int)entry["quantity"] + (int)args["quantity"];
+					playerObject["version"] = (int)playerObject["version"] + 1;
 				}
-				entry["quantity"] = (int)entry["quantity"] + (int)args["quantity"];
-				inventory["version"] = (int)inventory["version"] + 1;
-				return Hits(inventory);
-			}
-			if (player != null && call == "GET economy/inventory" && m_inventories.ContainsKey(playerId))
-			{
-				return Hits(m_inventories[playerId]);
-			}
-			if (player != null && (call == "GET economy/bank" || call == "GET economy/inventory"))
-			{
-				JsonObject playerObject = m_economy[path[1]].DeepClone().AsObject();
-				playerObject["objectID"] = path[1] + "_" + playerId;
 				return Hits(playerObject);
 			}
 			if (player != null && call == "POST gdpr")
