@@ -12,10 +12,6 @@ public class LevelManager : MonoSingleton<LevelManager>
 	private List<PlinkoServerObject.Level> m_levels = new List<PlinkoServerObject.Level>();
 	private int m_currentLevel;
 
-	protected override void Init()
-	{
-	}
-
 	public void FetchLevels()
 	{
 		CacheSearchCriteria levelSearch = new CacheSearchCriteria() { type = typeof(PlinkoServerObject.Level) };
