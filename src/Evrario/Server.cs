@@ -149,7 +149,7 @@ namespace Evrario
 						new Dictionary<string, string>() { { "Content-Type", "application/json" } });
 				yield return www;
 
-				Hashtable response = string.IsNullOrEmpty(www.text) ? null : JSON.JsonDecode(www.text) as Hashtable;
+				Hashtable response = JSON.JsonDecode(www.text) as Hashtable;
 				if (string.IsNullOrEmpty(www.error) && response != null)
 				{
 					ResponseObjectHandler answer = m_cache.Store(request, key, response);
