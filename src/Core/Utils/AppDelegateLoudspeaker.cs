@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using UnityEngine.iOS;
 
 namespace Core.Utils
@@ -42,12 +41,7 @@ namespace Core.Utils
 			if (token != null && RegisteredForRemoteNotifications != null)
 			{
 				m_tokenSent = true;
-				StringBuilder hex = new StringBuilder();
-				foreach (byte b in token)
-				{
-					hex.Append(b.ToString("x2"));
-				}
-				RegisteredForRemoteNotifications(hex.ToString());
+				RegisteredForRemoteNotifications(Convert.ToHexStringLower(token));
 			}
 		}
 	}
