@@ -226,14 +226,6 @@ public static class JSON
             }
             sb.Append(']');
         }
-        else if (value is float)
-        {
-            sb.Append(((float)value).ToString("R", CultureInfo.InvariantCulture));
-        }
-        else if (value is double)
-        {
-            sb.Append(((double)value).ToString("R", CultureInfo.InvariantCulture));
-        }
         else if (value is IConvertible)
         {
             sb.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
