@@ -64,18 +64,23 @@ namespace UnityEngine
 			}
 
 			List<Collider2D> colliders = LiveColliders();
+			List<bool> dynamic = colliders.ConvertAll(c => IsDynamic(c.m_body));
 			List<(string, Collider2D, object)> messages = new List<(string, Collider2D, object)>();
 			HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 			for (int i = 0; i < colliders.Count; ++i)
 			{
 				for (int j = i + 1; j < colliders.Count; ++j)
 				{
+					// Box2D only makes contacts where a dynamic body takes part.
+					if (!(dynamic[i] || dynamic[j]))
+					{
+						continue;
+					}
 					Collider2D a = colliders[i];
 					Collider2D b = colliders[j];
 					Rigidbody2D bodyA = a.m_body;
 					Rigidbody2D bodyB = b.m_body;
-					// Box2D only makes contacts where a dynamic body takes part.
-					if (!(IsDynamic(bodyA) || IsDynamic(bodyB)) || bodyA == bodyB || s_ignored.Contains((a, b))
+					if (bodyA == bodyB || s_ignored.Contains((a, b))
 						|| (s_layerIgnored[a.gameObject.layer] & (1u << b.gameObject.layer)) != 0
 						|| !Contact(a, b, out Vector2 normal, out float depth, out Vector2 point))
 					{
