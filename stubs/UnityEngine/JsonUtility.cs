@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.JsonUtility: public and [SerializeField] fields of [Serializable] types, as Unity writes them.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -134,24 +135,10 @@ namespace UnityEngine
 			{
 				return existing;
 			}
-			if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)))
+			if (Serializer.IsCollection(type))
 			{
-				Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-				IList items = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(element));
-				if (json.ValueKind == JsonValueKind.Array)
-				{
-					foreach (JsonElement item in json.EnumerateArray())
-					{
-						items.Add(ReadValue(item, element, null));
-					}
-				}
-				if (!type.IsArray)
-				{
-					return items;
-				}
-				Array array = Array.CreateInstance(element, items.Count);
-				items.CopyTo(array, 0);
-				return array;
+				IEnumerable<JsonElement> items = json.ValueKind == JsonValueKind.Array ? json.EnumerateArray() : Array.Empty<JsonElement>();
+				return ValueReader.Collection(type, items, (item, element) => ReadValue(item, element, null));
 			}
 			if (json.ValueKind == JsonValueKind.Object)
 			{

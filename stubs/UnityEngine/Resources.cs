@@ -262,25 +262,9 @@ namespace UnityEngine
 			{
 				return Reference(json, type);
 			}
-			if (type.IsArray)
+			if (Serializer.IsCollection(type))
 			{
-				Type element = type.GetElementType();
-				Array array = Array.CreateInstance(element, json.GetArrayLength());
-				int i = 0;
-				foreach (JsonElement item in json.EnumerateArray())
-				{
-					array.SetValue(Value(item, element), i++);
-				}
-				return array;
-			}
-			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-			{
-				IList list = (IList)Activator.CreateInstance(type);
-				foreach (JsonElement item in json.EnumerateArray())
-				{
-					list.Add(Value(item, type.GetGenericArguments()[0]));
-				}
-				return list;
+				return ValueReader.Collection(type, json.EnumerateArray(), Value);
 			}
 			if (json.ValueKind == JsonValueKind.Object)
 			{
@@ -322,6 +306,24 @@ namespace UnityEngine
 	// Scalars and vectors as resource files and JsonUtility write them.
 	internal static class ValueReader
 	{
+		// An array or List<T> of the items, each read as the element type.
+		internal static object Collection(Type type, IEnumerable<JsonElement> items, Func<JsonElement, Type, object> read)
+		{
+			Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+			IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+			foreach (JsonElement item in items)
+			{
+				list.Add(read(item, element));
+			}
+			if (!type.IsArray)
+			{
+				return list;
+			}
+			Array array = Array.CreateInstance(element, list.Count);
+			list.CopyTo(array, 0);
+			return array;
+		}
+
 		internal static object Scalar(JsonElement json, Type type)
 		{
 			if (type.IsEnum)

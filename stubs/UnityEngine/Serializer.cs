@@ -73,7 +73,7 @@ namespace UnityEngine
 			{
 				return true;
 			}
-			if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+			if (IsCollection(t))
 			{
 				return engine && IsSerializableType(t, true);
 			}
@@ -83,6 +83,8 @@ namespace UnityEngine
 			}
 			return engine || t.IsDefined(typeof(SerializableAttribute), false) || IsEngineType(t);
 		}
+
+		internal static bool IsCollection(Type t) => t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>));
 
 		// A copy of a serialized value: Unity objects mapped through remap (kept when absent), collections
 		// and serializable classes copied through.
