@@ -105,7 +105,7 @@ namespace UnityEngine
 						copy.SetValue(Copy(array.GetValue(i), remap), i);
 					}
 					return copy;
-				case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
+				case IList list when IsCollection(value.GetType()):
 					IList listCopy = (IList)Activator.CreateInstance(value.GetType());
 					foreach (object item in list)
 					{
