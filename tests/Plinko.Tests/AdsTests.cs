@@ -46,10 +46,7 @@ public class AdsTests : EngineTest
 		{
 			ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
 			ProductManager.Instance.RegisterProducts(new PlinkoProducts());
-			for (int i = 0; i < 300 && !SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false); i++)
-			{
-				EngineHost.Step();
-			}
+			StepUntil(() => SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false), 300);
 			SpecialOfferPopup popup = Object.FindObjectOfType<SpecialOfferPopup>();
 			Assert.Equal("Now $0.01", popup.transform.Find("CTAButton/Text").GetComponent<Text>().text);
 
@@ -103,10 +100,7 @@ public class AdsTests : EngineTest
 
 			Handler.SetPlayerRecordKangaAnalytics(true);
 			Assert.False(File.Exists(Page(0)));
-			for (int i = 0; i < 300 && server.Analytics.Count == 0; i++)
-			{
-				EngineHost.Step();
-			}
+			StepUntil(() => server.Analytics.Count > 0, 300);
 			Assert.Contains("replay_moment_clicked", server.Analytics.ToJsonString());
 		}
 		finally

@@ -117,18 +117,18 @@ public class BasketTests : ServerTest
 		GameManager.Instance.SetCannonInteractionAllowed(false);
 		GameEvents.SendPowerUpSelectedEvent(GameManager.PowerUpType.BASKET_XL);
 		Assert.Equal(BasketController.BasketType.XL, level.GetBasketController().GetBasketType());
-		CannonTests.StepUntil(() => GameManager.Instance.GetCannonInteractionAllowed());
+		StepUntil(() => GameManager.Instance.GetCannonInteractionAllowed(), 1200);
 		Assert.NotNull(Object.FindObjectOfType<XLBucket>());
 		level.StartNextRound();
 		EngineHost.Step(60);
 		Assert.NotNull(Object.FindObjectOfType<XLBucket>());
 		level.StartNextRound();
-		CannonTests.StepUntil(() => Object.FindObjectOfType<NormalBasket>() != null);
+		StepUntil(() => Object.FindObjectOfType<NormalBasket>() != null, 1200);
 
 		GameEvents.SendPowerUpSelectedEvent(GameManager.PowerUpType.BASKET_BUMPER);
-		CannonTests.StepUntil(() => Object.FindObjectOfType<BumperBucket>() != null);
+		StepUntil(() => Object.FindObjectOfType<BumperBucket>() != null, 1200);
 		level.StartNextRound();
-		CannonTests.StepUntil(() => Object.FindObjectOfType<NormalBasket>() != null);
+		StepUntil(() => Object.FindObjectOfType<NormalBasket>() != null, 1200);
 		Assert.Equal(BasketController.BasketType.NORMAL, level.GetBasketController().GetBasketType());
 	}
 
@@ -136,7 +136,7 @@ public class BasketTests : ServerTest
 	public void ChallengeLevelKeepsItsNormalBasketWhenABonusIsDue()
 	{
 		CannonTests.Play();
-		CannonTests.StepUntil(() => LevelManager.Instance.GetLevels() != null && LevelManager.Instance.GetLevels().Count > 0);
+		StepUntil(() => LevelManager.Instance.GetLevels() != null && LevelManager.Instance.GetLevels().Count > 0, 1200);
 		GameManager.Instance.LoadChallengeLevel(LevelManager.Instance.GetLevelFromIndex(0));
 		Level level = GameManager.Instance.GetLevel();
 		// A level's fresh schedule has the bonus due at once.

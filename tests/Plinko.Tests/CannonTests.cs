@@ -15,15 +15,6 @@ public class CannonTests : ServerTest
 		TextManager.Initialize();
 	}
 
-	internal static void StepUntil(Func<bool> done)
-	{
-		for (int frames = 0; !done(); frames++)
-		{
-			Assert.True(frames < 1200, "gave up waiting");
-			EngineHost.Step();
-		}
-	}
-
 	// An endless run from the bootstrap scene, for a player past the tutorials, with the consent popup answered.
 	internal static Level Play()
 	{
@@ -39,7 +30,7 @@ public class CannonTests : ServerTest
 		EngineHost.Reset();
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
 		PlinkoServer.Instance.Touch();
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
+		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null, 1200);
 		Object.FindObjectOfType<Core.GDPR.GDPRPopup>().OnAgreePressed();
 		GameManager.Instance.PlayFromHome();
 		EngineHost.Step();
@@ -58,7 +49,7 @@ public class CannonTests : ServerTest
 	{
 		int round = GameManager.Instance.GetRoundNumber();
 		Tap(540, 1200);
-		StepUntil(() => GameManager.Instance.GetRoundNumber() > round);
+		StepUntil(() => GameManager.Instance.GetRoundNumber() > round, 1200);
 	}
 
 	private static TextMeshPro Label(Level level)
@@ -69,7 +60,7 @@ public class CannonTests : ServerTest
 	private static void SelectPowerUp(Level level, GameManager.PowerUpType powerUp, CannonController.CannonType cannon)
 	{
 		GameEvents.SendPowerUpSelectedEvent(powerUp);
-		StepUntil(() => level.GetCannonType() == cannon && GameManager.Instance.GetCannonInteractionAllowed());
+		StepUntil(() => level.GetCannonType() == cannon && GameManager.Instance.GetCannonInteractionAllowed(), 1200);
 	}
 
 	[Fact]
@@ -86,15 +77,15 @@ public class CannonTests : ServerTest
 		Assert.Empty(Object.FindObjectsOfType<Ball>());
 
 		EngineHost.PointerUp();
-		StepUntil(() => Label(level).text == "5");
+		StepUntil(() => Label(level).text == "5", 1200);
 		Ball[] balls = Object.FindObjectsOfType<Ball>();
 		Assert.Equal(5, balls.Length);
 		// The latest ball leaves along the aim at the fire force of 12.
 		Assert.InRange(balls.OrderBy(b => b.transform.position.y).Last().GetComponent<Rigidbody2D>().velocity.x, -7f, -6.7f);
 		Assert.False(GameManager.Instance.GetCannonInteractionAllowed());
-		StepUntil(() => Label(level).text == "0");
+		StepUntil(() => Label(level).text == "0", 1200);
 
-		StepUntil(() => GameManager.Instance.GetRoundNumber() == 2);
+		StepUntil(() => GameManager.Instance.GetRoundNumber() == 2, 1200);
 		Assert.Empty(Object.FindObjectsOfType<Ball>());
 		Assert.Equal("10", Label(level).text);
 	}
@@ -125,7 +116,7 @@ public class CannonTests : ServerTest
 		{
 			SelectPowerUp(level, powerUp, cannon);
 			level.StartNextRound();
-			StepUntil(() => level.GetCannonType() == CannonController.CannonType.NORMAL);
+			StepUntil(() => level.GetCannonType() == CannonController.CannonType.NORMAL, 1200);
 		}
 
 		// The settings give extra aim two turns.
@@ -136,7 +127,7 @@ public class CannonTests : ServerTest
 		Assert.Equal(CannonController.CannonType.EXTRA_AIM, level.GetCannonType());
 		Assert.Equal("11", Label(level).text);
 		level.StartNextRound();
-		StepUntil(() => level.GetCannonType() == CannonController.CannonType.NORMAL);
+		StepUntil(() => level.GetCannonType() == CannonController.CannonType.NORMAL, 1200);
 		Assert.Equal("11", Label(level).text);
 	}
 
@@ -146,9 +137,9 @@ public class CannonTests : ServerTest
 		Level level = Play();
 		SelectPowerUp(level, GameManager.PowerUpType.CANNON_EXPLOSIVE, CannonController.CannonType.EXPLOSIVE);
 		Tap(540, 1200);
-		StepUntil(() => Label(level).text == "9");
+		StepUntil(() => Label(level).text == "9", 1200);
 		Assert.IsType<ExplosiveBall>(Assert.Single(Object.FindObjectsOfType<Ball>()));
-		StepUntil(() => Label(level).text == "0");
+		StepUntil(() => Label(level).text == "0", 1200);
 		Assert.Equal(9, Object.FindObjectsOfType<Ball>().Count(b => !(b is ExplosiveBall)));
 	}
 
@@ -160,14 +151,14 @@ public class CannonTests : ServerTest
 		Tap(540, 1200);
 		EngineHost.Step(28);
 		Assert.InRange(int.Parse(Label(level).text), 3, 7);
-		StepUntil(() => Label(level).text == "0");
+		StepUntil(() => Label(level).text == "0", 1200);
 		LaserBeam beam = Object.FindObjectsOfType<Ball>().OfType<LaserBeam>().Single();
 		Assert.True(beam.GetComponent<Rigidbody2D>().velocity.magnitude < 1f);
 
 		EngineHost.Step(150);
 		Assert.Same(beam, Object.FindObjectsOfType<Ball>().Single());
 		Assert.True(beam.GetComponent<Rigidbody2D>().velocity.y < -10f);
-		StepUntil(() => GameManager.Instance.GetRoundNumber() == 2);
+		StepUntil(() => GameManager.Instance.GetRoundNumber() == 2, 1200);
 	}
 
 	// The aim preview falls between two pegs: the normal line ends at its second bounce, extra aim's runs on.

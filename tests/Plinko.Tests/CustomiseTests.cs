@@ -19,10 +19,7 @@ public class CustomiseTests : ServerTest
 		SaveHelpers.Instance.SetTutorialComplete();
 		// A player past the tutorial has had the server's settings before: they start from the cache.
 		PlinkoServer.Instance.Touch();
-		for (int i = 0; i < 600 && Evrario.GameSettingsManager.Instance.GetGameSettings().xpSystemSettings.customiseSettings == null; i++)
-		{
-			EngineHost.Step();
-		}
+		StepUntil(() => Evrario.GameSettingsManager.Instance.GetGameSettings().xpSystemSettings.customiseSettings != null);
 	}
 
 	// A run of the game from the bootstrap prefab, stepped until the home menu and the inventory are there.
@@ -32,10 +29,7 @@ public class CustomiseTests : ServerTest
 		EngineHost.Reset();
 		TextManager.Initialize();
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
-		for (int i = 0; i < 600 && (Object.FindObjectOfType<HomeMenu>() == null || InventoryItemManager.Instance.GetInventoryItems().Count == 0); i++)
-		{
-			EngineHost.Step();
-		}
+		StepUntil(() => Object.FindObjectOfType<HomeMenu>() != null && InventoryItemManager.Instance.GetInventoryItems().Count > 0);
 		return Object.FindObjectOfType<HomeMenu>();
 	}
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 // Base of the tests: a fresh engine and a fresh persistent data folder for each test.
 public abstract class EngineTest
@@ -18,6 +19,16 @@ public abstract class EngineTest
 			{
 				f.SetValue(null, f.FieldType == typeof(HashSet<string>) ? new HashSet<string>() : null);
 			}
+		}
+	}
+
+	// Steps frames until done, failing after the given number of frames.
+	public static void StepUntil(Func<bool> done, int frames = 600)
+	{
+		for (int i = 0; !done(); i++)
+		{
+			Assert.True(i < frames, "gave up waiting");
+			EngineHost.Step();
 		}
 	}
 

@@ -17,15 +17,6 @@ public class FlowTests : ServerTest
 		EngineHost.Reset();
 	}
 
-	internal static void StepUntil(Func<bool> done)
-	{
-		for (int frames = 0; !done(); frames++)
-		{
-			Assert.True(frames < 600, "gave up waiting");
-			EngineHost.Step();
-		}
-	}
-
 	internal static T Find<T>() where T : Object
 	{
 		return Object.FindObjectOfType<T>();

@@ -33,15 +33,6 @@ public class GameTests : ServerTest
 		Directory.Delete(Application.persistentDataPath, true);
 	}
 
-	private static void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++)
-		{
-			EngineHost.Step();
-		}
-		Assert.True(done());
-	}
-
 	private static Level CreateLevel(Level.SaveState saveState)
 	{
 		Level level = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Levels/Level")).GetComponent<Level>();
@@ -51,7 +42,7 @@ public class GameTests : ServerTest
 
 	private static InventoryItemCellBase CreateCell(string clientID)
 	{
-		StepUntil(() => InventoryItemManager.Instance.GetInventoryItems().Count > 0);
+		StepUntil(() => InventoryItemManager.Instance.GetInventoryItems().Count > 0, 300);
 		InventoryItemCellBase cell = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Customise/InventoryItemCell")).GetComponent<InventoryItemCellBase>();
 		cell.Config(InventoryItemManager.Instance.GetInventoryItemWithClientID(clientID));
 		return cell;
@@ -134,7 +125,7 @@ public class GameTests : ServerTest
 		EngineHost.PointerDown(540, 1200);
 		EngineHost.Step();
 		EngineHost.PointerUp();
-		StepUntil(() => Object.FindObjectOfType<Ball>() != null);
+		StepUntil(() => Object.FindObjectOfType<Ball>() != null, 300);
 		Assert.Equal("BallFire(Clone)", Object.FindObjectOfType<Ball>().name);
 	}
 }

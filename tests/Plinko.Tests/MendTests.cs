@@ -18,15 +18,6 @@ public class MendTests : ServerTest
 		TextManager.Initialize();
 	}
 
-	private static void StepUntil(Func<bool> done)
-	{
-		for (int frames = 0; !done(); frames++)
-		{
-			Assert.True(frames < 600, "gave up waiting");
-			EngineHost.Step();
-		}
-	}
-
 	// The settings document as the game server sends it.
 	private static PlinkoServerObject.PlinkoGameSettings FetchSettings()
 	{

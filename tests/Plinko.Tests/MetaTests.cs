@@ -45,10 +45,7 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	{
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
 		PlinkoServer.Instance.Touch();
-		for (int i = 0; i < 600 && PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings == null; i++)
-		{
-			EngineHost.Step();
-		}
+		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
 		FB.Init();
 		FB.Calls.Clear();
 	}
@@ -185,10 +182,7 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	public void SessionMilestoneIsSentWhenTheThirdSessionFallsInItsWindow()
 	{
 		PlinkoServer.Instance.Touch();
-		for (int i = 0; i < 600 && PlinkoGameSettingsManager.Instance.GetGameSettings().userAdquisitionEventsSettings == null; i++)
-		{
-			EngineHost.Step();
-		}
+		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().userAdquisitionEventsSettings != null);
 		FB.Init();
 		FB.Calls.Clear();
 		Core.Analytics.Handler.Initialize(null);

@@ -7,20 +7,12 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 using Cell = PlinkoServerObject.Level.LevelCell;
+using static EngineTest;
 using static PegBoard;
 
 // The game as the bootstrap scene runs it, shared by the peg and tutorial tests.
 internal static class PegBoard
 {
-	public static void StepUntil(Func<bool> done)
-	{
-		for (int frames = 0; !done(); frames++)
-		{
-			Assert.True(frames < 600, "gave up waiting");
-			EngineHost.Step();
-		}
-	}
-
 	// The bootstrap scene for a player past the tutorial, with the server's settings in.
 	public static void Boot()
 	{

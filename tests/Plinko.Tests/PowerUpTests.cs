@@ -27,21 +27,12 @@ public class PowerUpTests : ServerTest
 		base.Dispose();
 	}
 
-	private static void StepUntil(Func<bool> done)
-	{
-		for (int frames = 0; !done(); frames++)
-		{
-			Assert.True(frames < 900, "gave up waiting");
-			EngineHost.Step();
-		}
-	}
-
 	// The game as the bootstrap starts it, in an endless run, with the server's settings there.
 	private static PowerUpSettings PlayEndless(bool seenFTUE)
 	{
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
 		PlinkoServer.Instance.Touch();
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
+		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null, 900);
 		FB.Init();
 		if (seenFTUE)
 		{
@@ -83,7 +74,7 @@ public class PowerUpTests : ServerTest
 		EngineHost.Step();
 		Assert.NotNull(Object.FindObjectOfType<PowerUpSelectionSpinner>());
 		Assert.Equal(1, SaveDataManager.GetInt("power_up_num_uses"));
-		StepUntil(() => m_selected.Count == 1);
+		StepUntil(() => m_selected.Count == 1, 900);
 		EngineHost.Step();
 		Assert.True(button == null);
 		Assert.Equal(1, SaveDataManager.GetInt("POWERUPS_USED_COUNT"));
@@ -134,7 +125,7 @@ public class PowerUpTests : ServerTest
 		EngineHost.Step();
 		PowerUpSelectionSpinner spinner = Object.FindObjectOfType<PowerUpSelectionSpinner>();
 		GameObject buttons = spinner.transform.Find("Buttons").gameObject;
-		StepUntil(() => buttons.activeSelf);
+		StepUntil(() => buttons.activeSelf, 900);
 		GameManager.PowerUpType first = spinner.transform.Find("Reel/L5").GetComponent<PowerUpSelectionSpinnerCell>().GetPowerUpType();
 		string title = first == GameManager.PowerUpType.CANNON_LASER ? "FTUEPowerUp.LaserTitle" : "FTUEPowerUp.ExplosiveTitle";
 		Assert.Equal(TextManager.Get(title), spinner.transform.Find("Name").GetComponent<Text>().text);
@@ -143,7 +134,7 @@ public class PowerUpTests : ServerTest
 		spinner.OnSpinAgainPressed();
 		EngineHost.Step();
 		Assert.False(buttons.activeSelf);
-		StepUntil(() => m_selected.Count == 1);
+		StepUntil(() => m_selected.Count == 1, 900);
 		Assert.False(buttons.activeSelf);
 		Assert.Equal(new[] { GameManager.PowerUpType.CANNON_EXPLOSIVE, GameManager.PowerUpType.CANNON_LASER }, new[] { first, m_selected[0] }.OrderBy(t => t));
 		Assert.Contains(FB.Calls, c => c.StartsWith("LogAppEvent powerup_used") && c.Contains("id=" + m_selected[0].ToString().ToLower()) && c.Contains("reason=video"));
@@ -161,7 +152,7 @@ public class PowerUpTests : ServerTest
 		EngineHost.Step();
 		PowerUpSelectionRandomiser randomiser = Object.FindObjectOfType<PowerUpSelectionRandomiser>();
 		GameObject buttons = randomiser.transform.Find("Buttons").gameObject;
-		StepUntil(() => buttons.activeSelf);
+		StepUntil(() => buttons.activeSelf, 900);
 		Assert.True(buttons.transform.Find("SpinAgain").gameObject.activeSelf);
 
 		randomiser.OnSpinAgainPressed();
@@ -169,7 +160,7 @@ public class PowerUpTests : ServerTest
 		Assert.False(buttons.activeSelf);
 		CanvasGroup[] groups = randomiser.transform.Find("PowerUps").GetComponentsInChildren<CanvasGroup>();
 		Assert.Equal(new[] { 1f, 0.2f }, new[] { Math.Max(groups[0].alpha, groups[2].alpha), Math.Min(groups[0].alpha, groups[2].alpha) });
-		StepUntil(() => buttons.activeSelf);
+		StepUntil(() => buttons.activeSelf, 900);
 		Assert.False(buttons.transform.Find("SpinAgain").gameObject.activeSelf);
 
 		FB.Calls.Clear();
@@ -202,7 +193,7 @@ public class PowerUpTests : ServerTest
 		EngineHost.Step();
 		Assert.True(hand == null);
 		Assert.NotNull(Object.FindObjectOfType<PowerUpSelection>());
-		StepUntil(() => m_selected.Count == 1);
+		StepUntil(() => m_selected.Count == 1, 900);
 		Assert.Contains(FB.Calls, c => c.StartsWith("LogAppEvent powerup_used") && c.Contains("reason=tutorial"));
 	}
 }

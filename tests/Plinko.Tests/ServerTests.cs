@@ -32,21 +32,12 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
 	}
 
-	private static void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++)
-		{
-			EngineHost.Step();
-		}
-		Assert.True(done());
-	}
-
 	private static string RegisterPlayer()
 	{
 		PlinkoServer.Instance.Touch();
 		PlayerHandler.Instance.Touch();
 		Core.Analytics.Handler.Initialize(PlinkoServer.Instance.AuthDetails.authPlayerId);
-		StepUntil(() => PlayerHandler.Instance.GetPlayer() != null);
+		StepUntil(() => PlayerHandler.Instance.GetPlayer() != null, 300);
 		return PlayerHandler.Instance.GetPlayerID();
 	}
 
@@ -75,7 +66,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 		PlinkoServerEvents.GameSettingsUpdated += onUpdated;
 		PlinkoServer.Instance.Touch();
 		Assert.Null(PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings);
-		StepUntil(() => updates > 0);
+		StepUntil(() => updates > 0, 300);
 		PlinkoServerEvents.GameSettingsUpdated -= onUpdated;
 
 		PlinkoGameSettings settings = PlinkoGameSettingsManager.Instance.GetGameSettings();
@@ -105,7 +96,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 	{
 		PlinkoServer.Instance.Touch();
 		LevelManager.Instance.FetchLevels();
-		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3);
+		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3, 300);
 		Assert.Equal(new[] { 1, 2, 3 }, LevelManager.Instance.GetLevels().Select(l => l.levelNumber));
 		Level.LevelCell spinner = LevelManager.Instance.GetLevelFromIndex(2).cells[0];
 		Assert.Equal(1, spinner.rotationalDirection);
@@ -115,7 +106,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 		EngineHost.Reset();
 		PlinkoServer.Instance.Touch();
 		LevelManager.Instance.FetchLevels();
-		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3);
+		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3, 300);
 		Assert.Equal(new[] { "level_1", "level_2", "level_3" }, LevelManager.Instance.GetLevels().Select(l => l.objectID));
 		StartServer();
 	}
@@ -125,7 +116,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 	{
 		PlinkoServer.Instance.Touch();
 		new BankServer(this).GetBank();
-		StepUntil(() => m_calls.Count > 0);
+		StepUntil(() => m_calls.Count > 0, 300);
 		Assert.Equal(new[] { "GetBankFail" }, m_calls);
 	}
 
@@ -136,7 +127,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 		m_calls.Clear();
 		BankServer bank = new BankServer(this);
 		bank.GetBank();
-		StepUntil(() => m_calls.Contains("GetBankSuccess"));
+		StepUntil(() => m_calls.Contains("GetBankSuccess"), 300);
 
 		m_server.Stop();
 		m_calls.Clear();
@@ -146,7 +137,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 
 		m_calls.Clear();
 		bank.GetBank(0);
-		StepUntil(() => m_calls.Count == 2);
+		StepUntil(() => m_calls.Count == 2, 300);
 		Assert.Equal(new[] { "GetBankCacheSuccess", "GetBankFail" }, m_calls);
 		StartServer();
 	}

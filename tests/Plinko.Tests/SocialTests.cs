@@ -21,15 +21,6 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 	void PlayerServer.IDelegateCreate.SetPlayer(Player player) { m_player = player; }
 	void PlayerServer.IDelegateCreate.Error() { }
 
-	private static void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++)
-		{
-			EngineHost.Step();
-		}
-		Assert.True(done());
-	}
-
 	private static GameObject Inactive(string name)
 	{
 		GameObject go = new GameObject(name);
@@ -54,7 +45,7 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 			SaveDataManager.GetTypedInstance<KangaSaveDataManager>();
 			PlinkoServer.Instance.Touch();
 			new PlayerServer(this).CreatePlayer();
-			StepUntil(() => m_player != null);
+			StepUntil(() => m_player != null, 300);
 			List<string> logs = new List<string>();
 			Application.logMessageReceived += (text, stack, type) => logs.Add(text);
 			ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
@@ -64,7 +55,7 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 			Assert.False(GDPRManager.Instance.HasAnsweredGDPR());
 			GDPRManager.Instance.CheckGPDR();
 			Object.FindObjectOfType<GDPRPopup>().OnAgreePressed();
-			StepUntil(() => logs.Exists(l => l.Contains("GDPRSuccess")));
+			StepUntil(() => logs.Exists(l => l.Contains("GDPRSuccess")), 300);
 
 			EngineHost.ApplicationPause(true);
 			EngineHost.Reset();

@@ -19,10 +19,7 @@ public class StartTests : ServerTest
 		EngineHost.ApplicationQuit();
 		EngineHost.Reset();
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
-		for (int i = 0; i < 300 && Object.FindObjectOfType<T>() == null; i++)
-		{
-			EngineHost.Step();
-		}
+		StepUntil(() => Object.FindObjectOfType<T>() != null, 300);
 		EngineHost.Step();
 		return Object.FindObjectOfType<T>();
 	}
