@@ -13,18 +13,11 @@ using Xunit;
 using Object = UnityEngine.Object;
 using ProductManager = Kanga.Market.ProductManager;
 
-public class AdsTests : EngineTest
+public class AdsTests : ServerTest
 {
 	private static string Page(int index)
 	{
 		return Path.Combine(Application.persistentDataPath, "cached_analytics_" + index);
-	}
-
-	private static GameServer.Program StartServer()
-	{
-		GameServer.Program server = GameServer.Program.Start(0);
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + server.Port + "/");
-		return server;
 	}
 
 	[Fact]
@@ -41,25 +34,17 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void SpecialOfferPurchaseAnswersUnpaidAndTheOfferWaitsItsCooldown()
 	{
-		GameServer.Program server = StartServer();
-		try
-		{
-			ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
-			ProductManager.Instance.RegisterProducts(new PlinkoProducts());
-			StepUntil(() => SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false), 300);
-			SpecialOfferPopup popup = Object.FindObjectOfType<SpecialOfferPopup>();
-			Assert.Equal("Now $0.01", popup.transform.Find("CTAButton/Text").GetComponent<Text>().text);
+		ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
+		ProductManager.Instance.RegisterProducts(new PlinkoProducts());
+		StepUntil(() => SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false), 300);
+		SpecialOfferPopup popup = Object.FindObjectOfType<SpecialOfferPopup>();
+		Assert.Equal("Now $0.01", popup.transform.Find("CTAButton/Text").GetComponent<Text>().text);
 
-			popup.OnCTAPressed();
-			EngineHost.Step();
-			Assert.True(popup != null);
-			Assert.False(ProductManager.Instance.HasPurchasedNoAds());
-			Assert.False(SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false));
-		}
-		finally
-		{
-			server.Stop();
-		}
+		popup.OnCTAPressed();
+		EngineHost.Step();
+		Assert.True(popup != null);
+		Assert.False(ProductManager.Instance.HasPurchasedNoAds());
+		Assert.False(SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false));
 	}
 
 	[Fact]
@@ -90,23 +75,15 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void EventWaitsInOfflinePagesUntilThePlayerExistsThenReachesTheServer()
 	{
-		GameServer.Program server = StartServer();
-		try
-		{
-			Handler.Initialize(null);
-			EveryplayManager.Instance.SendReplayPressedAnalyticEvent("home");
-			Handler.FlushSession();
-			Assert.Contains("replay_moment_clicked", File.ReadAllText(Page(0)));
+		Handler.Initialize(null);
+		EveryplayManager.Instance.SendReplayPressedAnalyticEvent("home");
+		Handler.FlushSession();
+		Assert.Contains("replay_moment_clicked", File.ReadAllText(Page(0)));
 
-			Handler.SetPlayerRecordKangaAnalytics(true);
-			Assert.False(File.Exists(Page(0)));
-			StepUntil(() => server.Analytics.Count > 0, 300);
-			Assert.Contains("replay_moment_clicked", server.Analytics.ToJsonString());
-		}
-		finally
-		{
-			server.Stop();
-		}
+		Handler.SetPlayerRecordKangaAnalytics(true);
+		Assert.False(File.Exists(Page(0)));
+		StepUntil(() => m_server.Analytics.Count > 0, 300);
+		Assert.Contains("replay_moment_clicked", m_server.Analytics.ToJsonString());
 	}
 
 	[Fact]

@@ -7,10 +7,8 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class ScreensTests : EngineTest, IDisposable
+public class ScreensTests : ServerTest
 {
-	private GameServer.Program m_server;
-
 	private static Canvas MakeRootCanvas()
 	{
 		Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
@@ -19,13 +17,8 @@ public class ScreensTests : EngineTest, IDisposable
 	}
 
 	// The bootstrap scene as example/ starts it, for a player past the tutorial, stepped until the home menu is up.
-	private HomeMenu BootToHome()
+	private static HomeMenu BootToHome()
 	{
-		if (m_server == null)
-		{
-			m_server = GameServer.Program.Start(0);
-			Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
-		}
 		PlinkoSaveData.Instance.Touch();
 		SaveHelpers.Instance.SetTutorialComplete();
 		EngineHost.ApplicationQuit();
@@ -35,9 +28,9 @@ public class ScreensTests : EngineTest, IDisposable
 		return Object.FindObjectOfType<HomeMenu>();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		m_server?.Stop();
+		base.Dispose();
 		EngineHost.Reset();
 	}
 

@@ -9,27 +9,15 @@ using PlinkoServerObject;
 using UnityEngine;
 using Xunit;
 
-public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
+public class ServerTests : ServerTest, BankServer.IDelegate
 {
-	private GameServer.Program m_server;
 	private readonly List<string> m_calls = new List<string>();
 
-	public ServerTests()
+	public override void Dispose()
 	{
-		StartServer();
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
+		base.Dispose();
 		EngineHost.Reset();
 		Directory.Delete(Application.persistentDataPath, true);
-	}
-
-	private void StartServer()
-	{
-		m_server = GameServer.Program.Start(0);
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
 	}
 
 	private static string RegisterPlayer()
@@ -108,7 +96,6 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 		LevelManager.Instance.FetchLevels();
 		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3, 300);
 		Assert.Equal(new[] { "level_1", "level_2", "level_3" }, LevelManager.Instance.GetLevels().Select(l => l.objectID));
-		StartServer();
 	}
 
 	[Fact]
@@ -139,7 +126,6 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 		bank.GetBank(0);
 		StepUntil(() => m_calls.Count == 2, 300);
 		Assert.Equal(new[] { "GetBankCacheSuccess", "GetBankFail" }, m_calls);
-		StartServer();
 	}
 
 	void BankServer.IDelegate.GetBankSuccess(ResponseObjectHandler objHandler) { m_calls.Add("GetBankSuccess"); }

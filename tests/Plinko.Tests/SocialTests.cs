@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
+public class SocialTests : ServerTest, PlayerServer.IDelegateCreate
 {
 	private Player m_player;
 
@@ -38,39 +38,30 @@ public class SocialTests : EngineTest, PlayerServer.IDelegateCreate
 	[Fact]
 	public void GdprAnswerIsSentKeptAndNotAskedAgain()
 	{
-		GameServer.Program server = GameServer.Program.Start(0);
-		try
-		{
-			Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + server.Port + "/");
-			SaveDataManager.GetTypedInstance<KangaSaveDataManager>();
-			PlinkoServer.Instance.Touch();
-			new PlayerServer(this).CreatePlayer();
-			StepUntil(() => m_player != null, 300);
-			List<string> logs = new List<string>();
-			Application.logMessageReceived += (text, stack, type) => logs.Add(text);
-			ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
-			GDPRData data = Resources.Load<GDPRData>("Settings/GDPRData");
+		SaveDataManager.GetTypedInstance<KangaSaveDataManager>();
+		PlinkoServer.Instance.Touch();
+		new PlayerServer(this).CreatePlayer();
+		StepUntil(() => m_player != null, 300);
+		List<string> logs = new List<string>();
+		Application.logMessageReceived += (text, stack, type) => logs.Add(text);
+		ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
+		GDPRData data = Resources.Load<GDPRData>("Settings/GDPRData");
 
-			GDPRManager.Instance.SetGDPRData(data);
-			Assert.False(GDPRManager.Instance.HasAnsweredGDPR());
-			GDPRManager.Instance.CheckGPDR();
-			Object.FindObjectOfType<GDPRPopup>().OnAgreePressed();
-			StepUntil(() => logs.Exists(l => l.Contains("GDPRSuccess")), 300);
+		GDPRManager.Instance.SetGDPRData(data);
+		Assert.False(GDPRManager.Instance.HasAnsweredGDPR());
+		GDPRManager.Instance.CheckGPDR();
+		Object.FindObjectOfType<GDPRPopup>().OnAgreePressed();
+		StepUntil(() => logs.Exists(l => l.Contains("GDPRSuccess")), 300);
 
-			EngineHost.ApplicationPause(true);
-			EngineHost.Reset();
-			SaveDataManager.GetTypedInstance<KangaSaveDataManager>();
-			ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
-			GDPRManager.Instance.SetGDPRData(data);
-			GDPRManager.Instance.CheckGPDR();
-			EngineHost.Step();
-			Assert.True(GDPRManager.Instance.HasAnsweredGDPR());
-			Assert.Null(Object.FindObjectOfType<GDPRPopup>());
-		}
-		finally
-		{
-			server.Stop();
-		}
+		EngineHost.ApplicationPause(true);
+		EngineHost.Reset();
+		SaveDataManager.GetTypedInstance<KangaSaveDataManager>();
+		ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
+		GDPRManager.Instance.SetGDPRData(data);
+		GDPRManager.Instance.CheckGPDR();
+		EngineHost.Step();
+		Assert.True(GDPRManager.Instance.HasAnsweredGDPR());
+		Assert.Null(Object.FindObjectOfType<GDPRPopup>());
 	}
 
 	[Fact]
