@@ -19,16 +19,13 @@ public class CannonTests : ServerTest
 	internal static Level Play()
 	{
 		PlinkoSaveData.Instance.Touch();
-		SaveHelpers.Instance.SetTutorialComplete();
 		SaveHelpers.Instance.SetHasSeenDeathLineFTUE();
 		SaveHelpers.Instance.SetViewedBucketFTUE();
 		foreach (GameManager.PowerUpType powerUp in Enum.GetValues(typeof(GameManager.PowerUpType)))
 		{
 			SaveHelpers.Instance.SetViewedPowerUpFTUE(powerUp);
 		}
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		RestartPastTutorial();
 		PlinkoServer.Instance.Touch();
 		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null, 1200);
 		Object.FindObjectOfType<Core.GDPR.GDPRPopup>().OnAgreePressed();

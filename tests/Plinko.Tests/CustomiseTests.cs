@@ -25,10 +25,8 @@ public class CustomiseTests : ServerTest
 	// A run of the game from the bootstrap prefab, stepped until the home menu and the inventory are there.
 	private static HomeMenu BootToHome()
 	{
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
 		TextManager.Initialize();
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		Restart();
 		StepUntil(() => Object.FindObjectOfType<HomeMenu>() != null && InventoryItemManager.Instance.GetInventoryItems().Count > 0);
 		return Object.FindObjectOfType<HomeMenu>();
 	}

@@ -25,11 +25,7 @@ public class FlowTests : ServerTest
 	// The bootstrap scene for a player past the tutorial, up to the home menu with the server's settings.
 	internal static GameManager Boot()
 	{
-		PlinkoSaveData.Instance.Touch();
-		SaveHelpers.Instance.SetTutorialComplete();
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		RestartPastTutorial();
 		StepUntil(() => Find<HomeMenu>() != null && PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
 		return GameManager.Instance;
 	}

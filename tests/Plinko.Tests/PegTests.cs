@@ -16,11 +16,7 @@ internal static class PegBoard
 	// The bootstrap scene for a player past the tutorial, with the server's settings in.
 	public static void Boot()
 	{
-		PlinkoSaveData.Instance.Touch();
-		SaveHelpers.Instance.SetTutorialComplete();
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		ServerTest.RestartPastTutorial();
 		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
 	}
 

@@ -19,11 +19,7 @@ public class ScreensTests : ServerTest
 	// The bootstrap scene as example/ starts it, for a player past the tutorial, stepped until the home menu is up.
 	private static HomeMenu BootToHome()
 	{
-		PlinkoSaveData.Instance.Touch();
-		SaveHelpers.Instance.SetTutorialComplete();
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		RestartPastTutorial();
 		EngineHost.Step(3);
 		return Object.FindObjectOfType<HomeMenu>();
 	}

@@ -16,9 +16,7 @@ public class StartTests : ServerTest
 	// As example/ runs the game: the first scene's bootstrap prefab, then frames; the run before ends as a quit.
 	private static T Boot<T>() where T : UI.Screen
 	{
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		Restart();
 		StepUntil(() => Object.FindObjectOfType<T>() != null, 300);
 		EngineHost.Step();
 		return Object.FindObjectOfType<T>();
