@@ -11,12 +11,6 @@ using Object = UnityEngine.Object;
 
 public class FlowTests : ServerTest
 {
-	public override void Dispose()
-	{
-		base.Dispose();
-		EngineHost.Reset();
-	}
-
 	internal static T Find<T>() where T : Object
 	{
 		return Object.FindObjectOfType<T>();

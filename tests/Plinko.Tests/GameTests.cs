@@ -29,7 +29,6 @@ public class GameTests : ServerTest
 	public override void Dispose()
 	{
 		base.Dispose();
-		EngineHost.Reset();
 		Directory.Delete(Application.persistentDataPath, true);
 	}
 

@@ -10,12 +10,6 @@ using Object = UnityEngine.Object;
 
 public class MenuTests : ServerTest
 {
-	public override void Dispose()
-	{
-		base.Dispose();
-		EngineHost.Reset();
-	}
-
 	private static string Text(Component root, string path)
 	{
 		return root.transform.Find(path).GetComponent<Text>().text;

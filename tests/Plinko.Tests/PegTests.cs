@@ -48,12 +48,6 @@ internal static class PegBoard
 
 public class PegTests : ServerTest
 {
-	public override void Dispose()
-	{
-		base.Dispose();
-		EngineHost.Reset();
-	}
-
 	private class BallOwner : Ball.IDelegate
 	{
 		public int m_dead;

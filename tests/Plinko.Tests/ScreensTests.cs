@@ -24,12 +24,6 @@ public class ScreensTests : ServerTest
 		return Object.FindObjectOfType<HomeMenu>();
 	}
 
-	public override void Dispose()
-	{
-		base.Dispose();
-		EngineHost.Reset();
-	}
-
 	[Fact]
 	public void MenusPushPopAndReplaceTheRealScreensUnderTheCanvas()
 	{

@@ -32,5 +32,6 @@ public abstract class ServerTest : EngineTest, IDisposable
 	public virtual void Dispose()
 	{
 		m_server.Stop();
+		EngineHost.Reset();
 	}
 }

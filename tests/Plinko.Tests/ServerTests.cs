@@ -16,7 +16,6 @@ public class ServerTests : ServerTest, BankServer.IDelegate
 	public override void Dispose()
 	{
 		base.Dispose();
-		EngineHost.Reset();
 		Directory.Delete(Application.persistentDataPath, true);
 	}
 

@@ -9,7 +9,6 @@ public class StartTests : ServerTest
 	public override void Dispose()
 	{
 		base.Dispose();
-		EngineHost.Reset();
 		Directory.Delete(Application.persistentDataPath, true);
 	}
 

@@ -10,12 +10,6 @@ using Kind = PegSpawner.TypeOfPegs;
 
 public class TutorialTests : ServerTest
 {
-	public override void Dispose()
-	{
-		base.Dispose();
-		EngineHost.Reset();
-	}
-
 	private static string Text(Component ftue, string child)
 	{
 		return ftue.transform.Find(child).GetComponent<Text>().text;
