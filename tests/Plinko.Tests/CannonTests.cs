@@ -26,8 +26,7 @@ public class CannonTests : ServerTest
 			SaveHelpers.Instance.SetViewedPowerUpFTUE(powerUp);
 		}
 		RestartPastTutorial();
-		PlinkoServer.Instance.Touch();
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null, 1200);
+		FetchSettings(1200);
 		Object.FindObjectOfType<Core.GDPR.GDPRPopup>().OnAgreePressed();
 		GameManager.Instance.PlayFromHome();
 		EngineHost.Step();

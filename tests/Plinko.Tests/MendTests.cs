@@ -18,14 +18,6 @@ public class MendTests : ServerTest
 		TextManager.Initialize();
 	}
 
-	// The settings document as the game server sends it.
-	private static PlinkoServerObject.PlinkoGameSettings FetchSettings()
-	{
-		PlinkoServer.Instance.Touch();
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
-		return PlinkoGameSettingsManager.Instance.GetGameSettings();
-	}
-
 	private static void Boot()
 	{
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));

@@ -44,8 +44,7 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	private static void Boot()
 	{
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
-		PlinkoServer.Instance.Touch();
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
+		FetchSettings();
 		FB.Init();
 		FB.Calls.Clear();
 	}

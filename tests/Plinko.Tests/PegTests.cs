@@ -17,7 +17,7 @@ internal static class PegBoard
 	public static void Boot()
 	{
 		ServerTest.RestartPastTutorial();
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
+		ServerTest.FetchSettings();
 	}
 
 	public static Cell Cell(PegSpawner.TypeOfPegs type, int x, int y, int value = 1, int spin = 0)

@@ -31,8 +31,7 @@ public class PowerUpTests : ServerTest
 	private static PowerUpSettings PlayEndless(bool seenFTUE)
 	{
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
-		PlinkoServer.Instance.Touch();
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null, 900);
+		FetchSettings(900);
 		FB.Init();
 		if (seenFTUE)
 		{

@@ -29,6 +29,13 @@ public abstract class ServerTest : EngineTest, IDisposable
 		Restart();
 	}
 
+	// Steps until the server's settings are in.
+	public static void FetchSettings(int frames = 600)
+	{
+		PlinkoServer.Instance.Touch();
+		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null, frames);
+	}
+
 	public virtual void Dispose()
 	{
 		m_server.Stop();
