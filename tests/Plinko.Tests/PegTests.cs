@@ -7,7 +7,6 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 using Cell = PlinkoServerObject.Level.LevelCell;
-using static EngineTest;
 using static PegBoard;
 
 // The game as the bootstrap scene runs it, shared by the peg and tutorial tests.
