@@ -43,7 +43,6 @@ public class FlowTests : ServerTest
 		game.BasketReadyForNextRoundStart();
 		Assert.Equal(2, game.GetRoundNumber());
 		EngineHost.Step(120);
-		Console.WriteLine("ROUND " + Round() + " " + SaveHelpers.Instance.GetEndlessSave());
 
 		game = Boot();
 		game.PlayFromHome();
