@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Base of the tests: a fresh engine and a fresh persistent data folder for each test.
@@ -30,6 +31,12 @@ public abstract class EngineTest
 			Assert.True(i < frames, "gave up waiting");
 			EngineHost.Step();
 		}
+	}
+
+	// The text of the Text at the path under root.
+	public static string Text(Component root, string path)
+	{
+		return root.transform.Find(path).GetComponent<Text>().text;
 	}
 
 	// Sets a serialized field as the editor's inspector would.

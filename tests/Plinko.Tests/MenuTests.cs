@@ -10,11 +10,6 @@ using Object = UnityEngine.Object;
 
 public class MenuTests : ServerTest
 {
-	private static string Text(Component root, string path)
-	{
-		return root.transform.Find(path).GetComponent<Text>().text;
-	}
-
 	private static HomeMenu Home(GameManager game)
 	{
 		game.SetupForMainMenu();

@@ -55,11 +55,6 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 		return Object.FindObjectOfType<RatingWidget>();
 	}
 
-	private static string Text(Component root, string path)
-	{
-		return root.transform.Find(path).GetComponent<Text>().text;
-	}
-
 	private static bool[] Stars(RatingWidget widget)
 	{
 		return widget.transform.Find("Stars").Cast<Transform>().Select(s => s.gameObject.activeSelf).ToArray();

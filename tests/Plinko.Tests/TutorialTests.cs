@@ -10,11 +10,6 @@ using Kind = PegSpawner.TypeOfPegs;
 
 public class TutorialTests : ServerTest
 {
-	private static string Text(Component ftue, string child)
-	{
-		return ftue.transform.Find(child).GetComponent<Text>().text;
-	}
-
 	[Fact]
 	public void PegTutorialShowsOncePerPegTypeThatIsNotRoundOrSquare()
 	{
