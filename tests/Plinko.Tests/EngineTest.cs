@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
 
 // Base of the tests: a fresh engine and a fresh persistent data folder for each test.
 public abstract class EngineTest
@@ -19,6 +21,22 @@ public abstract class EngineTest
 				f.SetValue(null, f.FieldType == typeof(HashSet<string>) ? new HashSet<string>() : null);
 			}
 		}
+	}
+
+	// Steps frames until done, failing after the given number of frames.
+	public static void StepUntil(Func<bool> done, int frames = 600)
+	{
+		for (int i = 0; !done(); i++)
+		{
+			Assert.True(i < frames, "gave up waiting");
+			EngineHost.Step();
+		}
+	}
+
+	// The text of the Text at the path under root.
+	public static string Text(Component root, string path)
+	{
+		return root.transform.Find(path).GetComponent<Text>().text;
 	}
 
 	// Sets a serialized field as the editor's inspector would.

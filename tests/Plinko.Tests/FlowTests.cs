@@ -11,21 +11,6 @@ using Object = UnityEngine.Object;
 
 public class FlowTests : ServerTest
 {
-	public override void Dispose()
-	{
-		base.Dispose();
-		EngineHost.Reset();
-	}
-
-	internal static void StepUntil(Func<bool> done)
-	{
-		for (int frames = 0; !done(); frames++)
-		{
-			Assert.True(frames < 600, "gave up waiting");
-			EngineHost.Step();
-		}
-	}
-
 	internal static T Find<T>() where T : Object
 	{
 		return Object.FindObjectOfType<T>();
@@ -34,11 +19,7 @@ public class FlowTests : ServerTest
 	// The bootstrap scene for a player past the tutorial, up to the home menu with the server's settings.
 	internal static GameManager Boot()
 	{
-		PlinkoSaveData.Instance.Touch();
-		SaveHelpers.Instance.SetTutorialComplete();
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		RestartPastTutorial();
 		StepUntil(() => Find<HomeMenu>() != null && PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
 		return GameManager.Instance;
 	}
@@ -62,7 +43,6 @@ public class FlowTests : ServerTest
 		game.BasketReadyForNextRoundStart();
 		Assert.Equal(2, game.GetRoundNumber());
 		EngineHost.Step(120);
-		Console.WriteLine("ROUND " + Round() + " " + SaveHelpers.Instance.GetEndlessSave());
 
 		game = Boot();
 		game.PlayFromHome();

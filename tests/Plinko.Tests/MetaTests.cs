@@ -44,11 +44,7 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	private static void Boot()
 	{
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
-		PlinkoServer.Instance.Touch();
-		for (int i = 0; i < 600 && PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings == null; i++)
-		{
-			EngineHost.Step();
-		}
+		FetchSettings();
 		FB.Init();
 		FB.Calls.Clear();
 	}
@@ -57,11 +53,6 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	{
 		GameEvents.SendShowRateAppEvent();
 		return Object.FindObjectOfType<RatingWidget>();
-	}
-
-	private static string Text(Component root, string path)
-	{
-		return root.transform.Find(path).GetComponent<Text>().text;
 	}
 
 	private static bool[] Stars(RatingWidget widget)
@@ -185,10 +176,7 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	public void SessionMilestoneIsSentWhenTheThirdSessionFallsInItsWindow()
 	{
 		PlinkoServer.Instance.Touch();
-		for (int i = 0; i < 600 && PlinkoGameSettingsManager.Instance.GetGameSettings().userAdquisitionEventsSettings == null; i++)
-		{
-			EngineHost.Step();
-		}
+		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().userAdquisitionEventsSettings != null);
 		FB.Init();
 		FB.Calls.Clear();
 		Core.Analytics.Handler.Initialize(null);

@@ -12,24 +12,11 @@ using static PegBoard;
 // The game as the bootstrap scene runs it, shared by the peg and tutorial tests.
 internal static class PegBoard
 {
-	public static void StepUntil(Func<bool> done)
-	{
-		for (int frames = 0; !done(); frames++)
-		{
-			Assert.True(frames < 600, "gave up waiting");
-			EngineHost.Step();
-		}
-	}
-
 	// The bootstrap scene for a player past the tutorial, with the server's settings in.
 	public static void Boot()
 	{
-		PlinkoSaveData.Instance.Touch();
-		SaveHelpers.Instance.SetTutorialComplete();
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
+		ServerTest.RestartPastTutorial();
+		ServerTest.FetchSettings();
 	}
 
 	public static Cell Cell(PegSpawner.TypeOfPegs type, int x, int y, int value = 1, int spin = 0)
@@ -60,12 +47,6 @@ internal static class PegBoard
 
 public class PegTests : ServerTest
 {
-	public override void Dispose()
-	{
-		base.Dispose();
-		EngineHost.Reset();
-	}
-
 	private class BallOwner : Ball.IDelegate
 	{
 		public int m_dead;

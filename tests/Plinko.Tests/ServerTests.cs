@@ -9,36 +9,14 @@ using PlinkoServerObject;
 using UnityEngine;
 using Xunit;
 
-public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
+public class ServerTests : ServerTest, BankServer.IDelegate
 {
-	private GameServer.Program m_server;
 	private readonly List<string> m_calls = new List<string>();
 
-	public ServerTests()
+	public override void Dispose()
 	{
-		StartServer();
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
-		EngineHost.Reset();
+		base.Dispose();
 		Directory.Delete(Application.persistentDataPath, true);
-	}
-
-	private void StartServer()
-	{
-		m_server = GameServer.Program.Start(0);
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
-	}
-
-	private static void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++)
-		{
-			EngineHost.Step();
-		}
-		Assert.True(done());
 	}
 
 	private static string RegisterPlayer()
@@ -46,7 +24,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 		PlinkoServer.Instance.Touch();
 		PlayerHandler.Instance.Touch();
 		Core.Analytics.Handler.Initialize(PlinkoServer.Instance.AuthDetails.authPlayerId);
-		StepUntil(() => PlayerHandler.Instance.GetPlayer() != null);
+		StepUntil(() => PlayerHandler.Instance.GetPlayer() != null, 300);
 		return PlayerHandler.Instance.GetPlayerID();
 	}
 
@@ -75,7 +53,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 		PlinkoServerEvents.GameSettingsUpdated += onUpdated;
 		PlinkoServer.Instance.Touch();
 		Assert.Null(PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings);
-		StepUntil(() => updates > 0);
+		StepUntil(() => updates > 0, 300);
 		PlinkoServerEvents.GameSettingsUpdated -= onUpdated;
 
 		PlinkoGameSettings settings = PlinkoGameSettingsManager.Instance.GetGameSettings();
@@ -105,7 +83,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 	{
 		PlinkoServer.Instance.Touch();
 		LevelManager.Instance.FetchLevels();
-		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3);
+		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3, 300);
 		Assert.Equal(new[] { 1, 2, 3 }, LevelManager.Instance.GetLevels().Select(l => l.levelNumber));
 		Level.LevelCell spinner = LevelManager.Instance.GetLevelFromIndex(2).cells[0];
 		Assert.Equal(1, spinner.rotationalDirection);
@@ -115,9 +93,8 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 		EngineHost.Reset();
 		PlinkoServer.Instance.Touch();
 		LevelManager.Instance.FetchLevels();
-		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3);
+		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3, 300);
 		Assert.Equal(new[] { "level_1", "level_2", "level_3" }, LevelManager.Instance.GetLevels().Select(l => l.objectID));
-		StartServer();
 	}
 
 	[Fact]
@@ -125,7 +102,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 	{
 		PlinkoServer.Instance.Touch();
 		new BankServer(this).GetBank();
-		StepUntil(() => m_calls.Count > 0);
+		StepUntil(() => m_calls.Count > 0, 300);
 		Assert.Equal(new[] { "GetBankFail" }, m_calls);
 	}
 
@@ -136,7 +113,7 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 		m_calls.Clear();
 		BankServer bank = new BankServer(this);
 		bank.GetBank();
-		StepUntil(() => m_calls.Contains("GetBankSuccess"));
+		StepUntil(() => m_calls.Contains("GetBankSuccess"), 300);
 
 		m_server.Stop();
 		m_calls.Clear();
@@ -146,9 +123,8 @@ public class ServerTests : EngineTest, IDisposable, BankServer.IDelegate
 
 		m_calls.Clear();
 		bank.GetBank(0);
-		StepUntil(() => m_calls.Count == 2);
+		StepUntil(() => m_calls.Count == 2, 300);
 		Assert.Equal(new[] { "GetBankCacheSuccess", "GetBankFail" }, m_calls);
-		StartServer();
 	}
 
 	void BankServer.IDelegate.GetBankSuccess(ResponseObjectHandler objHandler) { m_calls.Add("GetBankSuccess"); }

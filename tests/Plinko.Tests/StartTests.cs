@@ -9,20 +9,14 @@ public class StartTests : ServerTest
 	public override void Dispose()
 	{
 		base.Dispose();
-		EngineHost.Reset();
 		Directory.Delete(Application.persistentDataPath, true);
 	}
 
 	// As example/ runs the game: the first scene's bootstrap prefab, then frames; the run before ends as a quit.
 	private static T Boot<T>() where T : UI.Screen
 	{
-		EngineHost.ApplicationQuit();
-		EngineHost.Reset();
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
-		for (int i = 0; i < 300 && Object.FindObjectOfType<T>() == null; i++)
-		{
-			EngineHost.Step();
-		}
+		Restart();
+		StepUntil(() => Object.FindObjectOfType<T>() != null, 300);
 		EngineHost.Step();
 		return Object.FindObjectOfType<T>();
 	}
