@@ -134,7 +134,7 @@ namespace GameServer
 			if (call == "POST players")
 			{
 				player = new JsonObject() { ["objectID"] = "player_" + Guid.NewGuid().ToString("N"), ["type"] = "player", ["version"] = 1,
-					["country"] = "", ["record_analytics"] = true, ["acquisition"] = new JsonArray() };
+					["country"] = "", ["record_analytics"] = true };
 				m_players[(string)player["objectID"]] = player;
 				return Hits(player);
 			}
@@ -208,7 +208,7 @@ namespace GameServer
 			{
 				if (arg.Key == "acquisition")
 				{
-					JsonArray acquisitions = player["acquisition"].AsArray();
+					JsonArray acquisitions = (player["acquisition"] ??= new JsonArray()).AsArray();
 					JsonNode old = acquisitions.FirstOrDefault(a => (string)a["campaign_hash"] == (string)arg.Value["campaign_hash"]);
 					acquisitions.Remove(old);
 					acquisitions.Add(arg.Value.DeepClone());

@@ -143,10 +143,18 @@ public class MendTests : ServerTest
 		AppsFlyerTrackerCallbacks.Instance.didReceiveConversionData("{\"af_status\":\"Non-organic\",\"media_source\":\"ads\",\"campaign\":\"spring\"}");
 		Assert.Null(PlayerHandler.Instance.GetPlayer());
 
-		StepUntil(() => PlayerHandler.Instance.GetPlayer() != null && PlayerHandler.Instance.GetPlayer().acquisition.Length > 0);
+		StepUntil(() => PlayerHandler.Instance.GetPlayer() != null && PlayerHandler.Instance.GetPlayer().acquisition != null);
 		EvrarioObjects.Player.Acquisition acquisition = PlayerHandler.Instance.GetPlayer().acquisition.Single();
 		Assert.Equal(new[] { "Non-organic", "ads", "spring" }, new[] { acquisition.status, acquisition.source, acquisition.campaign });
 		Assert.Equal("spring".CalculateMD5Hash(), acquisition.campaignHash);
+	}
+
+	[Fact]
+	public void NewPlayerBootSendsTheTrackersOrganicInstallToTheServer()
+	{
+		Restart();
+		StepUntil(() => PlayerHandler.Instance.GetPlayer() != null && PlayerHandler.Instance.GetPlayer().acquisition != null);
+		Assert.Equal("Organic", PlayerHandler.Instance.GetPlayer().acquisition.Single().status);
 	}
 
 	[Fact]

@@ -17,8 +17,11 @@ namespace Core.Analytics
             }
         }
 
+        private const string DEV_KEY = "YOUR_APPSFLYER_DEV_KEY";
+
         public void InitialiseAppsFlyer()
         {
+            AppsFlyer.init(DEV_KEY, nameof(AppsFlyerTrackerCallbacks));
         }
 
         public void ProductPurchased(decimal price, string currencyCode, string productCode)
