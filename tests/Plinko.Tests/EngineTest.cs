@@ -13,7 +13,12 @@ public abstract class EngineTest
 	{
 		Environment.SetEnvironmentVariable("PLINKO_DATA_PATH", Path.Combine(Path.GetTempPath(), "plinko-test-" + Guid.NewGuid().ToString("N")));
 		EngineHost.Reset();
-		// A run starts with the game's static counters as at launch (another test's ads must not count here).
+		ResetStatics();
+	}
+
+	// A run starts with the game's static counters as at launch (another test's ads must not count here).
+	protected static void ResetStatics()
+	{
 		foreach (FieldInfo f in typeof(Evrario.AnalyticUAEvents).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
 		{
 			if (!f.IsLiteral)

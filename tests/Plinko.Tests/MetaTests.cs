@@ -189,4 +189,17 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 		}
 		Assert.Equal(1, FB.Calls.Count(c => c == milestone));
 	}
+
+	[Fact]
+	public void SessionMilestoneIsSentOnTheThirdLaunch()
+	{
+		FB.Calls.Clear();
+		for (int launch = 1; launch <= 3; launch++)
+		{
+			Assert.DoesNotContain("LogAppEvent 3SessionsIn86400000Milliseconds", FB.Calls);
+			Restart();
+			StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().userAdquisitionEventsSettings != null);
+		}
+		Assert.Contains("LogAppEvent 3SessionsIn86400000Milliseconds", FB.Calls);
+	}
 }

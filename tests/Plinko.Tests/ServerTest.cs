@@ -18,6 +18,7 @@ public abstract class ServerTest : EngineTest, IDisposable
 	{
 		EngineHost.ApplicationQuit();
 		EngineHost.Reset();
+		ResetStatics();
 		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
 	}
 

@@ -11,10 +11,11 @@ namespace Core.Analytics
 	public class UseStatsManager : MonoSingleton<UseStatsManager>
 	{
 		private bool m_timeSpentBegun;
+		private bool m_sessionCounted;
 
 		protected override void Init()
 		{
-			EvrarioEvents.GameSettingsUpdated += BeginTimeSpentIfNeeded;
+			EvrarioEvents.GameSettingsUpdated += BeginSessionEventsIfNeeded;
 			Increment(BucketUseStats.BOOT_COUNT);
 			Increment(BucketUseStats.BOOT_COUNT_THIS_VERSION);
 			StartSession();
@@ -40,15 +41,25 @@ namespace Core.Analytics
 		{
 			Increment(BucketUseStats.SESSION_COUNT);
 			Increment(BucketUseStats.SESSION_COUNT_THIS_VERSION);
-			AnalyticUAEvents.TryToSendEventYSessionsInXHours();
-			BeginTimeSpentIfNeeded();
+			m_sessionCounted = false;
+			BeginSessionEventsIfNeeded();
 		}
 
-		// The time-spent period needs the server's acquisition settings: a session that starts before they
-		// arrive begins it when they do, so a pause never ends a period that was not begun.
-		void BeginTimeSpentIfNeeded()
+		// The session milestone and the time-spent period need the server's acquisition settings: a session
+		// that starts before they arrive counts and begins its period when they do, so the launch session
+		// counts too and a pause never ends a period that was not begun.
+		void BeginSessionEventsIfNeeded()
 		{
-			if (!m_timeSpentBegun && MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().userAdquisitionEventsSettings != null)
+			if (MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().userAdquisitionEventsSettings == null)
+			{
+				return;
+			}
+			if (!m_sessionCounted)
+			{
+				m_sessionCounted = true;
+				AnalyticUAEvents.TryToSendEventYSessionsInXHours();
+			}
+			if (!m_timeSpentBegun)
 			{
 				m_timeSpentBegun = true;
 				AnalyticUAEvents.BeginYTimeSpentInXHours();
@@ -58,7 +69,7 @@ namespace Core.Analytics
 		protected override void OnDestroy()
 		{
 			base.OnDestroy();
-			EvrarioEvents.GameSettingsUpdated -= BeginTimeSpentIfNeeded;
+			EvrarioEvents.GameSettingsUpdated -= BeginSessionEventsIfNeeded;
 		}
 
 		static void Increment(string key)
