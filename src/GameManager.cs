@@ -603,7 +603,7 @@ public class GameManager : MonoSingleton<GameManager>
 
         if (m_tutorial != null)
         {
-            Destroy(m_tutorial);
+            Destroy(m_tutorial.gameObject);
         }
 
         string choice = "none";
@@ -785,7 +785,17 @@ public class GameManager : MonoSingleton<GameManager>
 
     private void ShowFTUE(bool inGame = false)
     {
-
+        GameObject tutorialGO = Instantiate(m_prefabTutorial);
+        tutorialGO.transform.SetParent(m_canvas.transform, false);
+        m_tutorial = tutorialGO.GetComponent<Tutorial>();
+        if (inGame)
+        {
+            m_tutorial.PlayInGameFTUE();
+        }
+        else
+        {
+            m_tutorial.Config();
+        }
     }
 
     /// <summary>

@@ -61,6 +61,7 @@ public class Tutorial : MonoBehaviour
 
 	public void StopMoveCannon()
 	{
+		m_movingCannon = false;
 	}
 
 	public void FireBalls()

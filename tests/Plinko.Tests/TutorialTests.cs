@@ -137,34 +137,26 @@ public class TutorialTests : ServerTest
 	}
 
 	[Fact]
-	public void FirstPlayTutorialFingerAimsAndFiresTheCannonThenATapFinishesIt()
+	public void InGameTutorialFingerAimsAndFiresTheCannonThenATapGivesTheCannonBack()
 	{
 		Boot();
+		PlinkoGameSettingsManager.Instance.GetGameSettings().ftueSettings.simpleFTUEAlwaysOn = true;
 		GameManager.Instance.PlayFromHome();
-		Core.Essentials.Level level = GameManager.Instance.GetLevel();
-		GameObject tutorial = new GameObject("Tutorial");
-		Animated(tutorial, State("IntroNone", 1f, (0.1f, "StartMoveCannon"), (0.5f, "FireBalls"), (0.8f, "AllowFinishPress")));
-		Transform finger = new GameObject("Finger").transform;
-		finger.SetParent(tutorial.transform, false);
-		finger.position = new Vector3(3f, 0f, 0f);
-		SetField(tutorial.AddComponent<Tutorial>(), "m_anim", tutorial.AddComponent<UI.UIAnimator>());
-		SetField(tutorial.GetComponent<Tutorial>(), "m_fingerTransform", finger);
-		GameManager.Instance.SetCannonInteractionAllowed(false);
+		Tutorial tutorial = Object.FindObjectOfType<Tutorial>();
 		Transform aim = Object.FindObjectOfType<Cannon>().transform.Find("RotationRoot");
+		Assert.False(GameManager.Instance.GetCannonInteractionAllowed());
 
-		tutorial.GetComponent<Tutorial>().Config();
-		EngineHost.Step(20);
-		Assert.True(Quaternion.Angle(Quaternion.identity, aim.rotation) > 5f);
-		Assert.Null(Object.FindObjectOfType<Ball>());
-		EngineHost.Step(30);
-		Assert.NotNull(Object.FindObjectOfType<Ball>());
+		StepUntil(() => Object.FindObjectOfType<Ball>() != null);
+		Quaternion aimed = aim.rotation;
+		Assert.True(Quaternion.Angle(Quaternion.identity, aimed) > 5f);
+		tutorial.transform.Find("Finger").position = Vector3.zero;
+		EngineHost.Step(40);
+		Assert.Equal(aimed, aim.rotation);
 
-		EngineHost.Step(20);
 		EngineHost.PointerDown(540, 1200);
 		EngineHost.Step();
 		EngineHost.PointerUp();
-		Assert.False(tutorial.activeSelf);
-		Assert.NotSame(level, GameManager.Instance.GetLevel());
+		Assert.False(tutorial.gameObject.activeSelf);
 		Assert.True(GameManager.Instance.GetCannonInteractionAllowed());
 		EngineHost.Step(70);
 		Assert.True(tutorial == null);
