@@ -1,38 +1,36 @@
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
+using static PegBoard;
 
-public class FTUEPegSpinnerTests : EngineTest
+public class FTUEPegSpinnerTests : ServerTest
 {
-	private static (GameObject peg, GameObject label) MakeSpinner(float speed)
+	// The spinning peg's picture in the peg tutorial that a level's first spinning peg opens.
+	private static Transform Spinner()
 	{
-		GameObject peg = new GameObject("Peg");
-		GameObject label = new GameObject("Label");
-		label.transform.SetParent(peg.transform, false);
-		FTUEPegSpinner spinner = peg.AddComponent<FTUEPegSpinner>();
-		SetField(spinner, "m_speed", speed);
-		SetField(spinner, "m_textObject", label);
-		return (peg, label);
+		Challenge(Cell(PegSpawner.TypeOfPegs.SPINNING, 3, 1));
+		return Object.FindObjectOfType<FTUEPegSpinner>().transform;
 	}
 
 	[Fact]
 	public void PegSpinsWhileItsLabelStaysUpright()
 	{
-		(GameObject peg, GameObject label) = MakeSpinner(3f);
+		Transform peg = Spinner();
 
 		EngineHost.Step(10);
 
-		Assert.Equal(30f, peg.transform.eulerAngles.z, 2);
-		Assert.True(Quaternion.Angle(Quaternion.identity, label.transform.rotation) < 0.01f);
+		Assert.Equal(20f, peg.eulerAngles.z, 2);
+		Assert.True(Quaternion.Angle(Quaternion.identity, peg.Find("Label").rotation) < 0.01f);
 	}
 
 	[Fact]
 	public void PegStopsWhileTheGameIsPaused()
 	{
-		(GameObject peg, _) = MakeSpinner(3f);
+		Transform peg = Spinner();
 		Time.timeScale = 0f;
 
 		EngineHost.Step(10);
 
-		Assert.Equal(0f, peg.transform.eulerAngles.z, 2);
+		Assert.Equal(0f, peg.eulerAngles.z, 2);
 	}
 }
