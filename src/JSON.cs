@@ -4,8 +4,9 @@ using System.Globalization;
 using System.Text;
 
 /// <summary>
-/// Decodes JSON text into Hashtable / ArrayList / string / bool / null, whole numbers as long and
-/// other numbers as double, and encodes such values back. Invalid text decodes to null.
+/// Decodes JSON text into Hashtable / ArrayList / string / bool / null, whole numbers as int (long
+/// past int's range) and other numbers as double, and encodes such values back. Invalid text
+/// decodes to null.
 /// </summary>
 public static class JSON
 {
@@ -174,7 +175,7 @@ public static class JSON
         long whole;
         if (token.IndexOfAny(new[] { '.', 'e', 'E' }) < 0 && long.TryParse(token, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out whole))
         {
-            return whole;
+            return whole >= int.MinValue && whole <= int.MaxValue ? (object)(int)whole : whole;
         }
         return double.Parse(token, NumberStyles.Float, CultureInfo.InvariantCulture);
     }
