@@ -27,22 +27,33 @@ public static class PlinkoScreenManager
         "Prefabs/Screens/LoadingScreen"
     };
 
+    // The MenuObserver screen of each Screen, in the same order; the FTUE and loading screens have none.
+    private static ScreenID[] s_screenIDs = new ScreenID[]
+    {
+        ScreenID.HOME_SCREEN,
+        ScreenID.GAME_SCREEN,
+        ScreenID.CUSTOMISE_SCREEN,
+        ScreenID.CHALLENGES_SCREEN,
+        ScreenID.NONE,
+        ScreenID.NONE
+    };
+
     public static UI.Screen PushScreen(Screen screen, bool pushBehind = false)
     {
         string screenName = GetScreenName(screen);
-        return ScreenManager.Instance.PushScreen(screenName, pushBehind);
+        return Shown(screen, ScreenManager.Instance.PushScreen(screenName, pushBehind));
     }
 
     public static UI.Screen ReplaceScreen(Screen screen, bool pushBehind = false)
     {
         string screenName = GetScreenName(screen);
-        return ScreenManager.Instance.ReplaceScreen(screenName, pushBehind);
+        return Shown(screen, ScreenManager.Instance.ReplaceScreen(screenName, pushBehind));
     }
 
     public static UI.Screen ReplaceAllScreens(Screen screen)
     {
         string screenName = GetScreenName(screen);
-        return ScreenManager.Instance.ReplaceAllScreens(screenName);
+        return Shown(screen, ScreenManager.Instance.ReplaceAllScreens(screenName));
     }
 
     public static void PopScreen()
@@ -53,5 +64,11 @@ public static class PlinkoScreenManager
     private static string GetScreenName(Screen screen)
     {
         return ScreenNames[(int)screen];
+    }
+
+    private static UI.Screen Shown(Screen screen, UI.Screen shown)
+    {
+        MenuObserver.Instance.SetCurrentScreen(s_screenIDs[(int)screen]);
+        return shown;
     }
 }
