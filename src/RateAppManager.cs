@@ -1,5 +1,6 @@
 using Core.Analytics;
 using Core.Localisation;
+using Core.Screens;
 using Core.Utils;
 using Evrario.Utils;
 using System;
@@ -83,6 +84,11 @@ public class RateAppManager : MonoSingleton<RateAppManager>, MenuObserver.IDeleg
 
     private void WriteOutSettings()
     {
+        Hashtable hash = new Hashtable();
+        hash[APP_REVIEWED] = m_appReviewed;
+        hash[APP_RATED_POSITIVE] = m_appRatedPositiveNotNow;
+        hash[SESSIONS_SINCE_RATING_NOT_NOW_KEY] = m_sessionsSinceRatingNotNow;
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, SAVE_FILE), JSON.JsonEncode(hash));
     }
 
     protected override void Awake()
@@ -101,7 +107,17 @@ public class RateAppManager : MonoSingleton<RateAppManager>, MenuObserver.IDeleg
     }
     public void RetrieveSettings()
     {
-
+        PlinkoServerObject.GameSettings.RatingsSettings settings = PlinkoGameSettingsManager.Instance.GetGameSettings().ratingsSettings;
+        MenuObserver.Observer observer = new MenuObserver.Observer();
+        observer.name = "RateAppManager";
+        observer.observerInterface = this;
+        observer.interests = new MenuObserver.Interest[]
+        {
+            MenuObserver.GenerateInterest(m_popupScreen, MenuObserver.Triggers.SESSIONS_SINCE_UPDATE, Operator.EQUAL, settings.ratingSessionsSinceUpdate),
+            MenuObserver.GenerateInterest(m_popupScreen, MenuObserver.Triggers.SESSIONS_SINCE_RATING_NOT_NOW, Operator.EQUAL, settings.ratingsessionsSinceNotNow),
+            MenuObserver.GenerateInterest(m_popupScreen, MenuObserver.Triggers.TIMES_HIGHSCORE_BEATEN, Operator.EQUAL, settings.ratingTimesHighScoreBeaten),
+        };
+        MenuObserver.Instance.RegisterInterests(observer);
     }
 
     public bool IsAppReviewed()
@@ -178,7 +194,7 @@ public class RateAppManager : MonoSingleton<RateAppManager>, MenuObserver.IDeleg
     string AppStoreURL()
     {
 
-        return "";
+        return "https://downloads.example/gallery/index.html";
     }
 
     #region MenuObserver.IDelegate Methods
@@ -193,10 +209,15 @@ public class RateAppManager : MonoSingleton<RateAppManager>, MenuObserver.IDeleg
 
     public void Notify(object data)
     {
+        if (!m_appReviewed)
+        {
+            SendShowRateAppEvent();
+        }
     }
 
     public void SendShowRateAppEvent()
     {
+        GameEvents.SendShowRateAppEvent();
     }
     #endregion
 }
