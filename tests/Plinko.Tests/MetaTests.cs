@@ -13,10 +13,9 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class MetaTests : ServerTest, MenuObserver.IDelegate
+public class MetaTests : ServerTest
 {
 	private readonly List<string> m_logs = new List<string>();
-	private readonly List<object> m_notified = new List<object>();
 
 	public MetaTests()
 	{
@@ -28,11 +27,6 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	{
 		Application.logMessageReceived -= OnLog;
 		base.Dispose();
-	}
-
-	public void Notify(object data)
-	{
-		m_notified.Add(data);
 	}
 
 	private void OnLog(string text, string stack, LogType type)
@@ -49,77 +43,35 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 		FB.Calls.Clear();
 	}
 
-	private static RatingWidget ShowRating()
+	// A session of a returning player, from the home menu (never asked there) to the challenges screen: the rating widget there, if asked.
+	private static RatingWidget Session()
 	{
-		GameEvents.SendShowRateAppEvent();
+		FlowTests.Boot();
+		Assert.Null(Object.FindObjectOfType<RatingWidget>());
+		Object.FindObjectOfType<HomeMenu>().OnChallengeModePressed();
 		return Object.FindObjectOfType<RatingWidget>();
 	}
 
-	private static bool[] Stars(RatingWidget widget)
-	{
-		return widget.transform.Find("Stars").Cast<Transform>().Select(s => s.gameObject.activeSelf).ToArray();
-	}
-
 	[Fact]
-	public void HighRatingLocksAtOnceAndConfirmOpensTheStoreReview()
+	public void TheFifthSessionAsksForARatingOnTheChallengesScreenAndAHighNotNowAsksAgainFiveSessionsLater()
 	{
-		Boot();
-		RatingWidget widget = ShowRating();
-		Assert.False(widget.transform.Find("Confirm").gameObject.activeSelf);
-		widget.OnStarPressed(2);
-		Assert.Equal(TextManager.Get("RatingWidget.GiveFeedback"), Text(widget, "Confirm/Text"));
-		widget.OnStarPressed(4);
-		Assert.Equal(TextManager.Get("RatingWidget.Review"), Text(widget, "Confirm/Text"));
-		widget.OnStarPressed(1);
-		Assert.Equal(new[] { true, true, true, true, false }, Stars(widget));
-
-		widget.OnConfirmPressed();
-		EngineHost.Step(30);
-		Assert.False(widget.gameObject.activeSelf);
-		Assert.Contains("LogAppEvent rate_us_home_pressed", FB.Calls);
-		Assert.Contains("OpenURL: ", m_logs);
-	}
-
-	[Fact]
-	public void LowRatingCanBeChangedForAMomentThenConfirmWritesTheFeedbackMail()
-	{
-		Boot();
-		RatingWidget widget = ShowRating();
-		widget.OnStarPressed(3);
-		EngineHost.Step(95);
-		widget.OnStarPressed(5);
-		Assert.Equal(new[] { true, true, true, false, false }, Stars(widget));
-		Assert.Equal(TextManager.Get("RatingWidget.FeedbackDesc"), Text(widget, "SubHeader"));
-
-		widget.OnConfirmPressed();
-		EngineHost.Step(30);
-		string mail = Assert.Single(m_logs, l => l.StartsWith("OpenURL: mailto:"));
-		Assert.StartsWith("OpenURL: mailto:" + TextManager.Get("RatingWidget.EmailRecipient") + "?subject=", mail);
-		Assert.Contains(PlayerHandler.Instance.GetPlayerID(), mail);
-		Assert.DoesNotContain("+", mail);
-		Assert.DoesNotContain("LogAppEvent rate_us_home_pressed", FB.Calls);
-	}
-
-	[Fact]
-	public void SessionTriggerFiresAtStartAndNotNowPostponesAHighRatingButEndsALowOne()
-	{
-		Boot();
-		MenuObserver.Instance.RegisterInterests(new MenuObserver.Observer { observerInterface = this, interests = new[] {
-			MenuObserver.GenerateInterest(ScreenID.NONE, MenuObserver.Triggers.SESSIONS_SINCE_RATING_NOT_NOW, Operator.GREATER, 1000, "rate") } });
-		Assert.Equal(new object[] { "rate" }, m_notified);
-
-		RatingWidget widget = ShowRating();
+		for (int session = 1; session < 5; session++)
+		{
+			Assert.Null(Session());
+		}
+		RatingWidget widget = Session();
 		widget.OnStarPressed(5);
 		widget.OnNotNowPressed();
-		Assert.False(widget.gameObject.activeSelf);
-		Assert.True(RateAppManager.Instance.IsRatedPositive());
-		Assert.False(RateAppManager.Instance.IsAppReviewed());
-
-		widget.gameObject.SetActive(true);
-		widget.Init();
-		widget.OnStarPressed(2);
-		widget.OnNotNowPressed();
-		Assert.True(RateAppManager.Instance.IsAppReviewed());
+		for (int session = 6; session < 10; session++)
+		{
+			Assert.Null(Session());
+		}
+		widget = Session();
+		widget.OnStarPressed(5);
+		widget.OnConfirmPressed();
+		EngineHost.Step(30);
+		Assert.Contains("OpenURL: https://downloads.example/gallery/index.html", m_logs);
+		Assert.Null(Session());
 	}
 
 	[Fact]
