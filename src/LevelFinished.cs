@@ -56,6 +56,11 @@ public class LevelFinished : PopupBase {
 
             StartCoroutine(ShowTopScore());
 
+            SnapShot.TakeCanvasSnapshot((RectTransform)ScreenManager.Instance.GetCanvas().transform, (Texture2D screenShot) => {
+                PopupShareMoment.SetScreenShot(screenShot);
+                PopupShareMoment.ShowPopup(currentScore, null);
+            });
+
             // update times player has beaten highscore
             int timesBeaten = MonoSingleton<SaveHelpers>.Instance.GetTimesBeaten();
             timesBeaten++;

@@ -123,13 +123,16 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	}
 
 	[Fact]
-	public void TappingAShareCellSharesASnapshotOfItWithTheLinkThenCloses()
+	public void ANewBestOpensTheShareMomentAndTappingItsCellSharesTheSnapshot()
 	{
-		Boot();
-		PopupShareMoment.SetScreenShot(new Texture2D(8, 8, TextureFormat.RGB24, false));
-		PopupShareMoment popup = PopupShareMoment.ShowPopup(120, "https://share.example/plinko");
+		GameManager game = FlowTests.Boot();
+		game.PlayFromHome();
+		game.GameOverNoContinue();
+		StepUntil(() => FlowTests.Find<PopupShareMoment>() != null);
+		PopupShareMoment popup = FlowTests.Find<PopupShareMoment>();
 		ShareCell cell = popup.GetComponentInChildren<ShareCell>();
-		Assert.Equal("120", Text(cell, "Score"));
+		Assert.Equal("1", Text(cell, "Score"));
+		Assert.NotNull(cell.transform.Find("Screenshot").GetComponent<RawImage>().texture);
 		TextWriter console = Console.Out;
 		StringWriter shared = new StringWriter();
 		Console.SetOut(shared);
@@ -144,8 +147,8 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 		{
 			Console.SetOut(console);
 		}
-		Assert.Contains("PostImage https://share.example/plinko with image 800x1000", shared.ToString());
-		Assert.Contains("LogAppEvent score score=120", FB.Calls);
+		Assert.Contains("PostImage https://gallery.example/index.html with image 800x1000", shared.ToString());
+		Assert.Contains("LogAppEvent score score=1", FB.Calls);
 		Assert.True(popup == null);
 	}
 
