@@ -1,7 +1,10 @@
+using System;
 using System.Collections;
 using Core.Utils;
 using Evrario.Utils;
 using KangaRequests;
+using UI.Popups;
+using UnityEngine;
 
 namespace Evrario
 {
@@ -65,6 +68,19 @@ namespace Evrario
 				m_gameSettings = gameSettings;
 				EvrarioEvents.SendGameSettingsUpdatedEvent();
 				PlinkoServerEvents.SendGameSettingsUpdatedEvent();
+				ShowServerPopups(gameSettings);
+			}
+		}
+
+		private static void ShowServerPopups(KangaObjects.GameSettings gameSettings)
+		{
+			if (!string.IsNullOrEmpty(gameSettings.godMessageTitle) || !string.IsNullOrEmpty(gameSettings.godMessageBody))
+			{
+				PopupBase.ShowPopup<GodMessagePopup>(GodMessagePopup.PREFAB_NAME).Init(gameSettings.godMessageTitle, gameSettings.godMessageBody);
+			}
+			if (!string.IsNullOrEmpty(gameSettings.minimumVersion) && new Version(Application.version) < new Version(gameSettings.minimumVersion))
+			{
+				PopupBase.ShowPopup<PopupForceUpgrade>(PopupForceUpgrade.PREFAB_NAME);
 			}
 		}
 	}

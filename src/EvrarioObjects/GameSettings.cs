@@ -18,6 +18,9 @@ namespace EvrarioObjects
 		public PushNotificationInfo[] pushNotificationInfos;
 		public PushNotificationInfo[] inProgressPushNotificationInfos;
 		public UserAcquisitionEventsSettings userAdquisitionEventsSettings;
+		public string godMessageTitle;
+		public string godMessageBody;
+		public string minimumVersion;
 
 		protected override void AddMappings()
 		{
@@ -28,6 +31,9 @@ namespace EvrarioObjects
 			AddMapping("push_notification_infos", () => pushNotificationInfos);
 			AddMapping("in_progress_push_notification_infos", () => inProgressPushNotificationInfos);
 			AddMapping("user_acquisition_events_settings", () => userAdquisitionEventsSettings);
+			AddMapping("god_message_title", () => godMessageTitle);
+			AddMapping("god_message_body", () => godMessageBody);
+			AddMapping("minimum_version", () => minimumVersion);
 		}
 
 		[Serializable]

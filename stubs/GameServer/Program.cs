@@ -68,6 +68,15 @@ namespace GameServer
 			new Thread(Serve) { IsBackground = true }.Start();
 		}
 
+		// Sets one field of the settings document, as an edit of Data/game.json would.
+		public void SetSetting(string name, JsonNode value)
+		{
+			lock (m_players)
+			{
+				m_game[name] = value;
+			}
+		}
+
 		public void Stop()
 		{
 			m_listener.Close();

@@ -162,17 +162,19 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	}
 
 	[Fact]
-	public void ServerPopupsShowTheirMessageAndTheUpgradeOneOpensTheDownloadPage()
+	public void SettingsWithAMessageAndAHigherMinimumVersionShowBothPopupsAndTheUpgradeOneOpensTheDownloadPage()
 	{
-		Boot();
-		PopupForceUpgrade upgrade = PopupBase.ShowPopup<PopupForceUpgrade>(PopupForceUpgrade.PREFAB_NAME);
+		m_server.SetSetting("god_message_title", "Maintenance");
+		m_server.SetSetting("god_message_body", "Back soon");
+		m_server.SetSetting("minimum_version", "1.3.4");
+		FB.Calls.Clear();
+		Restart();
+		StepUntil(() => FlowTests.Find<PopupForceUpgrade>() != null);
 		Assert.Contains(FB.Calls, c => c.StartsWith("LogAppEvent forced_upgrade_popup"));
-		upgrade.OnUpgradePressed();
-		Assert.Contains("OpenURL: https://downloads.example/gallery/index.html", m_logs);
-
-		GodMessagePopup message = PopupBase.ShowPopup<GodMessagePopup>(GodMessagePopup.PREFAB_NAME);
-		message.Init("Maintenance", "Back soon");
+		GodMessagePopup message = FlowTests.Find<GodMessagePopup>();
 		Assert.Equal(new[] { "Maintenance", "Back soon" }, new[] { Text(message, "Title"), Text(message, "Body") });
+		FlowTests.Find<PopupForceUpgrade>().OnUpgradePressed();
+		Assert.Contains("OpenURL: https://downloads.example/gallery/index.html", m_logs);
 	}
 
 	[Fact]
