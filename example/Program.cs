@@ -69,6 +69,10 @@ public static class Program
 		{
 			Show(canvas.transform, "");
 		}
+		foreach (string drawn in EngineHost.DrawnGUI)
+		{
+			Console.WriteLine("IMGUI " + drawn);
+		}
 	}
 
 	private static void Show(Transform t, string indent)

@@ -135,6 +135,8 @@ namespace UnityEngine
 			}
 
 			SendToLive("LateUpdate");
+			GUILayout.BeginPass(Input.GetMouseButtonDown(0) ? new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y) : (Vector2?)null);
+			SendToLive("OnGUI");
 			RunCoroutines(Phase.EndOfFrame);
 			Input.EndFrame();
 
@@ -260,9 +262,13 @@ namespace UnityEngine
 			Resources.ClearCache();
 			Time.ResetTime();
 			Input.ResetInput();
+			GUILayout.BeginPass(null);
 			Physics2D.ResetSettings();
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
+
+		// What the last frame's IMGUI pass would have drawn, one control a line.
+		public static IReadOnlyList<string> DrawnGUI => GUILayout.s_drawn;
 
 		public static void PointerDown(float x, float y) => Input.PointerDown(x, y);
 

@@ -178,6 +178,29 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	}
 
 	[Fact]
+	public void APressAtTheTopRightOpensTheLogViewerPausedItsTabShowsTheLogAndASecondPressCloses()
+	{
+		Boot();
+		Debug.Log("viewer check");
+		Click(1070, 1910);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Contains("grid cell \"UNITY\"", EngineHost.DrawnGUI);
+		Click(100, 1890);
+		Assert.Contains(EngineHost.DrawnGUI, d => d.StartsWith("text area") && d.Contains("Log : viewer check"));
+		Click(1070, 1910);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Single(EngineHost.DrawnGUI);
+	}
+
+	private static void Click(float x, float y)
+	{
+		EngineHost.PointerDown(x, y);
+		EngineHost.Step();
+		EngineHost.PointerUp();
+		EngineHost.Step();
+	}
+
+	[Fact]
 	public void SessionMilestoneIsSentWhenTheThirdSessionFallsInItsWindow()
 	{
 		PlinkoServer.Instance.Touch();
