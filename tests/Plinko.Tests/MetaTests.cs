@@ -75,13 +75,16 @@ public class MetaTests : ServerTest
 	}
 
 	[Fact]
-	public void TappingAShareCellSharesASnapshotOfItWithTheLinkThenCloses()
+	public void ANewBestOpensTheShareMomentAndTappingItsCellSharesTheSnapshot()
 	{
-		Boot();
-		PopupShareMoment.SetScreenShot(new Texture2D(8, 8, TextureFormat.RGB24, false));
-		PopupShareMoment popup = PopupShareMoment.ShowPopup(120, "https://share.example/plinko");
+		GameManager game = FlowTests.Boot();
+		game.PlayFromHome();
+		game.GameOverNoContinue();
+		StepUntil(() => FlowTests.Find<PopupShareMoment>() != null);
+		PopupShareMoment popup = FlowTests.Find<PopupShareMoment>();
 		ShareCell cell = popup.GetComponentInChildren<ShareCell>();
-		Assert.Equal("120", Text(cell, "Score"));
+		Assert.Equal("1", Text(cell, "Score"));
+		Assert.NotNull(cell.transform.Find("Screenshot").GetComponent<RawImage>().texture);
 		TextWriter console = Console.Out;
 		StringWriter shared = new StringWriter();
 		Console.SetOut(shared);
@@ -96,8 +99,8 @@ public class MetaTests : ServerTest
 		{
 			Console.SetOut(console);
 		}
-		Assert.Contains("PostImage https://share.example/plinko with image 800x1000", shared.ToString());
-		Assert.Contains("LogAppEvent score score=120", FB.Calls);
+		Assert.Contains("PostImage https://gallery.example/index.html with image 800x1000", shared.ToString());
+		Assert.Contains("LogAppEvent score score=1", FB.Calls);
 		Assert.True(popup == null);
 	}
 
@@ -111,17 +114,42 @@ public class MetaTests : ServerTest
 	}
 
 	[Fact]
-	public void ServerPopupsShowTheirMessageAndTheUpgradeOneOpensTheDownloadPage()
+	public void SettingsWithAMessageAndAHigherMinimumVersionShowBothPopupsAndTheUpgradeOneOpensTheDownloadPage()
+	{
+		m_server.SetSetting("god_message_title", "Maintenance");
+		m_server.SetSetting("god_message_body", "Back soon");
+		m_server.SetSetting("minimum_version", "1.3.4");
+		FB.Calls.Clear();
+		Restart();
+		StepUntil(() => FlowTests.Find<PopupForceUpgrade>() != null);
+		Assert.Contains(FB.Calls, c => c.StartsWith("LogAppEvent forced_upgrade_popup"));
+		GodMessagePopup message = FlowTests.Find<GodMessagePopup>();
+		Assert.Equal(new[] { "Maintenance", "Back soon" }, new[] { Text(message, "Title"), Text(message, "Body") });
+		FlowTests.Find<PopupForceUpgrade>().OnUpgradePressed();
+		Assert.Contains("OpenURL: https://downloads.example/gallery/index.html", m_logs);
+	}
+
+	[Fact]
+	public void APressAtTheTopRightOpensTheLogViewerPausedItsTabShowsTheLogAndASecondPressCloses()
 	{
 		Boot();
-		PopupForceUpgrade upgrade = PopupBase.ShowPopup<PopupForceUpgrade>(PopupForceUpgrade.PREFAB_NAME);
-		Assert.Contains(FB.Calls, c => c.StartsWith("LogAppEvent forced_upgrade_popup"));
-		upgrade.OnUpgradePressed();
-		Assert.Contains("OpenURL: https://downloads.example/gallery/index.html", m_logs);
+		Debug.Log("viewer check");
+		Click(1070, 1910);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Contains("grid cell \"UNITY\"", EngineHost.DrawnGUI);
+		Click(100, 1890);
+		Assert.Contains(EngineHost.DrawnGUI, d => d.StartsWith("text area") && d.Contains("Log : viewer check"));
+		Click(1070, 1910);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Single(EngineHost.DrawnGUI);
+	}
 
-		GodMessagePopup message = PopupBase.ShowPopup<GodMessagePopup>(GodMessagePopup.PREFAB_NAME);
-		message.Init("Maintenance", "Back soon");
-		Assert.Equal(new[] { "Maintenance", "Back soon" }, new[] { Text(message, "Title"), Text(message, "Body") });
+	private static void Click(float x, float y)
+	{
+		EngineHost.PointerDown(x, y);
+		EngineHost.Step();
+		EngineHost.PointerUp();
+		EngineHost.Step();
 	}
 
 	[Fact]
