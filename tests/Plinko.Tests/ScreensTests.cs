@@ -67,35 +67,23 @@ public class ScreensTests : ServerTest
 		Assert.False(PopupTracker.Instance.IsPopupActive());
 	}
 
-	private static Animator MakeAudioToggle()
-	{
-		GameObject go = new GameObject("AudioToggle");
-		go.SetActive(false);
-		Animator animator = go.AddComponent<Animator>();
-		foreach (string state in new[] { "AudioOn", "AudioOff", "AudioOn2Off", "AudioOff2On" })
-		{
-			animator.states.Add(new AnimatorState { name = state, length = 0.5f });
-		}
-		go.AddComponent<UIAnimator>();
-		go.AddComponent<AudioToggle>();
-		go.SetActive(true);
-		return animator;
-	}
-
 	[Fact]
-	public void AudioToggleMutesEffectsAndLeavesMusicPlaying()
+	public void PauseMenuSoundToggleMutesAndUnmutesTheEffectsButNotTheMusic()
 	{
-		PlinkoSaveData.Instance.Touch();
-		Animator animator = MakeAudioToggle();
+		FlowTests.Boot().PlayFromHome();
+		GameManager.Instance.PauseGame();
+		AudioToggle toggle = Object.FindObjectOfType<PauseMenu>().GetComponentInChildren<AudioToggle>();
+		Animator animator = toggle.GetComponent<Animator>();
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn"));
-		AudioManager.Instance.Play(AudioClips.BALL_BLAST_MENU_BG, (int)AudioManager.Channels.MENU, 0, true, true);
 
-		animator.GetComponent<AudioToggle>().OnToggleSFX();
-
+		toggle.OnToggleSFX();
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn2Off"));
-		Assert.False(AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().mute);
 		Assert.True(AudioManager.Instance.GetChannel((int)AudioManager.Channels.EFFECTS).GetAudioSource().mute);
-		Assert.True(MakeAudioToggle().GetCurrentAnimatorStateInfo(0).IsName("AudioOff"));
+		Assert.False(AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().mute);
+
+		toggle.OnToggleSFX();
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOff2On"));
+		Assert.False(AudioManager.Instance.GetChannel((int)AudioManager.Channels.EFFECTS).GetAudioSource().mute);
 	}
 
 	[Fact]
