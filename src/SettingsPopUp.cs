@@ -1,4 +1,5 @@
 using Core.Audio;
+using Core.Localisation;
 using Core.Utils;
 using Kanga.Market;
 using System;
@@ -64,14 +65,20 @@ public class SettingsPopUp : MonoBehaviour
 		
  	public void OnTwitterPressed()
  	{
+		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT);
+		Application.OpenURL(ELLAVIO_TWITTER);
  	}
 		
 	public void OnFacebookPressed()
 	{
+		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT);
+		Application.OpenURL(ELLAVIO_FACEBOOK);
 	}
 
 	public void OnTensPressed()
 	{
+		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT);
+		Application.OpenURL(ONE_LINK_TENS);
 	}
 
 	public void OnRestorePurchases()
@@ -99,6 +106,9 @@ public class SettingsPopUp : MonoBehaviour
 
 	private void CreateEmail()
 	{
+		string subject = MyEscapeURL(TextManager.Get("RatingWidget.EmailSubject"));
+		string body = MyEscapeURL(string.Format(TextManager.Get("RatingWidget.EmailBody"), MonoSingleton<PlayerHandler>.Instance.GetPlayerID()));
+		Application.OpenURL("mailto:" + TextManager.Get("RatingWidget.EmailRecipient") + "?subject=" + subject + "&body=" + body);
 	}
 
 	/// <summary>

@@ -87,6 +87,26 @@ public class ScreensTests : ServerTest
 	}
 
 	[Fact]
+	public void SettingsLinkAndFeedbackButtonsOpenTheirLinks()
+	{
+		HomeMenu home = BootToHome();
+		home.OnSettingsbuttonPressed();
+		SettingsPopUp settings = home.GetComponentInChildren<SettingsPopUp>();
+		List<string> opened = new List<string>();
+		Application.LogCallback log = (text, stack, type) => { if (text.StartsWith("OpenURL: ")) opened.Add(text.Substring(9)); };
+		Application.logMessageReceived += log;
+
+		settings.OnTwitterPressed();
+		settings.OnFacebookPressed();
+		settings.OnTensPressed();
+		settings.OnEmailPressed();
+		Application.logMessageReceived -= log;
+
+		Assert.Equal(new[] { "https://social.example/game-feed", "https://social.example/game-page/", "http://onelink.example/app",
+			"mailto:feedback@example.com?subject=Game%20feedback&body=Player%20ID%3A%20" + PlayerHandler.Instance.GetPlayerID() + "%0A%0A" }, opened);
+	}
+
+	[Fact]
 	public void SettingsSoundButtonMuteSurvivesARestart()
 	{
 		HomeMenu home = BootToHome();
