@@ -49,6 +49,7 @@ public class ChallengeWonMenu : PopupBase
 		m_doubleXPButton.Config(m_xpToGive, AwardDoubleXp);
 
 		XPManager.Instance.GiveXP(m_xpToGive);
+		GenerateCrossPromotion();
 	}
 
 	private void AwardDoubleXp()

@@ -1,6 +1,8 @@
+using Core.Ads;
 using Core.Audio;
 using Core.Localisation;
 using Core.Utils;
+using Evrario;
 using Kanga.Market;
 using System;
 using UnityEngine;
@@ -142,5 +144,12 @@ public class SettingsPopUp : MonoBehaviour
 
 	private void GenerateCrossPromotion()
 	{
+		bool canShow = CrossPromotionManager.Instance.CanShowCrossPromotionAtLocation(CrossPromotionLocations.SETTINGS);
+		if (m_crossPromoAmbientModel != null && canShow)
+		{
+			var promo = (GameObject)Instantiate(m_crossPromoAmbientModel, m_crossPromoAmbientContainer.transform);
+			var cpa = promo.GetComponent<CrossPromotionAmbient>();
+			cpa.Init(CrossPromotionLocations.SETTINGS, CROSS_PROMOLOCATION, null);
+		}
 	}
 }

@@ -152,6 +152,10 @@ namespace GameServer
 				answer["helpers"] = m_economy["helpers"].DeepClone();
 				return answer;
 			}
+			if (call == "GET cross-promotions")
+			{
+				return Hits(JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "cross-promotions.json"))).AsArray().ToArray());
+			}
 			if (call == "POST analytics")
 			{
 				m_analytics.Add(args.DeepClone());

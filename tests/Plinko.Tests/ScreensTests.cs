@@ -107,6 +107,37 @@ public class ScreensTests : ServerTest
 	}
 
 	[Fact]
+	public void PromotionsShowAfterAGameOnTheHomeMenuAndInSettingsAndOpenTheirGame()
+	{
+		FlowTests.Boot().PlayFromHome();
+		GameManager.Instance.GameOver();
+		StepUntil(() => Object.FindObjectOfType<GameOverVideoOpportunityMenu>() != null);
+		Object.FindObjectOfType<GameOverVideoOpportunityMenu>().OnWantsGameOverPressed();
+		StepUntil(() => Object.FindObjectOfType<LevelFinished>() != null);
+		LevelFinished finished = Object.FindObjectOfType<LevelFinished>();
+		EngineHost.Step();
+		Assert.Equal("Tower Stack", Text(finished, "CrossPromo/CrossPromotionAmbient(Clone)/AppName"));
+
+		finished.OnQuitPressed();
+		StepUntil(() => Object.FindObjectOfType<HomeMenu>() != null);
+		HomeMenu home = Object.FindObjectOfType<HomeMenu>();
+		EngineHost.Step();
+		Assert.Equal("Tower Stack", Text(home, "CrossPromoFeature/CrossPromotionAmbient(Clone)/AppName"));
+		Assert.False(home.transform.Find("Logo").gameObject.activeSelf);
+		home.OnSettingsbuttonPressed();
+		EngineHost.Step();
+		Transform promo = home.transform.Find("Settings/CrossPromo/CrossPromotionAmbient(Clone)");
+		Assert.Equal("Tower Stack", Text(promo, "AppName"));
+
+		List<string> logs = new List<string>();
+		Application.LogCallback log = (text, stack, type) => logs.Add(text);
+		Application.logMessageReceived += log;
+		promo.GetComponent<Core.Ads.CrossPromotionAmbient>().OnPressed();
+		Application.logMessageReceived -= log;
+		Assert.Contains("OpenURL: https://apps.example/tower-stack", logs);
+	}
+
+	[Fact]
 	public void SettingsSoundButtonMuteSurvivesARestart()
 	{
 		HomeMenu home = BootToHome();
