@@ -1,5 +1,8 @@
+using Core.Ads;
 using Core.Audio;
+using Core.Localisation;
 using Core.Utils;
+using Evrario;
 using Kanga.Market;
 using System;
 using UnityEngine;
@@ -64,14 +67,20 @@ public class SettingsPopUp : MonoBehaviour
 		
  	public void OnTwitterPressed()
  	{
+		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT);
+		Application.OpenURL(ELLAVIO_TWITTER);
  	}
 		
 	public void OnFacebookPressed()
 	{
+		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT);
+		Application.OpenURL(ELLAVIO_FACEBOOK);
 	}
 
 	public void OnTensPressed()
 	{
+		MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT);
+		Application.OpenURL(ONE_LINK_TENS);
 	}
 
 	public void OnRestorePurchases()
@@ -99,6 +108,9 @@ public class SettingsPopUp : MonoBehaviour
 
 	private void CreateEmail()
 	{
+		string subject = MyEscapeURL(TextManager.Get("RatingWidget.EmailSubject"));
+		string body = MyEscapeURL(string.Format(TextManager.Get("RatingWidget.EmailBody"), MonoSingleton<PlayerHandler>.Instance.GetPlayerID()));
+		Application.OpenURL("mailto:" + TextManager.Get("RatingWidget.EmailRecipient") + "?subject=" + subject + "&body=" + body);
 	}
 
 	/// <summary>
@@ -132,5 +144,12 @@ public class SettingsPopUp : MonoBehaviour
 
 	private void GenerateCrossPromotion()
 	{
+		bool canShow = CrossPromotionManager.Instance.CanShowCrossPromotionAtLocation(CrossPromotionLocations.SETTINGS);
+		if (m_crossPromoAmbientModel != null && canShow)
+		{
+			var promo = (GameObject)Instantiate(m_crossPromoAmbientModel, m_crossPromoAmbientContainer.transform);
+			var cpa = promo.GetComponent<CrossPromotionAmbient>();
+			cpa.Init(CrossPromotionLocations.SETTINGS, CROSS_PROMOLOCATION, null);
+		}
 	}
 }

@@ -67,35 +67,74 @@ public class ScreensTests : ServerTest
 		Assert.False(PopupTracker.Instance.IsPopupActive());
 	}
 
-	private static Animator MakeAudioToggle()
+	[Fact]
+	public void PauseMenuSoundToggleMutesAndUnmutesTheEffectsButNotTheMusic()
 	{
-		GameObject go = new GameObject("AudioToggle");
-		go.SetActive(false);
-		Animator animator = go.AddComponent<Animator>();
-		foreach (string state in new[] { "AudioOn", "AudioOff", "AudioOn2Off", "AudioOff2On" })
-		{
-			animator.states.Add(new AnimatorState { name = state, length = 0.5f });
-		}
-		go.AddComponent<UIAnimator>();
-		go.AddComponent<AudioToggle>();
-		go.SetActive(true);
-		return animator;
+		FlowTests.Boot().PlayFromHome();
+		GameManager.Instance.PauseGame();
+		AudioToggle toggle = Object.FindObjectOfType<PauseMenu>().GetComponentInChildren<AudioToggle>();
+		Animator animator = toggle.GetComponent<Animator>();
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn"));
+
+		toggle.OnToggleSFX();
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn2Off"));
+		Assert.True(AudioManager.Instance.GetChannel((int)AudioManager.Channels.EFFECTS).GetAudioSource().mute);
+		Assert.False(AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().mute);
+
+		toggle.OnToggleSFX();
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOff2On"));
+		Assert.False(AudioManager.Instance.GetChannel((int)AudioManager.Channels.EFFECTS).GetAudioSource().mute);
 	}
 
 	[Fact]
-	public void AudioToggleMutesEffectsAndLeavesMusicPlaying()
+	public void SettingsLinkAndFeedbackButtonsOpenTheirLinks()
 	{
-		PlinkoSaveData.Instance.Touch();
-		Animator animator = MakeAudioToggle();
-		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn"));
-		AudioManager.Instance.Play(AudioClips.BALL_BLAST_MENU_BG, (int)AudioManager.Channels.MENU, 0, true, true);
+		HomeMenu home = BootToHome();
+		home.OnSettingsbuttonPressed();
+		SettingsPopUp settings = home.GetComponentInChildren<SettingsPopUp>();
+		List<string> opened = new List<string>();
+		Application.LogCallback log = (text, stack, type) => { if (text.StartsWith("OpenURL: ")) opened.Add(text.Substring(9)); };
+		Application.logMessageReceived += log;
 
-		animator.GetComponent<AudioToggle>().OnToggleSFX();
+		settings.OnTwitterPressed();
+		settings.OnFacebookPressed();
+		settings.OnTensPressed();
+		settings.OnEmailPressed();
+		Application.logMessageReceived -= log;
 
-		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn2Off"));
-		Assert.False(AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().mute);
-		Assert.True(AudioManager.Instance.GetChannel((int)AudioManager.Channels.EFFECTS).GetAudioSource().mute);
-		Assert.True(MakeAudioToggle().GetCurrentAnimatorStateInfo(0).IsName("AudioOff"));
+		Assert.Equal(new[] { "https://social.example/game-feed", "https://social.example/game-page/", "http://onelink.example/app",
+			"mailto:feedback@example.com?subject=Game%20feedback&body=Player%20ID%3A%20" + PlayerHandler.Instance.GetPlayerID() + "%0A%0A" }, opened);
+	}
+
+	[Fact]
+	public void PromotionsShowAfterAGameOnTheHomeMenuAndInSettingsAndOpenTheirGame()
+	{
+		FlowTests.Boot().PlayFromHome();
+		GameManager.Instance.GameOver();
+		StepUntil(() => Object.FindObjectOfType<GameOverVideoOpportunityMenu>() != null);
+		Object.FindObjectOfType<GameOverVideoOpportunityMenu>().OnWantsGameOverPressed();
+		StepUntil(() => Object.FindObjectOfType<LevelFinished>() != null);
+		LevelFinished finished = Object.FindObjectOfType<LevelFinished>();
+		EngineHost.Step();
+		Assert.Equal("Tower Stack", Text(finished, "CrossPromo/CrossPromotionAmbient(Clone)/AppName"));
+
+		finished.OnQuitPressed();
+		StepUntil(() => Object.FindObjectOfType<HomeMenu>() != null);
+		HomeMenu home = Object.FindObjectOfType<HomeMenu>();
+		EngineHost.Step();
+		Assert.Equal("Tower Stack", Text(home, "CrossPromoFeature/CrossPromotionAmbient(Clone)/AppName"));
+		Assert.False(home.transform.Find("Logo").gameObject.activeSelf);
+		home.OnSettingsbuttonPressed();
+		EngineHost.Step();
+		Transform promo = home.transform.Find("Settings/CrossPromo/CrossPromotionAmbient(Clone)");
+		Assert.Equal("Tower Stack", Text(promo, "AppName"));
+
+		List<string> logs = new List<string>();
+		Application.LogCallback log = (text, stack, type) => logs.Add(text);
+		Application.logMessageReceived += log;
+		promo.GetComponent<Core.Ads.CrossPromotionAmbient>().OnPressed();
+		Application.logMessageReceived -= log;
+		Assert.Contains("OpenURL: https://apps.example/tower-stack", logs);
 	}
 
 	[Fact]
