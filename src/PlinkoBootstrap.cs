@@ -82,6 +82,9 @@ public class PlinkoBootstrap : MonoSingleton<PlinkoBootstrap>
         MenuObserver.Instance.Touch();
         RateAppManager.Instance.Touch();
         CrossPromotionManager.Instance.Touch();
+        // Both ask the server at once, so the catalogue and the offers are in before a screen or a game over reads them.
+        InventoryItemManager.Instance.Touch();
+        Evrario.Market.SpecialOfferManager.Instance.Touch();
 
         AppDelegateLoudspeaker.Instance.SetReadyForMessages();
 

@@ -34,9 +34,11 @@ public class AdsTests : ServerTest
 	[Fact]
 	public void SpecialOfferPurchaseAnswersUnpaidAndTheOfferWaitsItsCooldown()
 	{
-		ScreenManager.Instance.SetRootCanvas(new GameObject("Canvas").AddComponent<Canvas>());
-		ProductManager.Instance.RegisterProducts(new PlinkoProducts());
-		StepUntil(() => SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false), 300);
+		// The boot asks for the offers, so a session's first game over finds them.
+		RestartPastTutorial();
+		StepUntil(() => Object.FindObjectOfType<HomeMenu>() != null);
+		EngineHost.Step(60);
+		Assert.True(SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false));
 		SpecialOfferPopup popup = Object.FindObjectOfType<SpecialOfferPopup>();
 		Assert.Equal("Now $0.01", popup.transform.Find("CTAButton/Text").GetComponent<Text>().text);
 

@@ -22,12 +22,13 @@ public class CustomiseTests : ServerTest
 		StepUntil(() => Evrario.GameSettingsManager.Instance.GetGameSettings().xpSystemSettings.customiseSettings != null);
 	}
 
-	// A run of the game from the bootstrap prefab, stepped until the home menu and the inventory are there.
+	// A run of the game from the bootstrap prefab, stepped until the home menu is there and a second more.
 	private static HomeMenu BootToHome()
 	{
 		TextManager.Initialize();
 		Restart();
-		StepUntil(() => Object.FindObjectOfType<HomeMenu>() != null && InventoryItemManager.Instance.GetInventoryItems().Count > 0);
+		StepUntil(() => Object.FindObjectOfType<HomeMenu>() != null);
+		EngineHost.Step(60);
 		return Object.FindObjectOfType<HomeMenu>();
 	}
 
