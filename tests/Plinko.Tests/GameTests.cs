@@ -102,7 +102,7 @@ public class GameTests : ServerTest
 		bool done = false;
 		bar.InterruptBar(() => done = true, true);
 		XPRewardPopup reward = Object.FindObjectOfType<XPRewardPopup>();
-		Assert.Equal("Theme.ball_fire", reward.transform.Find("Title").GetComponent<Text>().text);
+		Assert.Equal("Fire Ball", reward.transform.Find("Title").GetComponent<Text>().text);
 		Assert.False(done);
 		reward.OnClosePressed();
 		EngineHost.Step();
