@@ -2,6 +2,7 @@ using Core.Analytics;
 using Core;
 using Core.Events;
 using Core.Localisation;
+using Core.Notifications;
 using Core.Utils;
 using Core.XP;
 using Evrario;
@@ -167,6 +168,8 @@ public class CustomiseScreen : UI.XPBarScreen
     private void OnExitAnimFinished()
     {
         MonoSingleton<UI.ScreenManager>.Instance.PopScreen();
+        // Every cell has been seen now, so the new items lose their badges.
+        MonoSingleton<NotificationRefresher>.Instance.SetNotificationsRead(new Notification[] { new Notification(string.Empty, InventoryItemManager.INVENTORY) });
 
         if (m_closeCallback != null)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Core.Notifications;
 using Core.Utils;
 using Evrario;
 using KangaServer;
@@ -36,6 +37,9 @@ public class InventoryItemManager : MonoSingleton<InventoryItemManager>, Invento
 		}
 	}
 
+	// Where the item cells look for the badge of a new item.
+	public const string INVENTORY = "inventory";
+
 	private InventoryServer m_inventoryServer;
 	private List<InventoryItem> m_inventoryItems = new List<InventoryItem>();
 	private Dictionary<string, int> m_quantities = new Dictionary<string, int>();
@@ -67,6 +71,7 @@ public class InventoryItemManager : MonoSingleton<InventoryItemManager>, Invento
 	{
 		m_quantities[item.code] = GetPlayerInventoryQuantityOfInventoryItem(item) + 1;
 		MonoSingleton<MutationHistoryManager>.Instance.DoInventoryTransaction(item.code, 1);
+		MonoSingleton<NotificationRefresher>.Instance.SendLocalNotification(item.clientID, INVENTORY);
 	}
 
 	#region InventoryServer.IDelegate

@@ -32,6 +32,13 @@ public class CustomiseTests : ServerTest
 		return Object.FindObjectOfType<HomeMenu>();
 	}
 
+	private static InventoryItemCellBase OpenCell(string title)
+	{
+		Object.FindObjectOfType<HomeMenu>().OnCustomisePressed();
+		EngineHost.Step();
+		return Object.FindObjectOfType<CustomiseScreen>().GetComponentsInChildren<InventoryItemCellBase>().Single(c => Text(c, "Title") == title);
+	}
+
 	private static State[] States(Component row)
 	{
 		return row.GetComponentsInChildren<InventoryItemCellBase>().Select(c => c.GetState()).ToArray();
@@ -61,6 +68,24 @@ public class CustomiseTests : ServerTest
 		FB.Calls.Clear();
 		screen.OnBackButtonPressed();
 		Assert.Contains("LogAppEvent costmetics_changed location=menu", FB.Calls);
+	}
+
+	[Fact]
+	public void ReachingAnItemsLevelGrantsItOnTheServerWithABadgeUntilItsCellIsSeen()
+	{
+		BootToHome();
+		XPManager.Instance.GiveXP(300);
+		StepUntil(() => Object.FindObjectOfType<XPRewardPopup>() != null);
+		Assert.Equal("Fire Ball", Text(Object.FindObjectOfType<XPRewardPopup>(), "Title"));
+
+		// The next run owns it from the server's inventory alone.
+		BootToHome();
+		InventoryItemCellBase fire = OpenCell("Fire Ball");
+		Assert.Equal(State.UNLOCKED, fire.GetState());
+		Assert.True(fire.transform.Find("NotificationWidget/Badge").gameObject.activeSelf);
+		Object.FindObjectOfType<CustomiseScreen>().OnBackButtonPressed();
+		StepUntil(() => Object.FindObjectOfType<CustomiseScreen>() == null);
+		Assert.False(OpenCell("Fire Ball").transform.Find("NotificationWidget/Badge").gameObject.activeSelf);
 	}
 
 	[Fact]
