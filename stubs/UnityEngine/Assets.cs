@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's asset types (Sprite, Texture, Texture2D, Material, AudioClip): blank placeholders known by name.
+// Stand-in for UnityEngine's asset types (Sprite, Texture, Texture2D, Material, AudioClip): blank placeholders known by name; TextAsset: a resource file's text.
 namespace UnityEngine
 {
 	public sealed class Sprite : Object
@@ -41,5 +41,15 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object
 	{
+	}
+
+	public class TextAsset : Object
+	{
+		public TextAsset(string text)
+		{
+			this.text = text;
+		}
+
+		public string text { get; }
 	}
 }

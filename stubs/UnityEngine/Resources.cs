@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: prefabs and ScriptableObjects read from Resources/<path>.json.
+// Stand-in for UnityEngine.Resources: prefabs, ScriptableObjects and text assets read from Resources/<path>.json.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,6 +31,10 @@ namespace UnityEngine
 					}
 					asset = Placeholder(systemTypeInstance, Path.GetFileName(path));
 					s_cache[path] = asset;
+				}
+				else if (systemTypeInstance == typeof(TextAsset))
+				{
+					asset = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
 				}
 				else
 				{
