@@ -2,15 +2,19 @@ using System.Collections;
 using Core.Utils;
 using Evrario.Utils;
 using KangaRequests;
+using UnityEngine;
 
 namespace Evrario
 {
 	/// <summary>
-	/// Holds the game's settings document. A newer one from the cache or the server replaces it and
-	/// is announced; until one has come from the server, asking for the settings asks the server.
+	/// Holds the game's settings document, at first the default one shipped in Resources. A newer one
+	/// from the cache or the server replaces it and is announced; until one has come from the server,
+	/// asking for the settings asks the server.
 	/// </summary>
 	public class GameSettingsManager : MonoSingleton<GameSettingsManager>
 	{
+		private const string DEFAULT_SETTINGS_PATH = "Settings/GameSettings";
+
 		protected KangaObjects.GameSettings m_gameSettings;
 		private bool m_received;
 		private bool m_requesting;
@@ -18,6 +22,9 @@ namespace Evrario
 		protected override void Init()
 		{
 			Initialize();
+			m_gameSettings.Fill((Hashtable)JSON.JsonDecode(Resources.Load<TextAsset>(DEFAULT_SETTINGS_PATH).text));
+			// Any version from the cache or the server replaces the default.
+			m_gameSettings.version = 0;
 			RequestGameSettings();
 		}
 

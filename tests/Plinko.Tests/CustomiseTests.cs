@@ -18,8 +18,7 @@ public class CustomiseTests : ServerTest
 		PlinkoSaveData.Instance.Touch();
 		SaveHelpers.Instance.SetTutorialComplete();
 		// A player past the tutorial has had the server's settings before: they start from the cache.
-		PlinkoServer.Instance.Touch();
-		StepUntil(() => Evrario.GameSettingsManager.Instance.GetGameSettings().xpSystemSettings.customiseSettings != null);
+		FetchSettings();
 	}
 
 	// A run of the game from the bootstrap prefab, stepped until the home menu and the inventory are there.

@@ -20,7 +20,7 @@ public class FlowTests : ServerTest
 	internal static GameManager Boot()
 	{
 		RestartPastTutorial();
-		StepUntil(() => Find<HomeMenu>() != null && PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null);
+		StepUntil(() => Find<HomeMenu>() != null && PlinkoGameSettingsManager.Instance.GetGameSettings().version > 0);
 		return GameManager.Instance;
 	}
 

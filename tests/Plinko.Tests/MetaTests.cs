@@ -175,8 +175,7 @@ public class MetaTests : ServerTest, MenuObserver.IDelegate
 	[Fact]
 	public void SessionMilestoneIsSentWhenTheThirdSessionFallsInItsWindow()
 	{
-		PlinkoServer.Instance.Touch();
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().userAdquisitionEventsSettings != null);
+		FetchSettings();
 		FB.Init();
 		FB.Calls.Clear();
 		Core.Analytics.Handler.Initialize(null);

@@ -33,7 +33,7 @@ public abstract class ServerTest : EngineTest, IDisposable
 	public static void FetchSettings(int frames = 600)
 	{
 		PlinkoServer.Instance.Touch();
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings != null, frames);
+		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().version > 0, frames);
 	}
 
 	public virtual void Dispose()

@@ -52,7 +52,7 @@ public class ServerTests : ServerTest, BankServer.IDelegate
 		PlinkoServerEvents.GameSettingsUpdatedDelegate onUpdated = () => updates++;
 		PlinkoServerEvents.GameSettingsUpdated += onUpdated;
 		PlinkoServer.Instance.Touch();
-		Assert.Null(PlinkoGameSettingsManager.Instance.GetGameSettings().adSettings);
+		Assert.Equal(0, PlinkoGameSettingsManager.Instance.GetGameSettings().version);
 		StepUntil(() => updates > 0, 300);
 		PlinkoServerEvents.GameSettingsUpdated -= onUpdated;
 

@@ -33,4 +33,18 @@ public class StartTests : ServerTest
 		Assert.Equal(playerId, PlinkoServer.Instance.AuthDetails.authPlayerId);
 		Assert.Equal("PLAY", home.transform.Find("PlayButton/Text").GetComponent<UnityEngine.UI.Text>().text);
 	}
+
+	[Fact]
+	public void ANewPlayerWithoutTheServerPlaysRoundsAndQuitsFromThePauseMenu()
+	{
+		m_server.Stop();
+		GameplayScreen screen = Boot<GameplayScreen>();
+		GameManager.Instance.CannonReadyForNextRoundStart();
+		GameManager.Instance.BasketReadyForNextRoundStart();
+		Assert.Equal(2, GameManager.Instance.GetRoundNumber());
+
+		screen.OnPausePressed();
+		Object.FindObjectOfType<PauseMenu>().OnQuitPressed();
+		StepUntil(() => Object.FindObjectOfType<HomeMenu>() != null);
+	}
 }
