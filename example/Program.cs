@@ -29,6 +29,8 @@ public static class Program
 				case "key": EngineHost.KeyDown(Enum.Parse<KeyCode>(words[1])); break;
 				case "pause": EngineHost.ApplicationPause(true); break;
 				case "resume": EngineHost.ApplicationPause(false); break;
+				case "offline": EngineHost.SetInternetReachability(NetworkReachability.NotReachable); break;
+				case "online": EngineHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork); break;
 				case "press": Press(words[1], words.Skip(2).ToArray()); break;
 				case "show": Show(); break;
 				case "quit": EngineHost.ApplicationQuit(); return;
