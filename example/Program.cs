@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -15,7 +16,7 @@ public static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			string[] words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			string[] words = Regex.Replace(line, @"(^|\s)#.*", "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 			{
 				continue;
@@ -42,13 +43,15 @@ public static class Program
 
 	private static float Float(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-	// As a button's onClick wired in the editor: a public method of the active instance of a type.
+	// As a button's onClick wired in the editor: a public method of the active instance of a type (Type#N: the N-th).
 	private static void Press(string target, string[] args)
 	{
 		int dot = target.LastIndexOf('.');
-		string typeName = target.Substring(0, dot);
+		string[] typeAndNumber = target.Substring(0, dot).Split('#');
+		string typeName = typeAndNumber[0];
+		int number = typeAndNumber.Length == 1 ? 1 : int.TryParse(typeAndNumber[1], out int n) ? n : 0;
 		Type type = typeof(Core.Utils.BaseBehaviour).Assembly.GetTypes().FirstOrDefault(t => t.FullName == typeName || t.Name == typeName);
-		Object instance = type == null ? null : Object.FindObjectOfType(type);
+		Object instance = type == null ? null : Object.FindObjectsOfType<Component>().Where(type.IsInstanceOfType).ElementAtOrDefault(number - 1);
 		MethodInfo method = instance == null ? null : type.GetMethods().FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == args.Length);
 		if (method == null)
 		{
