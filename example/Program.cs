@@ -65,7 +65,14 @@ public static class Program
 			Type p = ps[i].ParameterType;
 			values[i] = p.IsEnum ? Enum.Parse(p, args[i]) : Convert.ChangeType(args[i], p, CultureInfo.InvariantCulture);
 		}
-		method.Invoke(instance, values);
+		try
+		{
+			method.Invoke(instance, values);
+		}
+		catch (TargetInvocationException e)
+		{
+			Debug.LogException(e.InnerException);
+		}
 	}
 
 	private static void Show()
