@@ -9,9 +9,11 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
+	private static GameObject s_scene;
+
 	public static void Main()
 	{
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		s_scene = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
 		EngineHost.Step();
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -81,6 +83,10 @@ public static class Program
 		{
 			Show(canvas.transform, "");
 		}
+		foreach (Transform board in s_scene.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponent<Canvas>() == null))
+		{
+			Show(board, "");
+		}
 	}
 
 	private static void Show(Transform t, string indent)
@@ -88,7 +94,8 @@ public static class Program
 		UnityEngine.UI.Text text = t.GetComponent<UnityEngine.UI.Text>();
 		TMPro.TMP_Text tmp = t.GetComponent<TMPro.TMP_Text>();
 		string words = text != null ? text.text : tmp != null ? tmp.text : null;
-		Console.WriteLine(indent + t.name + (string.IsNullOrEmpty(words) ? "" : ": \"" + words + "\""));
+		string at = t is RectTransform || t.position == t.parent.position ? "" : string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##})", t.position.x, t.position.y);
+		Console.WriteLine(indent + t.name + at + (string.IsNullOrEmpty(words) ? "" : ": \"" + words + "\""));
 		foreach (Transform child in t)
 		{
 			if (child.gameObject.activeSelf)
