@@ -3,19 +3,22 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
 public static class Program
 {
+	private static GameObject s_scene;
+
 	public static void Main()
 	{
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
+		s_scene = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
 		EngineHost.Step();
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			string[] words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			string[] words = Regex.Replace(line, @"(^|\s)#.*", "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 			{
 				continue;
@@ -29,6 +32,8 @@ public static class Program
 				case "key": EngineHost.KeyDown(Enum.Parse<KeyCode>(words[1])); break;
 				case "pause": EngineHost.ApplicationPause(true); break;
 				case "resume": EngineHost.ApplicationPause(false); break;
+				case "offline": EngineHost.SetInternetReachability(NetworkReachability.NotReachable); break;
+				case "online": EngineHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork); break;
 				case "press": Press(words[1], words.Skip(2).ToArray()); break;
 				case "show": Show(); break;
 				case "quit": EngineHost.ApplicationQuit(); return;
@@ -40,13 +45,15 @@ public static class Program
 
 	private static float Float(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-	// As a button's onClick wired in the editor: a public method of the active instance of a type.
+	// As a button's onClick wired in the editor: a public method of the active instance of a type (Type#N: the N-th).
 	private static void Press(string target, string[] args)
 	{
 		int dot = target.LastIndexOf('.');
-		string typeName = target.Substring(0, dot);
+		string[] typeAndNumber = target.Substring(0, dot).Split('#');
+		string typeName = typeAndNumber[0];
+		int number = typeAndNumber.Length == 1 ? 1 : int.TryParse(typeAndNumber[1], out int n) ? n : 0;
 		Type type = typeof(Core.Utils.BaseBehaviour).Assembly.GetTypes().FirstOrDefault(t => t.FullName == typeName || t.Name == typeName);
-		Object instance = type == null ? null : Object.FindObjectOfType(type);
+		Object instance = type == null ? null : Object.FindObjectsOfType<Component>().Where(type.IsInstanceOfType).ElementAtOrDefault(number - 1);
 		MethodInfo method = instance == null ? null : type.GetMethods().FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == args.Length);
 		if (method == null)
 		{
@@ -60,7 +67,14 @@ public static class Program
 			Type p = ps[i].ParameterType;
 			values[i] = p.IsEnum ? Enum.Parse(p, args[i]) : Convert.ChangeType(args[i], p, CultureInfo.InvariantCulture);
 		}
-		method.Invoke(instance, values);
+		try
+		{
+			method.Invoke(instance, values);
+		}
+		catch (TargetInvocationException e)
+		{
+			Debug.LogException(e.InnerException);
+		}
 	}
 
 	private static void Show()
@@ -68,6 +82,10 @@ public static class Program
 		foreach (Canvas canvas in Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null || c.transform.parent.GetComponentInParent<Canvas>() == null))
 		{
 			Show(canvas.transform, "");
+		}
+		foreach (Transform board in s_scene.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponent<Canvas>() == null))
+		{
+			Show(board, "");
 		}
 		foreach (string drawn in EngineHost.DrawnGUI)
 		{
@@ -80,7 +98,8 @@ public static class Program
 		UnityEngine.UI.Text text = t.GetComponent<UnityEngine.UI.Text>();
 		TMPro.TMP_Text tmp = t.GetComponent<TMPro.TMP_Text>();
 		string words = text != null ? text.text : tmp != null ? tmp.text : null;
-		Console.WriteLine(indent + t.name + (string.IsNullOrEmpty(words) ? "" : ": \"" + words + "\""));
+		string at = t is RectTransform || t.position == t.parent.position ? "" : string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##})", t.position.x, t.position.y);
+		Console.WriteLine(indent + t.name + at + (string.IsNullOrEmpty(words) ? "" : ": \"" + words + "\""));
 		foreach (Transform child in t)
 		{
 			if (child.gameObject.activeSelf)

@@ -155,8 +155,7 @@ public class MetaTests : ServerTest
 	[Fact]
 	public void SessionMilestoneIsSentWhenTheThirdSessionFallsInItsWindow()
 	{
-		PlinkoServer.Instance.Touch();
-		StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().userAdquisitionEventsSettings != null);
+		FetchSettings();
 		FB.Init();
 		FB.Calls.Clear();
 		Core.Analytics.Handler.Initialize(null);
