@@ -9,8 +9,8 @@ public class S3Manager : MonoSingleton<S3Manager>
     /// Settings are fetched per app version. Init appends a random query value to each URL so
     /// cached copies are not served.
     /// </summary>
-    private string S3_GAME_SETTINGS_URL = "https://s3.amazonaws.com/ellavio-live/Tens/TensConfig-" + GetApplicationVersion() + ".json?random=";
-    private string S3_CHALLENGE_MODE_URL = "https://s3.amazonaws.com/ellavio-live/Tens/TensChallenges-1.0.json?random=";
+    private string S3_GAME_SETTINGS_URL = Evrario.Server.Url + "ellavio-live/Tens/TensConfig-" + GetApplicationVersion() + ".json?random=";
+    private string S3_CHALLENGE_MODE_URL = Evrario.Server.Url + "ellavio-live/Tens/TensChallenges-1.0.json?random=";
 
 
 

@@ -26,6 +26,12 @@ namespace Evrario
 		private const string AUTH_DETAILS_KEY = "evrario_auth_details";
 		private const string CACHE_FILE = "evrario_cache.json";
 
+		/// <summary>The game server's address (PLINKO_SERVER_URL, by default the stand-in on 127.0.0.1), ending in a slash.</summary>
+		public static string Url
+		{
+			get { return (Environment.GetEnvironmentVariable("PLINKO_SERVER_URL") ?? "http://127.0.0.1:5080/").TrimEnd('/') + "/"; }
+		}
+
 		public AuthDetails AuthDetails { get; private set; }
 		public bool IsNewVersion { get; private set; }
 
@@ -46,7 +52,7 @@ namespace Evrario
 
 		protected override void Init()
 		{
-			m_url = Environment.GetEnvironmentVariable("PLINKO_SERVER_URL") ?? "http://127.0.0.1:5080/";
+			m_url = Url;
 			m_cache = new ServerCache(Path.Combine(Application.persistentDataPath, CACHE_FILE));
 
 			string authDetails = PlayerPrefs.GetString(AUTH_DETAILS_KEY, string.Empty);

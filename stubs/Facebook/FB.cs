@@ -1,6 +1,8 @@
 // Stands in for the Facebook SDK for Unity (Facebook.Unity.FB): init, app events, login and Graph calls.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
 
 namespace Facebook.Unity
 {
@@ -17,8 +19,11 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
+		private const string MY_SCORES = "me/scores";
+		private const string APP_SCORES = "app/scores?fields=score,user";
+
 		private static string s_userId;
-		private static readonly Dictionary<string, string> s_graphAnswers = new Dictionary<string, string>();
+		private static readonly Dictionary<string, int> s_scores = new Dictionary<string, int>();
 
 		/// <summary>Stand-in only: every call the SDK was asked, in order.</summary>
 		public static readonly List<string> Calls = new List<string>();
@@ -68,9 +73,16 @@ namespace Facebook.Unity
 			LogIn("LogInWithPublishPermissions", permissions, callback);
 		}
 
+		public static void LogOut()
+		{
+			Log("LogOut");
+			s_userId = null;
+		}
+
 		/// <summary>
-		/// Answers with the JSON a test set for this method and query, else with an error, as a
-		/// Graph call without network or token does.
+		/// The scores calls answer from the scores posted (a user's id is their name); any other
+		/// call, or any call before a login, answers an error, as a Graph call without network or
+		/// token does.
 		/// </summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
@@ -84,39 +96,41 @@ namespace Facebook.Unity
 			}
 			Log(text);
 
-			string json;
-			Result result = s_graphAnswers.TryGetValue(method + " " + query, out json)
+			string json = s_userId == null ? null : Scores(query, method, formData);
+			Result result = json != null
 				? new Result(json, null, false)
-				: new Result(null, "stand-in: no Graph answer set for " + method + " " + query, false);
+				: new Result(null, "stand-in: no Graph answer for " + method + " " + query, false);
 			if (callback != null)
 			{
 				callback(result);
 			}
 		}
 
-		/// <summary>Stand-in only: the user who is logged in and whom login answers with (null logs out).</summary>
-		public static void SetLoggedInUser(string userId)
+		private static string Scores(string query, HttpMethod method, IDictionary<string, string> formData)
 		{
-			s_userId = userId;
-		}
-
-		/// <summary>Stand-in only: the JSON a Graph call with this method and query answers (null removes it).</summary>
-		public static void SetGraphAnswer(HttpMethod method, string query, string json)
-		{
-			if (json == null)
+			if (method == HttpMethod.POST && query == MY_SCORES && formData != null && formData.ContainsKey("score"))
 			{
-				s_graphAnswers.Remove(method + " " + query);
+				s_scores[s_userId] = int.Parse(formData["score"]);
+				return "{\"success\":true}";
 			}
-			else
+			if (method != HttpMethod.GET || (query != MY_SCORES && query != APP_SCORES))
 			{
-				s_graphAnswers[method + " " + query] = json;
+				return null;
 			}
+			var data = s_scores.Where(s => query == APP_SCORES || s.Key == s_userId).OrderByDescending(s => s.Value)
+				.Select(s => new { score = s.Value, user = new { name = s.Key, id = s.Key } });
+			return JsonSerializer.Serialize(new { data = data });
 		}
 
 		private static void LogIn(string call, IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			Log(call + " " + (permissions == null ? string.Empty : string.Join(",", permissions)));
-			Result result = s_userId == null
+			string user = Environment.GetEnvironmentVariable("PLINKO_FB_USER");
+			if (!string.IsNullOrEmpty(user))
+			{
+				s_userId = user;
+			}
+			Result result = string.IsNullOrEmpty(user)
 				? new Result("{\"cancelled\":true}", null, true)
 				: new Result("{\"user_id\":\"" + s_userId + "\"}", null, false);
 			if (callback != null)

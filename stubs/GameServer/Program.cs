@@ -14,7 +14,8 @@ namespace GameServer
 	/// <summary>
 	/// Answers the game's calls on 127.0.0.1 from the JSON files in Data/, and keeps the players and
 	/// what is posted in memory. Answers are {"hits": [...], "helpers": [...]}, failures
-	/// {"code", "message"} with that HTTP status.
+	/// {"code", "message"} with that HTTP status; the storage host's two files (S3Manager's game
+	/// settings for its version and challenges) are the settings document and the levels as they are.
 	/// </summary>
 	public class Program
 	{
@@ -103,7 +104,7 @@ namespace GameServer
 					}
 				}
 				int status = 200;
-				JsonObject body;
+				JsonNode body;
 				lock (m_players)
 				{
 					body = Answer(context.Request.HttpMethod, context.Request.Url.AbsolutePath.Trim('/').Split('/'), args, ref status);
@@ -117,7 +118,7 @@ namespace GameServer
 			}
 		}
 
-		private JsonObject Answer(string method, string[] path, JsonObject args, ref int status)
+		private JsonNode Answer(string method, string[] path, JsonObject args, ref int status)
 		{
 			string playerId = (string)args["player_id"];
 			JsonObject player = playerId != null && m_players.ContainsKey(playerId) ? m_players[playerId] : null;
@@ -130,6 +131,14 @@ namespace GameServer
 			if (call == "GET " + m_game["gameID"] + "/levels")
 			{
 				return Hits(m_levels.ToArray());
+			}
+			if (method == "GET" && path.Length == 3 && path[2].Contains("Config-"))
+			{
+				return m_game.DeepClone();
+			}
+			if (method == "GET" && path.Length == 3 && path[2].Contains("Challenges-"))
+			{
+				return m_levels.DeepClone();
 			}
 			if (call == "POST players")
 			{

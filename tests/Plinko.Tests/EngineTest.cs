@@ -13,6 +13,9 @@ public abstract class EngineTest
 	{
 		Environment.SetEnvironmentVariable("PLINKO_DATA_PATH", Path.Combine(Path.GetTempPath(), "plinko-test-" + Guid.NewGuid().ToString("N")));
 		EngineHost.Reset();
+		// Nobody is logged in to Facebook, and login answers cancelled until a test names a user.
+		Environment.SetEnvironmentVariable("PLINKO_FB_USER", null);
+		Facebook.Unity.FB.LogOut();
 		// A run starts with the game's static counters as at launch (another test's ads must not count here).
 		foreach (FieldInfo f in typeof(Evrario.AnalyticUAEvents).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
 		{

@@ -152,7 +152,6 @@ public class MendTests : ServerTest
 	[Fact]
 	public void RankingPostsNoScoreWhileLoginIsCancelled()
 	{
-		FB.SetLoggedInUser(null);
 		FB.Calls.Clear();
 		HomeMenu home = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/HomeMenu")).GetComponent<HomeMenu>();
 		SaveHelpers.Instance.SetHighestEndlessLevel(25);

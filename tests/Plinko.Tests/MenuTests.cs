@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Core.Facebook;
 using Core.Utils;
 using Facebook.Unity;
 using UnityEngine;
@@ -37,7 +38,7 @@ public class MenuTests : ServerTest
 	}
 
 	[Fact]
-	public void HomeSettingsCloseOnBackNoAdsGoesToTheStoreAndRankingLoadsWhenLoggedIn()
+	public void HomeSettingsCloseOnBackNoAdsGoesToTheStoreAndRankingLogsInPostsTheBestAndListsIt()
 	{
 		Boot();
 		HomeMenu home = Find<HomeMenu>();
@@ -54,12 +55,27 @@ public class MenuTests : ServerTest
 		Assert.Contains(logs, l => l.Contains("purchase of") && l.Contains("cancelled"));
 		Assert.False(home.transform.Find("NoAdsButton").gameObject.activeSelf);
 
-		FB.SetLoggedInUser("42");
-		FB.Calls.Clear();
+		Environment.SetEnvironmentVariable("PLINKO_FB_USER", "Ann");
+		SaveHelpers.Instance.SetHighestEndlessLevel(25);
 		home.OnRankingPressed();
-		FB.SetLoggedInUser(null);
 		Assert.True(home.transform.Find("Ranking").gameObject.activeSelf);
-		Assert.Contains(FB.Calls, c => c.StartsWith("API GET app/scores"));
+		Assert.Contains(home.GetComponentsInChildren<RankingCell>(), c => Text(c, "Name") == "Ann" && Text(c, "Score") == "25");
+	}
+
+	[Fact]
+	public void RankingShowsAHigherBestKeptOnFacebookAndPostsNone()
+	{
+		Boot();
+		Environment.SetEnvironmentVariable("PLINKO_FB_USER", "Bo");
+		FacebookHelper.LoginPublish(null, () => FacebookHelper.PostLeaderboardScore(40));
+		FB.LogOut();
+		SaveHelpers.Instance.SetHighestEndlessLevel(25);
+		FB.Calls.Clear();
+		HomeMenu home = Find<HomeMenu>();
+		home.OnRankingPressed();
+		Assert.Equal("40", Text(home, "Best"));
+		Assert.DoesNotContain(FB.Calls, c => c.StartsWith("API POST"));
+		Assert.Contains(home.GetComponentsInChildren<RankingCell>(), c => Text(c, "Name") == "Bo" && Text(c, "Score") == "40");
 	}
 
 	[Fact]

@@ -62,10 +62,27 @@ public class ServerTests : ServerTest, BankServer.IDelegate
 		Assert.Equal(60000L, settings.adSettings.interstitialGlobalCooldown);
 		Assert.Equal(new[] { 10, 30, 30, 30, 10, 3, 1 }, settings.pegSpawnSettings.pegSpawnChance);
 		Assert.Equal(0.3f, settings.powerUpSettings.probabilities[1].turnProbabilities[0]);
+		Assert.All(settings.powerUpSettings.probabilities, p => Assert.Equal(Enum.GetValues<GameManager.PowerUpType>().Length, p.turnProbabilities.Length));
 		Assert.False(settings.interstitialLocations.Single(l => l.location == "interstitial_pause_quit").canShow);
 		Assert.Equal(3, settings.ratingsSettings.ratingReviewThreshold);
 		Assert.Equal("cannon", settings.xpSystemSettings.customiseSettings[1].customiseCategories[0]);
 		Assert.Equal(3600000L, settings.inProgressPushNotificationInfos[0].timeInMilliSeconds);
+	}
+
+	[Fact]
+	public void StorageSettingsAndChallengesComeFromTheGameServerAtBoot()
+	{
+		string settings = null, challenges = null;
+		S3Manager.RecievedGameSettingsDelegate onSettings = data => settings = data;
+		S3Manager.RecievedChallengesDelegate onChallenges = data => challenges = data;
+		S3Manager.OnRecievedGameSettings += onSettings;
+		S3Manager.OnRecievedChallenges += onChallenges;
+		Restart();
+		StepUntil(() => settings != null && challenges != null, 300);
+		S3Manager.OnRecievedGameSettings -= onSettings;
+		S3Manager.OnRecievedChallenges -= onChallenges;
+		Assert.Contains("\"gameID\":\"pancake\"", settings);
+		Assert.Contains("\"objectID\":\"level_1\"", challenges);
 	}
 
 	[Fact]
@@ -84,7 +101,7 @@ public class ServerTests : ServerTest, BankServer.IDelegate
 		PlinkoServer.Instance.Touch();
 		LevelManager.Instance.FetchLevels();
 		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3, 300);
-		Assert.Equal(new[] { 1, 2, 3 }, LevelManager.Instance.GetLevels().Select(l => l.levelNumber));
+		Assert.Equal(new[] { 0, 1, 2 }, LevelManager.Instance.GetLevels().Select(l => l.levelNumber));
 		Level.LevelCell spinner = LevelManager.Instance.GetLevelFromIndex(2).cells[0];
 		Assert.Equal(1, spinner.rotationalDirection);
 		Assert.Equal(90, spinner.rotationalSpeed);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.GDPR;
-using Facebook.Unity;
 using Core.Notifications;
 using Core.Utils;
 using Kanga.Utils;
@@ -9,7 +8,6 @@ using KangaObjects;
 using KangaServer;
 using UI;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -26,13 +24,6 @@ public class SocialTests : ServerTest, PlayerServer.IDelegateCreate
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
 		return go;
-	}
-
-	private static T Child<T>(Component parent, string name) where T : Component
-	{
-		GameObject child = new GameObject(name);
-		child.transform.SetParent(parent.transform, false);
-		return child.AddComponent<T>();
 	}
 
 	[Fact]
@@ -86,29 +77,5 @@ public class SocialTests : ServerTest, PlayerServer.IDelegateCreate
 
 		NotificationRefresher.Instance.SetNotificationsRead(watched);
 		Assert.False(badge.activeSelf);
-	}
-
-	[Fact]
-	public void RankingListsTheFriendsScoresTheGraphAnswers()
-	{
-		FB.Init();
-		FB.SetLoggedInUser("42");
-		FB.SetGraphAnswer(HttpMethod.GET, "app/scores?fields=score,user",
-			"{\"data\":[{\"score\":120,\"user\":{\"name\":\"Ann\",\"id\":\"42\"}},{\"score\":80,\"user\":{\"name\":\"Bob\",\"id\":\"7\"}}]}");
-		RankingCell cell = new GameObject("Cell").AddComponent<RankingCell>();
-		SetField(cell, "m_nameField", Child<Text>(cell, "Name"));
-		SetField(cell, "m_score", Child<Text>(cell, "Score"));
-		RankingScreen ranking = new GameObject("Ranking").AddComponent<RankingScreen>();
-		SetField(ranking, "m_cellPrefab", cell);
-		SetField(ranking, "m_scrollTransform", new GameObject("Scroll", typeof(RectTransform)).GetComponent<RectTransform>());
-
-		ranking.FetchData();
-
-		Transform list = GameObject.Find("Scroll").transform;
-		Assert.Equal(2, list.childCount);
-		Text[] second = list.GetChild(1).GetComponentsInChildren<Text>();
-		Assert.Equal(new[] { "Bob", "80" }, new[] { second[0].text, second[1].text });
-		Assert.Contains("API GET 7/picture?type=normal&redirect=false", FB.Calls);
-		FB.SetLoggedInUser(null);
 	}
 }
