@@ -120,10 +120,17 @@ namespace GameServer
 				}
 				Console.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + status);
 				byte[] bytes = Encoding.UTF8.GetBytes(body.ToJsonString());
-				context.Response.StatusCode = status;
-				context.Response.ContentType = "application/json";
-				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				context.Response.Close();
+				try
+				{
+					context.Response.StatusCode = status;
+					context.Response.ContentType = "application/json";
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					context.Response.Close();
+				}
+				catch (ObjectDisposedException)
+				{
+					return;
+				}
 			}
 		}
 
