@@ -76,9 +76,9 @@ public class Tutorial : MonoBehaviour
 
 	public void OnFinishPressed()
 	{
-		// Cannon interaction is restored in every case. The menu sound and FinishTutorial happen
+		// Cannon interaction is restored unless the volley still falls. The menu sound and FinishTutorial happen
 		// only when the tutorial was not started from the in-game FTUE.
-		MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(true);
+		MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowedFromPause(true);
 
 		if(!m_ftueTriggeredFromInGame)
 		{

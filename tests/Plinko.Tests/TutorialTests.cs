@@ -137,7 +137,7 @@ public class TutorialTests : ServerTest
 	}
 
 	[Fact]
-	public void InGameTutorialFingerAimsAndFiresTheCannonThenATapGivesTheCannonBack()
+	public void InGameTutorialFingerAimsAndFiresTheCannonThenATapGivesTheCannonBackAtTheNextRound()
 	{
 		Boot();
 		PlinkoGameSettingsManager.Instance.GetGameSettings().ftueSettings.simpleFTUEAlwaysOn = true;
@@ -157,9 +157,11 @@ public class TutorialTests : ServerTest
 		EngineHost.Step();
 		EngineHost.PointerUp();
 		Assert.False(tutorial.gameObject.activeSelf);
-		Assert.True(GameManager.Instance.GetCannonInteractionAllowed());
+		Assert.False(GameManager.Instance.GetCannonInteractionAllowed());
 		EngineHost.Step(70);
 		Assert.True(tutorial == null);
+		StepUntil(() => GameManager.Instance.GetCannonInteractionAllowed());
+		Assert.Null(Object.FindObjectOfType<Ball>());
 	}
 
 	[Fact]
