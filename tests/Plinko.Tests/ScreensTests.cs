@@ -87,6 +87,20 @@ public class ScreensTests : ServerTest
 	}
 
 	[Fact]
+	public void PauseMenuSoundToggleOnAfterARestartWithTheSoundOffUnmutesTheMusic()
+	{
+		FlowTests.Boot().PlayFromHome();
+		GameManager.Instance.PauseGame();
+		Object.FindObjectOfType<AudioToggle>().OnToggleSFX();
+		BootToHome().OnPlayPressed();
+		GameManager.Instance.PauseGame();
+		Assert.True(AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().mute);
+
+		Object.FindObjectOfType<AudioToggle>().OnToggleSFX();
+		Assert.False(AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().mute);
+	}
+
+	[Fact]
 	public void SettingsLinkAndFeedbackButtonsOpenTheirLinks()
 	{
 		HomeMenu home = BootToHome();

@@ -98,7 +98,8 @@ namespace Core.Audio
 		}
 
 		/// <summary>
-		/// Saves the setting and applies it now to the music channels, the effect channels, or both.
+		/// Saves the setting and mutes now the music channels, the effect channels, or both; turning it on
+		/// unmutes every channel, as Init muted every channel from the saved setting.
 		/// </summary>
 		public void SetAudioEnable(bool enabled, bool music, bool sfx = true)
 		{
@@ -106,7 +107,7 @@ namespace Core.Audio
 			SaveDataManager.SetBool(BucketAudio.IS_MUTED_KEY, !enabled);
 			foreach (AudioChannel channel in m_channels)
 			{
-				if (channel.IsMusic ? music : sfx)
+				if (enabled || (channel.IsMusic ? music : sfx))
 				{
 					channel.GetAudioSource().mute = !enabled;
 				}
