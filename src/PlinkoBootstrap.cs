@@ -82,7 +82,9 @@ public class PlinkoBootstrap : MonoSingleton<PlinkoBootstrap>
         MenuObserver.Instance.Touch();
         RateAppManager.Instance.Touch();
         CrossPromotionManager.Instance.Touch();
-        // Both ask the server at once, so the catalogue and the offers are in before a screen or a game over reads them.
+        // Item grants kept from an earlier run go out first, so the inventory asked for next lists them. The other two
+        // ask the server at once, so the catalogue and the offers are in before a screen or a game over reads them.
+        MutationHistoryManager.Instance.Touch();
         InventoryItemManager.Instance.Touch();
         Evrario.Market.SpecialOfferManager.Instance.Touch();
 

@@ -88,6 +88,21 @@ public class CustomiseTests : ServerTest
 	}
 
 	[Fact]
+	public void AnItemGrantedWhileTheServerIsUnreachableIsOwnedFromTheServerAtTheNextStart()
+	{
+		BootToHome();
+		string url = Environment.GetEnvironmentVariable("PLINKO_SERVER_URL");
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:1/");
+		BootToHome();
+		XPManager.Instance.GiveXP(300);
+		EngineHost.Step(10);
+
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", url);
+		BootToHome();
+		Assert.Equal(State.UNLOCKED, OpenCell("Fire Ball").GetState());
+	}
+
+	[Fact]
 	public void CategoryPutsUnlockedItemsFirst()
 	{
 		BootToHome();
