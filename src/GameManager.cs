@@ -414,7 +414,7 @@ public class GameManager : MonoSingleton<GameManager>
         if (GameManager.Instance.GetGameType() == GameType.ENDLESS)
         {
             // Records the round reached on every save, which is also why SetupForLevelFinished
-            // compares against this value after the run ends.
+            // compares against m_previousHighScore, not this value, after the run ends.
             SaveHelpers.Instance.SetHighestEndlessLevel(m_saveState.m_currentLevelScore);
             string json = JsonUtility.ToJson(m_saveState);
             SaveHelpers.Instance.PerformEndlessSaveLevel(json);
@@ -663,13 +663,13 @@ public class GameManager : MonoSingleton<GameManager>
         m_levelFinished = levelFinishedGO.GetComponent<LevelFinished>();
         m_levelFinished.Initialise(m_saveState.m_currentLevelScore, m_previousHighScore, m_gameplayScreen.GetXPBar());
         // Runs before the leaderboard check below, so that check compares the round number with
-        // the value just stored.
+        // m_previousHighScore (the best from before the run), not the value just stored.
         SaveHelpers.Instance.SetHighestEndlessLevel(m_saveState.m_currentLevelScore);
         m_gameplayScreen.ShowXPBarOnTopOfUI();
 
         if (GameManager.Instance.GetGameType() == GameType.ENDLESS && 
             FacebookHelper.IsLoggedIn() &&
-            GetRoundNumber() > SaveHelpers.Instance.GetHighestEndlessLevel())
+            GetRoundNumber() > m_previousHighScore)
         {
             FacebookHelper.PostLeaderboardScore(GetRoundNumber());
         }

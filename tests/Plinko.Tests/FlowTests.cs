@@ -98,6 +98,27 @@ public class FlowTests : ServerTest
 		Assert.Equal(10, XPManager.Instance.GetXP());
 	}
 
+	[Fact]
+	public void ANewBestMadeWhileLoggedInIsPostedAtTheGameOver()
+	{
+		GameManager game = Boot();
+		SaveHelpers.Instance.SetHighestEndlessLevel(2);
+		Environment.SetEnvironmentVariable("PLINKO_FB_USER", "Ann");
+		Find<HomeMenu>().OnRankingPressed();
+		game.PlayFromHome();
+		FB.Calls.Clear();
+		while (Find<GameOverVideoOpportunityMenu>() == null)
+		{
+			Assert.True(game.GetRoundNumber() < 20, "no game over");
+			game.CannonReadyForNextRoundStart();
+			game.BasketReadyForNextRoundStart();
+			EngineHost.Step(60);
+		}
+		Find<GameOverVideoOpportunityMenu>().OnWantsGameOverPressed();
+		StepUntil(() => Find<LevelFinished>() != null);
+		Assert.Contains("API POST me/scores score=" + game.GetRoundNumber(), FB.Calls);
+	}
+
 	private static ChallengeMenu OpenChallenges(GameManager game)
 	{
 		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3);
