@@ -1,6 +1,7 @@
 // Stands in for the Facebook SDK for Unity (Facebook.Unity.FB): init, app events, login and Graph calls.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 
@@ -23,7 +24,6 @@ namespace Facebook.Unity
 		private const string APP_SCORES = "app/scores?fields=score,user";
 
 		private static string s_userId;
-		private static readonly Dictionary<string, int> s_scores = new Dictionary<string, int>();
 
 		/// <summary>Stand-in only: every call the SDK was asked, in order.</summary>
 		public static readonly List<string> Calls = new List<string>();
@@ -106,18 +106,31 @@ namespace Facebook.Unity
 			}
 		}
 
+		// Facebook keeps the scores on its servers for every device: here one file shared by all
+		// players (PLINKO_FB_SCORES, default <temp>/plinko-fb-scores.json), read before each scores
+		// call and written after each post.
 		private static string Scores(string query, HttpMethod method, IDictionary<string, string> formData)
 		{
-			if (method == HttpMethod.POST && query == MY_SCORES && formData != null && formData.ContainsKey("score"))
-			{
-				s_scores[s_userId] = int.Parse(formData["score"]);
-				return "{\"success\":true}";
-			}
-			if (method != HttpMethod.GET || (query != MY_SCORES && query != APP_SCORES))
+			bool post = method == HttpMethod.POST && query == MY_SCORES && formData != null && formData.ContainsKey("score");
+			if (!post && (method != HttpMethod.GET || (query != MY_SCORES && query != APP_SCORES)))
 			{
 				return null;
 			}
-			var data = s_scores.Where(s => query == APP_SCORES || s.Key == s_userId).OrderByDescending(s => s.Value)
+			string path = Environment.GetEnvironmentVariable("PLINKO_FB_SCORES");
+			if (string.IsNullOrEmpty(path))
+			{
+				path = Path.Combine(Path.GetTempPath(), "plinko-fb-scores.json");
+			}
+			Dictionary<string, int> scores = File.Exists(path)
+				? JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(path))
+				: new Dictionary<string, int>();
+			if (post)
+			{
+				scores[s_userId] = int.Parse(formData["score"]);
+				File.WriteAllText(path, JsonSerializer.Serialize(scores));
+				return "{\"success\":true}";
+			}
+			var data = scores.Where(s => query == APP_SCORES || s.Key == s_userId).OrderByDescending(s => s.Value)
 				.Select(s => new { score = s.Value, user = new { name = s.Key, id = s.Key } });
 			return JsonSerializer.Serialize(new { data = data });
 		}

@@ -13,9 +13,10 @@ public abstract class EngineTest
 	{
 		Environment.SetEnvironmentVariable("PLINKO_DATA_PATH", Path.Combine(Path.GetTempPath(), "plinko-test-" + Guid.NewGuid().ToString("N")));
 		EngineHost.Reset();
-		// Nobody is logged in to Facebook, and login answers cancelled until a test names a user.
+		// Nobody is logged in to Facebook, login answers cancelled until a test names a user, and no score is posted.
 		Environment.SetEnvironmentVariable("PLINKO_FB_USER", null);
 		Facebook.Unity.FB.LogOut();
+		Environment.SetEnvironmentVariable("PLINKO_FB_SCORES", Path.Combine(Path.GetTempPath(), "plinko-test-fbscores-" + Guid.NewGuid().ToString("N") + ".json"));
 		ResetStatics();
 	}
 
