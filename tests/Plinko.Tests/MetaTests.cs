@@ -155,10 +155,9 @@ public class MetaTests : ServerTest
 	[Fact]
 	public void SessionMilestoneIsSentWhenTheThirdSessionFallsInItsWindow()
 	{
-		FetchSettings();
-		FB.Init();
 		FB.Calls.Clear();
-		Core.Analytics.Handler.Initialize(null);
+		Restart();
+		FetchSettings();
 		const string milestone = "LogAppEvent 3SessionsIn86400000Milliseconds";
 		for (int session = 2; session <= 4; session++)
 		{
@@ -180,5 +179,15 @@ public class MetaTests : ServerTest
 			StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().userAdquisitionEventsSettings != null);
 		}
 		Assert.Contains("LogAppEvent 3SessionsIn86400000Milliseconds", FB.Calls);
+	}
+
+	[Fact]
+	public void TimeSpentMilestoneReachedAtAPauseReachesTheServer()
+	{
+		m_server.SetSetting("user_acquisition_events_settings", System.Text.Json.Nodes.JsonNode.Parse("{\"YTimeSpentInXMilliseconds\":{\"Y\":1,\"X\":86400000}}"));
+		RestartPastTutorial();
+		FetchSettings();
+		EngineHost.ApplicationPause(true);
+		StepUntil(() => m_server.Analytics.ToJsonString().Contains("1TimeSpentIn86400000Milliseconds"), 300);
 	}
 }

@@ -16,12 +16,14 @@ namespace Core.Analytics
 		protected override void Init()
 		{
 			EvrarioEvents.GameSettingsUpdated += BeginSessionEventsIfNeeded;
+			// PlinkoBootstrap sends this before it flushes analytics on a pause, so a milestone the pause reaches goes out.
+			GameEvents.PauseEvent += OnPause;
 			Increment(BucketUseStats.BOOT_COUNT);
 			Increment(BucketUseStats.BOOT_COUNT_THIS_VERSION);
 			StartSession();
 		}
 
-		void OnApplicationPause(bool paused)
+		void OnPause(bool paused)
 		{
 			if (paused)
 			{
@@ -70,6 +72,7 @@ namespace Core.Analytics
 		{
 			base.OnDestroy();
 			EvrarioEvents.GameSettingsUpdated -= BeginSessionEventsIfNeeded;
+			GameEvents.PauseEvent -= OnPause;
 		}
 
 		static void Increment(string key)
