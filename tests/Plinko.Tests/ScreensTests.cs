@@ -138,6 +138,17 @@ public class ScreensTests : ServerTest
 	}
 
 	[Fact]
+	public void ASecondStartShowsTheFirstStartsPromotionOnTheHomeMenu()
+	{
+		FlowTests.Boot();
+		StepUntil(() => Evrario.CrossPromotionManager.Instance.CanShowCrossPromotionAtLocation(Core.Ads.CrossPromotionLocations.FEATURE));
+		Restart();
+		StepUntil(() => FlowTests.Find<HomeMenu>() != null);
+		EngineHost.Step();
+		Assert.Equal("Tower Stack", Text(FlowTests.Find<HomeMenu>(), "CrossPromoFeature/CrossPromotionAmbient(Clone)/AppName"));
+	}
+
+	[Fact]
 	public void SettingsSoundButtonMuteSurvivesARestart()
 	{
 		HomeMenu home = BootToHome();
