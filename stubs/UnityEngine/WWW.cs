@@ -26,6 +26,11 @@ namespace UnityEngine
 
 		private static async Task<(byte[], string)> Send(string url, byte[] postData, Dictionary<string, string> headers)
 		{
+			// As on a device with no connection: the request fails at once and never leaves.
+			if (Application.internetReachability == NetworkReachability.NotReachable)
+			{
+				return (new byte[0], "Cannot connect to destination host");
+			}
 			try
 			{
 				using (HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url))
