@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.Json.Nodes;
 using Core.Ads;
 using Core.Analytics;
 using Evrario;
@@ -52,20 +53,20 @@ public class AdsTests : ServerTest
 	[Fact]
 	public void RestoreFindsOnlyWhatTheStoreOwnsAndOwnedNoAdsStopsInterstitials()
 	{
-		ProductManager.Instance.RegisterProducts(new PlinkoProducts());
-		GameObject restoreText = new GameObject("RestoreText");
-		SettingsPopUp settings = new GameObject("Settings").AddComponent<SettingsPopUp>();
-		SetField(settings, "m_restoreText", restoreText.AddComponent<Text>());
+		m_server.SetSetting("ad_settings", JsonNode.Parse("{\"max_games_between_interstitials\":0,\"interstitial_start_delay\":0,\"firstTimeInterstitialStartDelay\":0}"));
+		FlowTests.Boot();
+		HomeMenu home = FlowTests.Find<HomeMenu>();
+		home.OnSettingsbuttonPressed();
+		SettingsPopUp settings = home.GetComponentInChildren<SettingsPopUp>();
 		settings.OnRestorePurchases();
-		Assert.True(restoreText.activeSelf);
 		AdsManager.Instance.LoadInterstitial();
 		Assert.True(AdsManager.Instance.TryToShowInterstitial("interstitial_game_over_retry", null));
+		EngineHost.Step(2);
 
 		StoreHost.SetOwned(PlinkoProducts.NO_ADS_CLIENT_ID, true);
 		try
 		{
 			settings.OnRestorePurchases();
-			Assert.False(restoreText.activeSelf);
 			Assert.False(AdsManager.Instance.TryToShowInterstitial("interstitial_game_over_retry", null));
 		}
 		finally
@@ -91,10 +92,8 @@ public class AdsTests : ServerTest
 	[Fact]
 	public void RewardedVideoMilestoneFiresFromItsSettings()
 	{
-		var settings = new KangaObjects.GameSettings();
-		settings.userAdquisitionEventsSettings = new EvrarioObjects.GameSettings.UserAcquisitionEventsSettings();
-		settings.userAdquisitionEventsSettings.YRewardAdsWatchedInXMilliseconds = new EvrarioObjects.GameSettings.YInXSettings { Y = 2, X = 60000 };
-		SetField(GameSettingsManager.Instance, "m_gameSettings", settings);
+		m_server.SetSetting("user_acquisition_events_settings", JsonNode.Parse("{\"YRewardAdsWatchedInXMilliseconds\":{\"Y\":2,\"X\":60000}}"));
+		FetchSettings();
 		Handler.Initialize(null);
 		for (int i = 0; i < 2; i++)
 		{

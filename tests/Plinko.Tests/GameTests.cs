@@ -69,7 +69,7 @@ public class GameTests : ServerTest
 	[Fact]
 	public void PowerUpDescriptionShowsUntilContinuedAndNeverAgain()
 	{
-		SetField(GameManager.Instance, "m_canvas", new GameObject("Canvas").AddComponent<Canvas>());
+		FlowTests.Boot().PlayFromHome();
 		GameEvents.SendPowerUpSelectedEvent(GameManager.PowerUpType.BASKET_XL);
 		Assert.True(FTUEManager.Instance.IsFTUEShowing());
 		PowerUpDescriptionFTUE card = Object.FindObjectOfType<PowerUpDescriptionFTUE>();

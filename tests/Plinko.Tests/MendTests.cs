@@ -160,8 +160,9 @@ public class MendTests : ServerTest
 	[Fact]
 	public void RankingPostsNoScoreWhileLoginIsCancelled()
 	{
+		FlowTests.Boot();
 		FB.Calls.Clear();
-		HomeMenu home = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Screens/HomeMenu")).GetComponent<HomeMenu>();
+		HomeMenu home = FlowTests.Find<HomeMenu>();
 		SaveHelpers.Instance.SetHighestEndlessLevel(25);
 		home.OnRankingPressed();
 		Assert.Contains(FB.Calls, c => c.StartsWith("LogInWithPublishPermissions"));
