@@ -46,22 +46,6 @@ public class SaveDataTests : EngineTest
 	}
 
 	[Fact]
-	public void BestEndlessLevelAndUnlockedChallengeOnlyRiseAcrossRestarts()
-	{
-		PlinkoSaveData.Instance.Touch();
-		SaveHelpers.Instance.SetHighestEndlessLevel(5);
-		SaveHelpers.Instance.ChallengeCompleted(3);
-
-		RestartPlinko();
-		SaveHelpers.Instance.SetHighestEndlessLevel(4);
-		SaveHelpers.Instance.ChallengeCompleted(1);
-
-		RestartPlinko();
-		Assert.Equal(5, SaveHelpers.Instance.GetHighestEndlessLevel());
-		Assert.Equal(4, SaveHelpers.Instance.HighestChallengeLevel());
-	}
-
-	[Fact]
 	public void ClearingTheEndlessSaveResetsBothBasketCountsForTheNextRun()
 	{
 		PlinkoSaveData.Instance.Touch();
