@@ -82,6 +82,7 @@ public class CustomiseTests : ServerTest
 		InventoryItemCellBase fire = OpenCell("Fire Ball");
 		Assert.Equal(State.UNLOCKED, fire.GetState());
 		Assert.True(fire.transform.Find("NotificationWidget/Badge").gameObject.activeSelf);
+		Assert.Single(Object.FindObjectOfType<CustomiseScreen>().GetComponentsInChildren<InventoryItemCellBase>(), c => c.transform.Find("NotificationWidget/Badge").gameObject.activeSelf);
 		Object.FindObjectOfType<CustomiseScreen>().OnBackButtonPressed();
 		StepUntil(() => Object.FindObjectOfType<CustomiseScreen>() == null);
 		Assert.False(OpenCell("Fire Ball").transform.Find("NotificationWidget/Badge").gameObject.activeSelf);

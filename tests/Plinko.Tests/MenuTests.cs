@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static FlowTests;
-using Object = UnityEngine.Object;
 
 public class MenuTests : ServerTest
 {
@@ -140,20 +139,6 @@ public class MenuTests : ServerTest
 		game.PlayFromHome();
 		Assert.True(game.IsPowerUpAvailable());
 		Assert.NotNull(Find<PowerUpAvailable>());
-	}
-
-	[Fact]
-	public void LoadingScreenGivesUpWaitingForTheServerAfterThreeSecondsAndFinishesTheTutorial()
-	{
-		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:1/");
-		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bootstrap"));
-		EngineHost.Step(170);
-		Assert.NotNull(Find<LoadingScreen>());
-		Assert.Null(Find<GameplayScreen>());
-		EngineHost.Step(20);
-		Assert.Null(Find<LoadingScreen>());
-		Assert.NotNull(Find<GameplayScreen>());
-		Assert.True(SaveHelpers.Instance.GetTutorialComplete());
 	}
 
 	[Fact]

@@ -105,15 +105,6 @@ public class MetaTests : ServerTest
 	}
 
 	[Fact]
-	public void SettingsFeedbackPressIsTracked()
-	{
-		Boot();
-		SettingsPopUp settings = new GameObject("Settings").AddComponent<SettingsPopUp>();
-		settings.OnEmailPressed();
-		Assert.Contains("LogAppEvent email_feedback_clicked", FB.Calls);
-	}
-
-	[Fact]
 	public void SettingsWithAMessageAndAHigherMinimumVersionShowBothPopupsAndTheUpgradeOneOpensTheDownloadPage()
 	{
 		m_server.SetSetting("god_message_title", "Maintenance");

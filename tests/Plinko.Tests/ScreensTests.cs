@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Core.Audio;
 using Core.Utils;
+using Facebook.Unity;
 using UI;
 using UnityEngine;
 using Xunit;
@@ -99,8 +100,10 @@ public class ScreensTests : ServerTest
 		settings.OnTwitterPressed();
 		settings.OnFacebookPressed();
 		settings.OnTensPressed();
+		FB.Calls.Clear();
 		settings.OnEmailPressed();
 		Application.logMessageReceived -= log;
+		Assert.Contains("LogAppEvent email_feedback_clicked", FB.Calls);
 
 		Assert.Equal(new[] { "https://social.example/game-feed", "https://social.example/game-page/", "http://onelink.example/app",
 			"mailto:feedback@example.com?subject=Game%20feedback&body=Player%20ID%3A%20" + PlayerHandler.Instance.GetPlayerID() + "%0A%0A" }, opened);

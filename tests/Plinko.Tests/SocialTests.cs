@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.GDPR;
-using Core.Notifications;
 using Core.Utils;
 using Kanga.Utils;
 using KangaObjects;
@@ -18,13 +17,6 @@ public class SocialTests : ServerTest, PlayerServer.IDelegateCreate
 	void PlayerServer.IDelegateCreate.PlayerCreated(Player player) { m_player = player; }
 	void PlayerServer.IDelegateCreate.SetPlayer(Player player) { m_player = player; }
 	void PlayerServer.IDelegateCreate.Error() { }
-
-	private static GameObject Inactive(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
 
 	[Fact]
 	public void GdprAnswerIsSentKeptAndNotAskedAgain()
@@ -53,29 +45,5 @@ public class SocialTests : ServerTest, PlayerServer.IDelegateCreate
 		EngineHost.Step();
 		Assert.True(GDPRManager.Instance.HasAnsweredGDPR());
 		Assert.Null(Object.FindObjectOfType<GDPRPopup>());
-	}
-
-	[Fact]
-	public void HolderBadgeShowsWhileItsLocationHasNewsAndClearsWhenRead()
-	{
-		GameObject widget = Inactive("NotificationWidget");
-		widget.AddComponent<NotificationWidget>();
-		new GameObject("Badge").transform.SetParent(widget.transform, false);
-		GameObject holder = Inactive("Holder");
-		NotificationHolder holderComponent = holder.AddComponent<NotificationHolder>();
-		Notification[] watched = { new Notification(string.Empty, "customise") };
-		SetField(holderComponent, "m_notificationWidget", widget.GetComponent<NotificationWidget>());
-		SetField(holderComponent, "m_notifications", watched);
-		holder.SetActive(true);
-		GameObject badge = holder.GetComponentInChildren<NotificationWidget>(true).transform.GetChild(0).gameObject;
-		Assert.False(badge.activeSelf);
-
-		NotificationRefresher.Instance.SendLocalNotification("ball_red", "shop");
-		Assert.False(badge.activeSelf);
-		NotificationRefresher.Instance.SendLocalNotification("ball_blue", "customise");
-		Assert.True(badge.activeSelf);
-
-		NotificationRefresher.Instance.SetNotificationsRead(watched);
-		Assert.False(badge.activeSelf);
 	}
 }

@@ -35,10 +35,17 @@ public class StartTests : ServerTest
 	}
 
 	[Fact]
-	public void ANewPlayerWithoutTheServerPlaysRoundsAndQuitsFromThePauseMenu()
+	public void ANewPlayerWithoutTheServerLeavesTheLoadingScreenAfterThreeSecondsPlaysRoundsAndQuitsFromThePauseMenu()
 	{
 		m_server.Stop();
-		GameplayScreen screen = Boot<GameplayScreen>();
+		Restart();
+		EngineHost.Step(170);
+		Assert.NotNull(Object.FindObjectOfType<LoadingScreen>());
+		Assert.Null(Object.FindObjectOfType<GameplayScreen>());
+		EngineHost.Step(20);
+		Assert.Null(Object.FindObjectOfType<LoadingScreen>());
+		GameplayScreen screen = Object.FindObjectOfType<GameplayScreen>();
+		Assert.True(SaveHelpers.Instance.GetTutorialComplete());
 		GameManager.Instance.CannonReadyForNextRoundStart();
 		GameManager.Instance.BasketReadyForNextRoundStart();
 		Assert.Equal(2, GameManager.Instance.GetRoundNumber());
