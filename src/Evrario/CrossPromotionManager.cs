@@ -52,7 +52,7 @@ namespace Evrario
 		private void RequestPromotions()
 		{
 			ServerObjectFactory.RegisterType<CrossPromotion>("cross_promotion");
-			new BaseOptions().Queue("GET", "cross-promotions", new CacheSearchCriteria() { type = typeof(CrossPromotion) }, null, error => { }, PromotionsReceived, PromotionsReceived);
+			new BaseOptions().Queue("GET", "cross-promotions", new CacheSearchCriteria() { type = typeof(CrossPromotion), includeInServerResponse = false }, null, error => { }, PromotionsReceived, PromotionsReceived);
 		}
 
 		private void PromotionsReceived(ResponseObjectHandler response)

@@ -23,6 +23,7 @@ namespace GameServer
 		private readonly JsonObject m_game;
 		private readonly JsonArray m_levels;
 		private readonly JsonObject m_economy;
+		private readonly JsonArray m_crossPromotions;
 		private readonly Dictionary<string, JsonObject> m_players = new Dictionary<string, JsonObject>();
 		private readonly Dictionary<string, JsonArray> m_consents = new Dictionary<string, JsonArray>();
 		private readonly JsonArray m_analytics = new JsonArray();
@@ -63,6 +64,7 @@ namespace GameServer
 			m_game = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "game.json"))).AsObject();
 			m_levels = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "levels.json"))).AsArray();
 			m_economy = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "economy.json"))).AsObject();
+			m_crossPromotions = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "cross-promotions.json"))).AsArray();
 			Port = port;
 			m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			m_listener.Start();
@@ -75,6 +77,15 @@ namespace GameServer
 			lock (m_players)
 			{
 				m_game[name] = value;
+			}
+		}
+
+		// Stops listing a promotion, as an edit of Data/cross-promotions.json would.
+		public void RemoveCrossPromotion(string objectID)
+		{
+			lock (m_players)
+			{
+				m_crossPromotions.Remove(m_crossPromotions.First(promotion => (string)promotion["objectID"] == objectID));
 			}
 		}
 
@@ -179,7 +190,7 @@ namespace GameServer
 			}
 			if (call == "GET cross-promotions")
 			{
-				return Hits(JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "cross-promotions.json"))).AsArray().ToArray());
+				return Hits(m_crossPromotions.ToArray());
 			}
 			if (call == "POST analytics")
 			{

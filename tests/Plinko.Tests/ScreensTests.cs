@@ -155,14 +155,18 @@ public class ScreensTests : ServerTest
 	}
 
 	[Fact]
-	public void ASecondStartShowsTheFirstStartsPromotionOnTheHomeMenu()
+	public void ASecondStartShowsTheFirstStartsPromotionUntilTheServerNoLongerListsIt()
 	{
 		FlowTests.Boot();
 		StepUntil(() => Evrario.CrossPromotionManager.Instance.CanShowCrossPromotionAtLocation(Core.Ads.CrossPromotionLocations.FEATURE));
+		m_server.RemoveCrossPromotion("promo_tower_stack");
 		Restart();
 		StepUntil(() => FlowTests.Find<HomeMenu>() != null);
 		EngineHost.Step();
 		Assert.Equal("Tower Stack", Text(FlowTests.Find<HomeMenu>(), "CrossPromoFeature/CrossPromotionAmbient(Clone)/AppName"));
+
+		StepUntil(() => !Evrario.CrossPromotionManager.Instance.CanShowCrossPromotionAtLocation(Core.Ads.CrossPromotionLocations.FEATURE));
+		Assert.Equal("Road Hop", Evrario.CrossPromotionManager.Instance.GetPromotion(Core.Ads.CrossPromotionLocations.SETTINGS).appName);
 	}
 
 	[Fact]
