@@ -33,7 +33,7 @@ public class AdsTests : ServerTest
 	}
 
 	[Fact]
-	public void SpecialOfferPurchaseAnswersUnpaidAndTheOfferWaitsItsCooldown()
+	public void SpecialOfferPurchaseAnswersUnpaidAndTheOfferWaitsItsCooldownAndIsKeptForAnOfflineStart()
 	{
 		// The boot asks for the offers, so a session's first game over finds them.
 		RestartPastTutorial();
@@ -48,6 +48,11 @@ public class AdsTests : ServerTest
 		Assert.True(popup != null);
 		Assert.False(ProductManager.Instance.HasPurchasedNoAds());
 		Assert.False(SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", false));
+
+		m_server.Stop();
+		Restart();
+		StepUntil(() => Object.FindObjectOfType<HomeMenu>() != null);
+		Assert.True(SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation("location_level_complete", true));
 	}
 
 	[Fact]

@@ -18,7 +18,8 @@ namespace Evrario.Market
 
 		protected override void Init()
 		{
-			CacheSearchCriteria search = new CacheSearchCriteria() { type = typeof(ProductSpecialOffer) };
+			ServerObjectFactory.RegisterType<ProductSpecialOffer>("product_special_offer");
+			CacheSearchCriteria search = new CacheSearchCriteria() { type = typeof(ProductSpecialOffer), includeInServerResponse = false };
 			new KangaRequests.BaseOptions().Queue("GET", "economy/special-offers", search, null, null, OffersReceived, OffersReceived);
 		}
 
