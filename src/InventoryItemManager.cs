@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Core.Notifications;
 using Core.Utils;
@@ -95,6 +96,13 @@ public class InventoryItemManager : MonoSingleton<InventoryItemManager>, Invento
 		foreach (ItemQuantity itemQuantity in responseObjectHandler.GetHitFromIndex<PlayerInventory>(0).items ?? new ItemQuantity[0])
 		{
 			m_quantities[itemQuantity.item] = itemQuantity.quantity;
+		}
+		foreach (Hashtable mutation in MonoSingleton<MutationHistoryManager>.Instance.GetPendingInventoryTransactions())
+		{
+			string item = (string)mutation["item"];
+			int quantity;
+			m_quantities.TryGetValue(item, out quantity);
+			m_quantities[item] = quantity + Convert.ToInt32(mutation["quantity"]);
 		}
 	}
 

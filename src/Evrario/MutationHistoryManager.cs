@@ -47,6 +47,14 @@ namespace Evrario
 			Send(mutation);
 		}
 
+		/// <summary>
+		/// The inventory transactions the server has not applied yet.
+		/// </summary>
+		public ArrayList GetPendingInventoryTransactions()
+		{
+			return m_history;
+		}
+
 		private void Send(Hashtable mutation)
 		{
 			new InventoryOptions(mutation).Queue("POST", "economy/inventory", null, null, null, response =>

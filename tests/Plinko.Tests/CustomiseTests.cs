@@ -89,7 +89,7 @@ public class CustomiseTests : ServerTest
 	}
 
 	[Fact]
-	public void AnItemGrantedWhileTheServerIsUnreachableIsOwnedFromTheServerAtTheNextStart()
+	public void AnItemGrantedWhileTheServerIsUnreachableIsOwnedOfflineAndFromTheServerAtTheNextStart()
 	{
 		BootToHome();
 		string url = Environment.GetEnvironmentVariable("PLINKO_SERVER_URL");
@@ -97,6 +97,8 @@ public class CustomiseTests : ServerTest
 		BootToHome();
 		XPManager.Instance.GiveXP(300);
 		EngineHost.Step(10);
+		BootToHome();
+		Assert.Equal(State.UNLOCKED, OpenCell("Fire Ball").GetState());
 
 		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", url);
 		BootToHome();
