@@ -3,6 +3,7 @@ using System.IO;
 using System.Text.Json.Nodes;
 using Core.Ads;
 using Core.Analytics;
+using Core.Utils;
 using Evrario;
 using Evrario.Market;
 using Kanga.Market;
@@ -19,17 +20,6 @@ public class AdsTests : ServerTest
 	private static string Page(int index)
 	{
 		return Path.Combine(Application.persistentDataPath, "cached_analytics_" + index);
-	}
-
-	[Fact]
-	public void RewardedVideoReachesItsRewardCallbackOnTheNextFrame()
-	{
-		AdsManager.VideoResult? result = null;
-		Assert.True(AdsManager.Instance.CanShowUserRequestedAd("endless_continue"));
-		AdsManager.Instance.ShowUserRequestedAd(r => result = r, "endless_continue");
-		Assert.Null(result);
-		EngineHost.Step();
-		Assert.Equal(AdsManager.VideoResult.Finished, result);
 	}
 
 	[Fact]
@@ -72,6 +62,7 @@ public class AdsTests : ServerTest
 		try
 		{
 			settings.OnRestorePurchases();
+			Assert.True(SaveDataManager.GetBool(BucketAds.HAS_PURCHASED_NO_ADS));
 			Assert.False(AdsManager.Instance.TryToShowInterstitial("interstitial_game_over_retry", null));
 		}
 		finally

@@ -47,19 +47,4 @@ public abstract class EngineTest
 	{
 		return root.transform.Find(path).GetComponent<Text>().text;
 	}
-
-	// Sets a serialized field as the editor's inspector would.
-	protected static void SetField(object target, string name, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new ArgumentException(name);
-	}
 }

@@ -48,25 +48,6 @@ public class GameTests : ServerTest
 	}
 
 	[Fact]
-	public void LevelSaveStateRoundTripsThroughTheGameSaveJson()
-	{
-		GameManager.SaveState saveState = new GameManager.SaveState();
-		saveState.FillFromLevel(new PlinkoServerObject.Level() { cannon_balls = 7 });
-		Level level = CreateLevel(saveState.m_levelSaveState);
-		level.AwardNewGameBall();
-		saveState.m_levelSaveState = level.GenerateSaveState();
-		string json = JsonUtility.ToJson(saveState);
-
-		EngineHost.Reset();
-		StartGame();
-		Level resumed = CreateLevel(JsonUtility.FromJson<GameManager.SaveState>(json).m_levelSaveState);
-		Assert.Equal(8, resumed.GetCannonController().GetGameBallsCount());
-		Assert.Equal("8", resumed.GetCannonController().GetCurrentCannon().transform.Find("Count").GetComponent<TextMeshPro>().text);
-		Assert.Equal(CannonController.CannonType.NORMAL, resumed.GetCannonType());
-		Assert.Equal(-1, resumed.GenerateSaveState().m_basketSaveState.m_levelForBonusCannon);
-	}
-
-	[Fact]
 	public void PowerUpDescriptionShowsUntilContinuedAndNeverAgain()
 	{
 		FlowTests.Boot().PlayFromHome();

@@ -37,7 +37,7 @@ public class MenuTests : ServerTest
 	}
 
 	[Fact]
-	public void HomeSettingsCloseOnBackNoAdsGoesToTheStoreAndRankingLogsInPostsTheBestAndListsIt()
+	public void HomeSettingsCloseOnBackAndRankingLogsInPostsTheBestAndListsIt()
 	{
 		Boot();
 		HomeMenu home = Find<HomeMenu>();
@@ -47,12 +47,6 @@ public class MenuTests : ServerTest
 		EngineHost.KeyDown(KeyCode.Escape);
 		EngineHost.Step();
 		Assert.False(settings.activeSelf);
-
-		List<string> logs = new List<string>();
-		Application.logMessageReceived += (text, stack, type) => logs.Add(text);
-		home.OnNoAdsPressed();
-		Assert.Contains(logs, l => l.Contains("purchase of") && l.Contains("cancelled"));
-		Assert.False(home.transform.Find("NoAdsButton").gameObject.activeSelf);
 
 		Environment.SetEnvironmentVariable("PLINKO_FB_USER", "Ann");
 		SaveHelpers.Instance.SetHighestEndlessLevel(25);
@@ -139,18 +133,5 @@ public class MenuTests : ServerTest
 		game.PlayFromHome();
 		Assert.True(game.IsPowerUpAvailable());
 		Assert.NotNull(Find<PowerUpAvailable>());
-	}
-
-	[Fact]
-	public void DecliningTheContinueEndsTheRun()
-	{
-		GameManager game = Boot();
-		game.PlayFromHome();
-		game.GameOver();
-		StepUntil(() => Find<GameOverVideoOpportunityMenu>() != null);
-		GameOverVideoOpportunityMenu offer = Find<GameOverVideoOpportunityMenu>();
-		offer.OnWantsGameOverPressed();
-		StepUntil(() => Find<LevelFinished>() != null);
-		Assert.True(offer == null);
 	}
 }

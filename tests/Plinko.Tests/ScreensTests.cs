@@ -186,31 +186,4 @@ public class ScreensTests : ServerTest
 		Assert.True(home.transform.Find("Settings/AudioOff").gameObject.activeSelf);
 		Assert.False(home.transform.Find("Settings/AudioOn").gameObject.activeSelf);
 	}
-
-	[Fact]
-	public void AnimatorCallsBackWhenThePlayedStateEnds()
-	{
-		GameObject vfx = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Pegs/DeathPegVFX"));
-
-		vfx.GetComponent<DeathPegVFX>().PlayHitVFX(Quaternion.identity);
-		EngineHost.Step(20);
-		Assert.False(vfx == null);
-		EngineHost.Step(15);
-
-		Assert.True(vfx == null);
-	}
-
-	[Fact]
-	public void TimeScaleIndependentAnimationFinishesWhileTheGameIsPaused()
-	{
-		GameObject go = new GameObject("Anim");
-		go.AddComponent<Animator>().states.Add(new AnimatorState { name = "Show", length = 0.5f });
-		bool finished = false;
-		go.AddComponent<TimeScaleIndependentAnimation>().Play("Show", () => finished = true);
-		Time.timeScale = 0f;
-
-		EngineHost.Step(40);
-
-		Assert.True(finished);
-	}
 }

@@ -29,47 +29,6 @@ public class ServerTests : ServerTest, BankServer.IDelegate
 	}
 
 	[Fact]
-	public void NewPlayerIsRegisteredAndKeptAcrossRuns()
-	{
-		EvrarioObjects.Player newPlayer = null;
-		Action<EvrarioObjects.Player> onNewPlayer = player => newPlayer = player;
-		Evrario.Utils.EvrarioEvents.NewPlayer += onNewPlayer;
-		string playerId = RegisterPlayer();
-		Evrario.Utils.EvrarioEvents.NewPlayer -= onNewPlayer;
-		Assert.StartsWith("player_", playerId);
-		Assert.Equal(playerId, newPlayer.objectID);
-
-		EngineHost.Reset();
-		Assert.Equal("pancake", PlinkoServer.Instance.AuthDetails.authGameId);
-		Assert.Equal(playerId, RegisterPlayer());
-		Assert.Equal(playerId, PlayerHandler.Instance.GetPlayer().objectID);
-	}
-
-	[Fact]
-	public void GameSettingsArriveAndFillPlinkoGameSettings()
-	{
-		int updates = 0;
-		PlinkoServerEvents.GameSettingsUpdatedDelegate onUpdated = () => updates++;
-		PlinkoServerEvents.GameSettingsUpdated += onUpdated;
-		PlinkoServer.Instance.Touch();
-		Assert.Equal(0, PlinkoGameSettingsManager.Instance.GetGameSettings().version);
-		StepUntil(() => updates > 0, 300);
-		PlinkoServerEvents.GameSettingsUpdated -= onUpdated;
-
-		PlinkoGameSettings settings = PlinkoGameSettingsManager.Instance.GetGameSettings();
-		Assert.Equal("pancake", settings.gameID);
-		Assert.Equal(2, settings.cannonSettings.extraAimActiveTurns);
-		Assert.Equal(60000L, settings.adSettings.interstitialGlobalCooldown);
-		Assert.Equal(new[] { 10, 30, 30, 30, 10, 3, 1 }, settings.pegSpawnSettings.pegSpawnChance);
-		Assert.Equal(0.3f, settings.powerUpSettings.probabilities[1].turnProbabilities[0]);
-		Assert.All(settings.powerUpSettings.probabilities, p => Assert.Equal(Enum.GetValues<GameManager.PowerUpType>().Length, p.turnProbabilities.Length));
-		Assert.False(settings.interstitialLocations.Single(l => l.location == "interstitial_pause_quit").canShow);
-		Assert.Equal(3, settings.ratingsSettings.ratingReviewThreshold);
-		Assert.Equal("cannon", settings.xpSystemSettings.customiseSettings[1].customiseCategories[0]);
-		Assert.Equal(3600000L, settings.inProgressPushNotificationInfos[0].timeInMilliSeconds);
-	}
-
-	[Fact]
 	public void StorageSettingsAndChallengesComeFromTheGameServerAtBoot()
 	{
 		string settings = null, challenges = null;

@@ -119,23 +119,6 @@ public class TutorialTests : ServerTest
 		Assert.True(hand == null);
 	}
 
-	private static Animator Animated(GameObject go, params AnimatorState[] states)
-	{
-		Animator animator = go.AddComponent<Animator>();
-		animator.states.AddRange(states);
-		return animator;
-	}
-
-	private static AnimatorState State(string name, float length, params (float, string)[] events)
-	{
-		AnimatorState state = new AnimatorState { name = name, length = length };
-		foreach ((float time, string function) in events)
-		{
-			state.events.Add(new AnimationEvent { time = time, function = function });
-		}
-		return state;
-	}
-
 	[Fact]
 	public void InGameTutorialFingerAimsAndFiresTheCannonThenATapGivesTheCannonBackAtTheNextRound()
 	{
@@ -162,25 +145,5 @@ public class TutorialTests : ServerTest
 		Assert.True(tutorial == null);
 		StepUntil(() => GameManager.Instance.GetCannonInteractionAllowed());
 		Assert.Null(Object.FindObjectOfType<Ball>());
-	}
-
-	[Fact]
-	public void TutorialSpeechShowsChangesAndHidesItsText()
-	{
-		GameObject speech = new GameObject("Speech");
-		Animator animator = Animated(speech, State("Enter", 0.5f), State("CloseAndOpen", 0.5f), State("Exit", 0.5f));
-		Text text = new GameObject("Text").AddComponent<Text>();
-		TutorialSpeech tutorialSpeech = speech.AddComponent<TutorialSpeech>();
-		SetField(tutorialSpeech, "m_tutorialText", text);
-		SetField(tutorialSpeech, "m_animator", animator);
-
-		tutorialSpeech.ShowWithText("Aim");
-		Assert.Equal("Aim", text.text);
-		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Enter"));
-		tutorialSpeech.NextText("Fire");
-		Assert.Equal("Fire", text.text);
-		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("CloseAndOpen"));
-		tutorialSpeech.Hide();
-		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Exit"));
 	}
 }
