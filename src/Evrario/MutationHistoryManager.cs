@@ -47,9 +47,6 @@ namespace Evrario
 			Send(mutation);
 		}
 
-		/// <summary>
-		/// The inventory transactions the server has not applied yet.
-		/// </summary>
 		public ArrayList GetPendingInventoryTransactions()
 		{
 			return m_history;
