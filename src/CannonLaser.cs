@@ -45,10 +45,9 @@ public class CannonLaser : Cannon
 	protected override void Fire()
 	{
 		var ballCount = m_delegate.GetTotalBallCount();
-		// The drain rate is fixed from this one frame's deltaTime and reused every later frame.
-		// With 20 balls at 0.016 s that is 0.32 per frame, so the counter empties in about one
-		// second only if the frame rate holds.
-		m_numPerFrame = (ballCount / DECREASE_BALL_COUNT_TIME) * Time.deltaTime;
+		// The drain rate is per second; Update takes each frame's share with that frame's
+		// deltaTime, so the counter empties in DECREASE_BALL_COUNT_TIME whatever the frame rate.
+		m_numPerFrame = ballCount / DECREASE_BALL_COUNT_TIME;
 
 		m_laserBallCount = m_loadedBallsCount;
 
@@ -85,7 +84,7 @@ public class CannonLaser : Cannon
 
 		if (!m_firedLaser && m_hasCannonFired)
 		{
-			m_laserBallCount -= m_numPerFrame;
+			m_laserBallCount -= m_numPerFrame * Time.deltaTime;
 			// Floor, then clamp, so the label steps down in whole balls and never shows a negative
 			// count once the float passes zero.
 			m_loadedBallsCount = Mathf.Clamp(Mathf.FloorToInt(m_laserBallCount), 0, int.MaxValue);
@@ -115,7 +114,9 @@ public class CannonLaser : Cannon
 	{
 		LaserBeam m_laserController = m_prefabLaserGO.GetComponent<LaserBeam>();
 		m_laserController.OnFire(-m_spawnPos[0].transform.up, m_fireForce);
-		// Clearing the reference lets a later CreateBall instantiate a new laser.
+		// This volley's CreateBall calls still waiting would make lasers that never fire.
+		StopAllCoroutines();
+		// Clearing the reference lets the next volley's CreateBall instantiate a new laser.
 		m_prefabLaserGO = null;
 
 		AudioManager.Instance.PlayOneShot(AudioClips.P_LASER_FIRED, 2, 1f);

@@ -143,6 +143,9 @@ public class CannonTests : ServerTest
 	public void LaserChargesWhileTheCounterDrainsThenFiresOneBeam()
 	{
 		Level level = Play();
+		// 12 balls: the volley's CreateBall calls go on past the 3 s charge that fires the beam.
+		level.GetCannonController().AwardNewGameBall();
+		level.GetCannonController().AwardNewGameBall();
 		SelectPowerUp(level, GameManager.PowerUpType.CANNON_LASER, CannonController.CannonType.LASER);
 		Tap(540, 1200);
 		EngineHost.Step(28);
