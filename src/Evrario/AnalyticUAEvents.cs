@@ -288,8 +288,8 @@ namespace Evrario
 						indexesToRemove.Add(j);
 					}
 					// Moves the loop past the stamps just consumed, so they don't count toward
-					// another send.
-					i = maxIndex;
+					// another send; the loop's increment then checks the stamp at maxIndex.
+					i = maxIndex - 1;
 				}
 				else
 				{
@@ -326,7 +326,7 @@ namespace Evrario
 					{
 						indexesToRemove.Add(j);
 					}
-					i = maxIndex;
+					i = maxIndex - 1;
 				}
 				else
 				{
