@@ -554,7 +554,7 @@ public class GameManager : MonoSingleton<GameManager>
             m_gameOverVideoOpportunityMenu = null;
         }
 
-        StartCoroutine(GameOverAfterShowingPegsFall());
+        m_gameOverTimerCoroutine = StartCoroutine(GameOverAfterShowingPegsFall());
     }
 
     IEnumerator GameOverAfterShowingPegsFall()
