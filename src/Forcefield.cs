@@ -94,6 +94,11 @@ public class Forcefield : PlinkoBaseBehaviour
         }
     }
 
+    public SaveState GetSaveState()
+    {
+        return m_saveState;
+    }
+
     public Peg.SaveState GetPegSaveState()
     {
         // Only the type is meaningful here. Every other field stays zero, and grid position is not

@@ -966,14 +966,17 @@ public class PegSpawner : PlinkoBaseBehaviour, Peg.IDelegate
 		}
 
 		// save the forcefield
+		var forceFieldSaveData = new List<Forcefield.SaveState>();
 		foreach (var forceField in this.m_forcefield)
 		{
-			// Forcefields go into the peg list here, and forceFieldSaveSaveList stays unset.
-			pegSaveData.Add(forceField.GetPegSaveState());
+			// Forcefields keep their own save states, with their grid positions, which
+			// LoadFromSaveGame rebuilds them from.
+			forceFieldSaveData.Add(forceField.GetSaveState());
 		}
 
 		var saveState = new PegSpawner.SaveState();
 		saveState.pegSaveSaveList = pegSaveData;
+		saveState.forceFieldSaveSaveList = forceFieldSaveData;
 
 		return saveState;
 	}
