@@ -279,7 +279,7 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
                             break;
 
                         default:
-                            SuccessfulSpinAgain();
+                            // A skipped or failed video gives no respin: the pick stays, to be used.
                             break;
                     }
                 }, AD_LOCATION);

@@ -250,7 +250,7 @@ public class PowerUpSelectionSpinner : PowerUpSelection
                         break;
 
                     default:
-                        SuccessfulSpinAgain();
+                        // A skipped or failed video gives no respin: the pick stays, to be used.
                         break;
                 }
             }, AD_LOCATION);

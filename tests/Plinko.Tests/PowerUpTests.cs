@@ -112,6 +112,16 @@ public class PowerUpTests : ServerTest
 		}
 	}
 
+	// With no video to show (the SDK holds no rewarded ad), a respin is not given: the pick and its buttons stay.
+	private static void NoVideoGivesNoRespin(PowerUpSelection selection, GameObject buttons)
+	{
+		IronSource.Agent.init("test");
+		selection.OnSpinAgainPressed();
+		EngineHost.Step();
+		Assert.True(buttons.activeSelf);
+		IronSource.Agent.init("test", IronSourceAdUnits.REWARDED_VIDEO);
+	}
+
 	[Fact]
 	public void SpinnerPicksFromTheRowOfItsUseCountAndARespinNeverRepeatsThePick()
 	{
@@ -129,6 +139,7 @@ public class PowerUpTests : ServerTest
 		string title = first == GameManager.PowerUpType.CANNON_LASER ? "FTUEPowerUp.LaserTitle" : "FTUEPowerUp.ExplosiveTitle";
 		Assert.Equal(TextManager.Get(title), spinner.transform.Find("Name").GetComponent<Text>().text);
 
+		NoVideoGivesNoRespin(spinner, buttons);
 		FB.Calls.Clear();
 		spinner.OnSpinAgainPressed();
 		EngineHost.Step();
@@ -153,6 +164,7 @@ public class PowerUpTests : ServerTest
 		GameObject buttons = randomiser.transform.Find("Buttons").gameObject;
 		StepUntil(() => buttons.activeSelf, 900);
 		Assert.True(buttons.transform.Find("SpinAgain").gameObject.activeSelf);
+		NoVideoGivesNoRespin(randomiser, buttons);
 
 		randomiser.OnSpinAgainPressed();
 		EngineHost.Step();
