@@ -13,7 +13,8 @@ namespace TMPro
             // Check if input is a numerical value & return it. If not, return null character.
             if (ch >= '0' && ch <= '9')
             {
-                // Advances the caret past the accepted character.
+                // Inserts the accepted character at the caret, then advances the caret past it.
+                text = text.Insert(pos, ch.ToString());
                 pos += 1;
                 return ch;
             }
