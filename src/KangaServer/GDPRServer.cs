@@ -36,7 +36,7 @@ namespace KangaServer
 
         private void GDPRError(Hashtable error)
         {
-
+            Debugger.Log("GDPRError " + JSON.JsonEncode(error), Debugger.Severity.MESSAGE, Debugger.Categories.KYC);
         }
     }
 }
