@@ -81,15 +81,19 @@ public class ChallengeMenu : UI.XPBarScreen
 			var cell = go.GetComponent<LevelSelectCell>();
 			cell.Init(l, i, levelToUnlock, LevelSelected);
 
-			height += m_grid.cellSize.y + m_grid.spacing.y;
+			// A row's height is added at its first level, so a part-filled last row counts whole.
+			if (i % m_grid.constraintCount == 0)
+			{
+				height += m_grid.cellSize.y + m_grid.spacing.y;
+			}
 			m_cells.Add(cell);
 		}
 
         // Columns plus the gaps between them: 3 columns of 200 with spacing 20 give 640.
         var width = m_grid.cellSize.x * m_grid.constraintCount + m_grid.spacing.x * (m_grid.constraintCount - 1);
-		// Height grows by one row per level, so dividing by the column count gives the height of
-		// all rows. For example, 30 levels with 200 + 20 each across 3 columns gives 2200.
-		var withAllRows = height / m_grid.constraintCount;
+		// Height grew by one row per constraintCount levels. For example, 31 levels with 200 + 20
+		// each across 3 columns give 11 rows, 2420.
+		var withAllRows = height;
 		var heightWithSpacing = withAllRows + m_grid.spacing.y * m_grid.constraintCount - 1; 
 
 		var rt = m_grid.GetComponent<RectTransform>();

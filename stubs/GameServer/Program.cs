@@ -80,6 +80,15 @@ namespace GameServer
 			}
 		}
 
+		// Lists one more challenge level, as an edit of Data/levels.json would.
+		public void AddLevel(string level)
+		{
+			lock (m_players)
+			{
+				m_levels.Add(JsonNode.Parse(level));
+			}
+		}
+
 		// Stops listing a promotion, as an edit of Data/cross-promotions.json would.
 		public void RemoveCrossPromotion(string objectID)
 		{

@@ -119,9 +119,9 @@ public class FlowTests : ServerTest
 		Assert.Contains("API POST me/scores score=" + game.GetRoundNumber(), FB.Calls);
 	}
 
-	private static ChallengeMenu OpenChallenges(GameManager game)
+	private static ChallengeMenu OpenChallenges(GameManager game, int levels = 3)
 	{
-		StepUntil(() => LevelManager.Instance.GetLevels().Count == 3);
+		StepUntil(() => LevelManager.Instance.GetLevels().Count == levels);
 		game.ShowChallengeMenu();
 		return Find<ChallengeMenu>();
 	}
@@ -160,6 +160,14 @@ public class FlowTests : ServerTest
 		EngineHost.Step();
 		Find<ChallengeWonMenu>().OnChallengeMenuButtonPressed();
 		Assert.Equal(new[] { "Completed", "Completed", "Unlocking" }, CellStates(Find<ChallengeMenu>()));
+	}
+
+	[Fact]
+	public void APartFilledLastRowOfLevelsGetsAWholeRowOfTheGrid()
+	{
+		m_server.AddLevel("{\"objectID\":\"level_4\",\"type\":\"pancake_level\",\"version\":1,\"level_number\":3,\"category_id\":\"challenge\",\"cells\":[]}");
+		GridLayoutGroup grid = OpenChallenges(Boot(), 4).GetComponentInChildren<GridLayoutGroup>();
+		Assert.True(grid.GetComponent<RectTransform>().sizeDelta.y >= 2 * (grid.cellSize.y + grid.spacing.y));
 	}
 
 	[Fact]
