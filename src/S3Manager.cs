@@ -54,8 +54,8 @@ public class S3Manager : MonoSingleton<S3Manager>
     {
         WWW www = new WWW(S3_CHALLENGE_MODE_URL);
         yield return www;
-        // An empty response counts as a failure and is retried.
-        if (!string.IsNullOrEmpty(www.text))
+        // An error status or an empty response counts as a failure and is retried.
+        if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text))
         {
             SendReceivedChallengesEvent(www.text);
         }
@@ -76,7 +76,7 @@ public class S3Manager : MonoSingleton<S3Manager>
     {
         WWW www = new WWW(S3_GAME_SETTINGS_URL);
         yield return www;
-        if (!string.IsNullOrEmpty(www.text))
+        if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text))
         {
             SendReceivedGameSettingsEvent(www.text);
 

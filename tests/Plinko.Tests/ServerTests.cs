@@ -36,6 +36,13 @@ public class ServerTests : ServerTest, BankServer.IDelegate
 		S3Manager.RecievedChallengesDelegate onChallenges = data => challenges = data;
 		S3Manager.OnRecievedGameSettings += onSettings;
 		S3Manager.OnRecievedChallenges += onChallenges;
+		// A storage host that answers 404 with an error body: nothing reaches the listeners.
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/missing/");
+		Restart();
+		EngineHost.Step(60);
+		Assert.Null(settings ?? challenges);
+
+		Environment.SetEnvironmentVariable("PLINKO_SERVER_URL", "http://127.0.0.1:" + m_server.Port + "/");
 		Restart();
 		StepUntil(() => settings != null && challenges != null, 300);
 		S3Manager.OnRecievedGameSettings -= onSettings;
