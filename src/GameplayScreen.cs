@@ -209,14 +209,16 @@ public class GameplayScreen : UI.XPBarScreen, PowerUpAvailable.IDelegate
 
         ShowXPBarOnTop();
 
-        // Banks the final stretch without resetting the start, so a second bank in the same game
-        // would count this stretch again.
+        // Banks the final stretch and resets the start, as SaveDurationOnPause does, so a later
+        // bank in the same game does not count this stretch again.
         m_pausedPlayingDuration += Date.GetEpochTimeMills() - m_startLevelPlayingTime;
+        m_startLevelPlayingTime = Date.GetEpochTimeMills();
     }
 
     private void HandleEndlessGameOver()
     {
         m_pausedPlayingDuration += Date.GetEpochTimeMills() - m_startLevelPlayingTime;
+        m_startLevelPlayingTime = Date.GetEpochTimeMills();
     }
 
     public long GetPlayingDuration()
