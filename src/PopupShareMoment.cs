@@ -252,6 +252,11 @@ public class PopupShareMoment : BaseBehaviour
 
     public void PressedCell( int index )
     {
+        // A press already waiting for its snapshot disabled the scroll; a second one shares nothing more.
+        if ( !m_scrollRect.enabled )
+        {
+            return;
+        }
         MonoSingleton<AudioManager>.Instance.PlayOneShot( BUTTON_PRESSED_AUDIO, 2 );
         ShareCell target = m_shareCells[index];
         var scrollRoot = m_scrollRect.content;
