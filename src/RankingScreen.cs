@@ -50,7 +50,7 @@ public class RankingScreen : BaseBehaviour
         }
 
         // Cells are reused by index and only instantiated when this leaderboard has more entries
-        // than before; cells past the new length are not touched.
+        // than before.
         for (int i = 0; i < data.data.Length; ++i)
         {
             RankingCell cell = null;
@@ -69,6 +69,13 @@ public class RankingScreen : BaseBehaviour
 
             // The zero-based index is passed as the rank, so the first entry gets 0.
             cell.Configure(data.data[i], i);
+        }
+
+        // Cells past this leaderboard's length are left from a longer one before, so they hide;
+        // the ones in use show again.
+        for (int i = 0; i < m_cells.Count; ++i)
+        {
+            m_cells[i].gameObject.SetActive(i < data.data.Length);
         }
     }
 
