@@ -28,7 +28,7 @@ public class CannonLaser : Cannon
 	private GameObject m_prefabLaserGO;
 
 	private bool m_firedLaser = false;
-	private float m_numPerFrame;
+	private float m_numPerSecond;
 	private float m_laserBallCount;
 	#endregion
 
@@ -47,7 +47,7 @@ public class CannonLaser : Cannon
 		var ballCount = m_delegate.GetTotalBallCount();
 		// The drain rate is per second; Update takes each frame's share with that frame's
 		// deltaTime, so the counter empties in DECREASE_BALL_COUNT_TIME whatever the frame rate.
-		m_numPerFrame = ballCount / DECREASE_BALL_COUNT_TIME;
+		m_numPerSecond = ballCount / DECREASE_BALL_COUNT_TIME;
 
 		m_laserBallCount = m_loadedBallsCount;
 
@@ -84,7 +84,7 @@ public class CannonLaser : Cannon
 
 		if (!m_firedLaser && m_hasCannonFired)
 		{
-			m_laserBallCount -= m_numPerFrame * Time.deltaTime;
+			m_laserBallCount -= m_numPerSecond * Time.deltaTime;
 			// Floor, then clamp, so the label steps down in whole balls and never shows a negative
 			// count once the float passes zero.
 			m_loadedBallsCount = Mathf.Clamp(Mathf.FloorToInt(m_laserBallCount), 0, int.MaxValue);
