@@ -315,19 +315,19 @@ public class PegSpawner : PlinkoBaseBehaviour, Peg.IDelegate
 		}
 
 		// Force a peg at position 4,1 (if one doesn't exist already)
-		bool pegExists = true;
+		bool pegMissing = true;
 		foreach (Peg peg in this.m_pegs)
 		{
 			if(peg.GetPosX() == TUT_PEG_POS_X && peg.GetPosY() == TUT_PEG_POS_Y)
 			{
-				if(pegExists)
+				if(pegMissing)
 				{
-					pegExists = false;
+					pegMissing = false;
 				}
 			}
 		}
 
-		if(pegExists)
+		if(pegMissing)
 		{
 			this.CreatePeg(MonoSingleton<ScriptableAccessor>.Instance.m_pegSettings.GetPositionForGrid(TUT_PEG_POS_X, TUT_PEG_POS_Y), TUT_PEG_POS_X, TUT_PEG_POS_Y);
 		}
