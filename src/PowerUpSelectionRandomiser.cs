@@ -52,15 +52,14 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
         
         int numUses = SaveDataManager.GetInt("power_up_num_uses");
         int numProbabilities = powerUpGameSettings.probabilities.Length;
-        int probability = Mathf.Min(numUses, numProbabilities - 1);
+        int probabilityIndex = Mathf.Min(numUses, numProbabilities - 1);
         
-        float[] tempProbabilities = powerUpGameSettings.probabilities[probability].turnProbabilities;
+        float[] tempProbabilities = powerUpGameSettings.probabilities[probabilityIndex].turnProbabilities;
         m_powerupProbabilities = new float[tempProbabilities.Length];
         
         for (int i = 0; i < tempProbabilities.Length; i++)
         {
-            float prob = tempProbabilities[i];
-            m_powerupProbabilities[i] = prob;
+            m_powerupProbabilities[i] = tempProbabilities[i];
         }
         
         m_selecionTime = powerUpGameSettings.randomTime;
@@ -200,10 +199,10 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
         PowerUpMenuItem item = m_buttons[m_chosenPowerup].GetComponent<PowerUpMenuItem>();
         m_selectedCallback(item.GetItemType());
 
-        string endScore = item.GetItemType().ToString();
-        endScore = endScore.ToLower();
+        string powerUpTypeString = item.GetItemType().ToString();
+        powerUpTypeString = powerUpTypeString.ToLower();
 
-        SendAnalytics(endScore);
+        SendAnalytics(powerUpTypeString);
     }
 
     /// <summary>
