@@ -213,8 +213,7 @@ public class SaveHelpers : MonoSingleton<SaveHelpers>
     /// </summary>
     public int GetHasSeenChallengeFTUE()
     {
-        int hasSeen = SaveDataManager.GetInt("challenge_FTUE", 0);
-        return hasSeen;
+        return SaveDataManager.GetInt("challenge_FTUE", 0);
     }
     public void SetViewedChallengeFTUE()
     {
