@@ -283,7 +283,7 @@ public class PegSpawner : PlinkoBaseBehaviour, Peg.IDelegate
 			}
 		}
 
-		foreach (Forcefield peg in this.m_forcefield)
+		foreach (Forcefield forcefield in this.m_forcefield)
 		{
 			TypeOfPegs pegType = TypeOfPegs.FORCE_FIELD;
 			if (!MonoSingleton<SaveHelpers>.Instance.GetHasSeenPegFTUE(pegType))
