@@ -163,7 +163,7 @@ public class GameplayScreen : UI.XPBarScreen, PowerUpAvailable.IDelegate
 
             // Endless restores the play time banked by SaveDurationOnPause, so duration carries
             // across sessions.
-            m_pausedPlayingDuration = (long)SaveDataManager.GetLong("SESSION_SAVED_PLAYING_DURATION", 0);
+            m_pausedPlayingDuration = SaveDataManager.GetLong("SESSION_SAVED_PLAYING_DURATION", 0);
         }
 
 
