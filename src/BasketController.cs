@@ -202,8 +202,8 @@ public class BasketController : PlinkoBaseBehaviour
         // with offset 1 the bonus falls on round 14 to 16. A max below min - 1 makes Next throw.
         int min = Mathf.Clamp(gameSettings.basketSettings.turnsBetweenBonusBucketMin, 1, int.MaxValue);
         int max = Mathf.Clamp(gameSettings.basketSettings.turnsBetweenBonusBucketMax + 1, 1, int.MaxValue);
-        int y = bonusOffset + r.Next(min, max);
-		m_saveState.m_levelForBonusCannon = MonoSingleton<GameManager>.Instance.GetRoundNumber() + y;
+        int turnsUntilBonus = bonusOffset + r.Next(min, max);
+		m_saveState.m_levelForBonusCannon = MonoSingleton<GameManager>.Instance.GetRoundNumber() + turnsUntilBonus;
     }
 
     private void ChangeBasket(GameObject bucket)
