@@ -83,10 +83,10 @@ namespace UI
         {
             if (m_XPBarGO != null)
             {
-                Transform m_xpBarTransform = m_XPBarGO.gameObject.transform.parent;
+                Transform barParent = m_XPBarGO.gameObject.transform.parent;
                 // An index past the last child is clamped by Unity, so this moves the bar to the
                 // end and draws it over its siblings.
-                m_XPBarGO.gameObject.transform.SetSiblingIndex(m_xpBarTransform.childCount + 1);
+                m_XPBarGO.gameObject.transform.SetSiblingIndex(barParent.childCount + 1);
                 m_XPBarGO.SetInitBar();
             }
         }
