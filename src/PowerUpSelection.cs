@@ -42,9 +42,9 @@ public class PowerUpSelection : PopupBase
     protected void SendAnalytics(string chosenPowerUpType)
     {
         List<Dispatcher.Param> myList = new List<Dispatcher.Param>();
-        string endScore = m_powerUpReason.ToString().ToLower();
+        string reason = m_powerUpReason.ToString().ToLower();
         myList.Add(new Dispatcher.Param("id", chosenPowerUpType));
-        myList.Add(new Dispatcher.Param("reason", endScore));
+        myList.Add(new Dispatcher.Param("reason", reason));
         Dispatcher.SendEvent("powerup_used", myList.ToArray());
     }
 }
