@@ -331,13 +331,13 @@ public abstract class Cannon : PlinkoCore.PlinkoBaseBehaviour, Ball.IDelegate
 
     public void ArcPosUpdate(Vector3 pos)
     {
-        Vector3 screenToWorldPointPos = UnityEngine.Camera.main.WorldToScreenPoint(pos);
+        Vector3 worldToScreenPointPos = UnityEngine.Camera.main.WorldToScreenPoint(pos);
 
         float screenWidth = UnityEngine.Screen.width;
         // Screen x is mapped linearly onto the angle range, and the result is not clamped. For
         // example, with x 270 of width 1080 (0.25) and a range of -60..60, the angle is -30
         // degrees.
-        float quat = screenToWorldPointPos.x / screenWidth;
+        float quat = worldToScreenPointPos.x / screenWidth;
         float rotateAngle = m_maxRotate - m_minRotate;
         float rotateAmount = (rotateAngle * quat) + m_minRotate;
 
@@ -453,17 +453,17 @@ public abstract class Cannon : PlinkoCore.PlinkoBaseBehaviour, Ball.IDelegate
     {
         RemoveAllBounceBalls();
         // The simulation clone exists only for this call and is destroyed after plotting.
-        GameObject clonedBounceBall = CreateBallForSimulation(index);
+        GameObject simulatedBall = CreateBallForSimulation(index);
 
         UnityEngine.Transform spawnTransform = m_spawnPos[index];
         Vector2 position = new Vector2(spawnTransform.position.x, spawnTransform.position.y);
         Vector3 spawnVector3 = -spawnTransform.up * 10.0f;
-        Vector2 positionVector = new Vector2(spawnVector3.x, spawnVector3.y);
+        Vector2 velocity = new Vector2(spawnVector3.x, spawnVector3.y);
 
         m_arcLines[index].m_arcLinePoints = 
-            PlotSimulate(clonedBounceBall, position, positionVector, m_arcLengths[index]);
+            PlotSimulate(simulatedBall, position, velocity, m_arcLengths[index]);
 
-        UnityEngine.GameObject.Destroy(clonedBounceBall);
+        UnityEngine.GameObject.Destroy(simulatedBall);
     }
 
     public virtual Vector3[] PlotSimulate(GameObject simulatedBall, Vector2 pos, Vector2 velocity, int steps)
@@ -555,7 +555,7 @@ public abstract class Cannon : PlinkoCore.PlinkoBaseBehaviour, Ball.IDelegate
             CircleCollider2D circleCollider2D =
                 m_prefabBallToSimulate.GetComponent<CircleCollider2D>();
 
-            UnityEngine.Transform transform = m_prefabBallToSimulate.GetComponent<UnityEngine.Transform>();
+            UnityEngine.Transform prefabTransform = m_prefabBallToSimulate.GetComponent<UnityEngine.Transform>();
             m_bounceBall = GetNextBounceBall();
             UnityEngine.Transform bouceBallTransform = m_bounceBall.transform;
 
@@ -563,7 +563,7 @@ public abstract class Cannon : PlinkoCore.PlinkoBaseBehaviour, Ball.IDelegate
             // The marker is moved back from the contact along the normal by the world radius. For
             // example, a radius of 0.5 at a scale of 0.4 gives 0.2 units.
             bouceBallTransform.position = contactPoint.point
-                - (contactPoint.normal * circleCollider2D.radius * transform.localScale.x);
+                - (contactPoint.normal * circleCollider2D.radius * prefabTransform.localScale.x);
         }
 
         m_simulatedCollisions++;
