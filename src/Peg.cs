@@ -174,14 +174,14 @@ public class Peg : PlinkoCore.PlinkoBaseBehaviour
 			m_text.text = m_saveState.m_pegValue.ToString();
 		}
 
-		SetupSoundToUse();
+		SetupVFXToUse();
 	}
 
 	/// <summary>
-	/// Despite the name, this picks the destruction VFX by colour: 0 yellow, 1 red, 2 green,
+	/// Picks the destruction VFX by colour: 0 yellow, 1 red, 2 green,
 	/// anything else blue.
 	/// </summary>
-	private void SetupSoundToUse()
+	private void SetupVFXToUse()
 	{
 		switch(m_saveState.m_colorIndex)
 		{
