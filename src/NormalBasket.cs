@@ -82,9 +82,9 @@ public class NormalBasket : Basket
         {
             // Counts down the stored requirement per captured ball; if nothing was stored this
             // turns -1 into -2, which still reads as unset.
-            int ballsInBucket = SaveDataManager.GetInt("NORMAL_BASKET_BALL_COUNT", -1);
-            ballsInBucket--;
-            SaveDataManager.SetInt("NORMAL_BASKET_BALL_COUNT", ballsInBucket);
+            int currentRequirement = SaveDataManager.GetInt("NORMAL_BASKET_BALL_COUNT", -1);
+            currentRequirement--;
+            SaveDataManager.SetInt("NORMAL_BASKET_BALL_COUNT", currentRequirement);
         }
 	}
 
