@@ -22,10 +22,10 @@ public class PowerUpSelectionSpinnerCell : BaseBehaviour
 		m_type = type;
 		for (int i = 0; i < m_powerUpIcons.Length; i++)
 		{
-			GameObject gameObject = m_powerUpIcons[i];
-			if (gameObject != null)
+			GameObject icon = m_powerUpIcons[i];
+			if (icon != null)
 			{
-				gameObject.SetActive((int)type == i);
+				icon.SetActive((int)type == i);
 			}
 		}
 	}
