@@ -106,7 +106,7 @@ public class CannonLaser : Cannon
 
 		if (m_prefabLaserGO == null)
 		{
-			m_prefabLaserGO = (GameObject)Instantiate(m_prefabLaserToFire, m_LaserSpawn);
+			m_prefabLaserGO = Instantiate(m_prefabLaserToFire, m_LaserSpawn);
 		}
 	}
 

@@ -53,7 +53,7 @@ public class Category : BaseBehaviour
 				var xpSettings = gameSettings.xpSystemSettings;
 				bool xpIsAdvertising = xpSettings.watchVideoToEquip;
 
-				var cell = (GameObject)Instantiate(m_itemCellGO, m_grid.transform);
+				var cell = Instantiate(m_itemCellGO, m_grid.transform);
 				var icell = cell.GetComponent<InventoryItemCell>();
 				icell.Config(items[i], m_parentScroll, m_scrollview, xpIsAdvertising);
 

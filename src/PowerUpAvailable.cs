@@ -167,7 +167,7 @@ public class PowerUpAvailable : BaseBehaviour
 
     private void ShowConfirmWatchVideo()
     {
-        GameObject watchVideo = (GameObject)Instantiate(m_prefabVideoConfirm);
+        GameObject watchVideo = Instantiate(m_prefabVideoConfirm);
         watchVideo.transform.SetParent(GameManager.Instance.GetCanvas().transform, false);
 
         m_watchVideoForPowerUp = watchVideo.GetComponent<WatchVideoForPowerUp>();
@@ -242,7 +242,7 @@ public class PowerUpAvailable : BaseBehaviour
 
         GameObject powerUpSelectionPrefab = powerUpGameSettings.useSpinner ? m_prefabPowerUpSelectionSpinner : m_prefabPowerUpSelectionRandomiser;
 
-        GameObject powerUpSelection = (GameObject)Instantiate(powerUpSelectionPrefab);
+        GameObject powerUpSelection = Instantiate(powerUpSelectionPrefab);
         powerUpSelection.transform.SetParent(GameManager.Instance.GetCanvas().transform, false);
 
         m_powerUpSelection = powerUpSelection.GetComponent<PowerUpSelection>();
