@@ -161,9 +161,9 @@ public class GameManager : MonoSingleton<GameManager>
 
     private void HandleShowRateApp()
     {
-        GameObject powerup = Instantiate(m_ratePopUpPrefab);
-        RatingWidget rate = powerup.GetComponent<RatingWidget>();
-        powerup.transform.SetParent(m_canvas.transform, false);
+        GameObject ratePopUp = Instantiate(m_ratePopUpPrefab);
+        RatingWidget rate = ratePopUp.GetComponent<RatingWidget>();
+        ratePopUp.transform.SetParent(m_canvas.transform, false);
         rate.Init();
     }
 
@@ -180,9 +180,9 @@ public class GameManager : MonoSingleton<GameManager>
         PlinkoScreenManager.PushScreen(PlinkoScreenManager.Screen.LOADING_SCREEN);
     }
 
-    private void InitFTUE(bool isEndlessFTUE)
+    private void InitFTUE(bool isChallengeMainGameMode)
     {
-        Instance.InitFTUELevel(isEndlessFTUE);
+        Instance.InitFTUELevel(isChallengeMainGameMode);
     }
 
     public void PlayFromHome()
@@ -504,10 +504,10 @@ public class GameManager : MonoSingleton<GameManager>
             ShowWonChallenge();
 
             // Counts challenge wins across sessions and passes the new total to the menu trigger.
-            int num = SaveDataManager.GetInt("TIMES_BEATEN_CHALLENGES", 0);
-            num++;
-            SaveDataManager.SetInt("TIMES_BEATEN_CHALLENGES", num);
-            MenuObserver.Instance.FireTrigger(MenuObserver.Triggers.COMPLETED_CHALLENGE, num);
+            int timesBeaten = SaveDataManager.GetInt("TIMES_BEATEN_CHALLENGES", 0);
+            timesBeaten++;
+            SaveDataManager.SetInt("TIMES_BEATEN_CHALLENGES", timesBeaten);
+            MenuObserver.Instance.FireTrigger(MenuObserver.Triggers.COMPLETED_CHALLENGE, timesBeaten);
 
         }
         else
