@@ -561,8 +561,7 @@ public class GameManager : MonoSingleton<GameManager>
     {
         GameEvents.SendEndlessGameOver();
         SaveHelpers.Instance.SetEndlessGamesSinceInterstitial(SaveHelpers.Instance.GetEndlessGamesSinceInterstitial() + 1);
-        // Same 1.5 seconds as GAME_OVER_PEG_FALL_DELAY.
-        yield return new WaitForSeconds(1.5f);
+        yield return new WaitForSeconds(GAME_OVER_PEG_FALL_DELAY);
         SetupForLevelFinished();
         m_gameplayScreen.ShowXPBarOnTopOfUI();
     }
