@@ -28,16 +28,16 @@ public class Ball : PlinkoBaseBehaviour
         m_collidedPegs.Add(pegToAdd);
     }
 
-    public void RemoveHitPeg(int pegToAdd)
+    public void RemoveHitPeg(int pegToRemove)
     {
         // Removes one occurrence only; AddHitPeg allows duplicates, so a peg added twice still
         // counts as hit after one removal.
-        m_collidedPegs.Remove(pegToAdd);
+        m_collidedPegs.Remove(pegToRemove);
     }
 
-    public bool HasBallCollidedBefore(int pegToAdd)
+    public bool HasBallCollidedBefore(int pegToCheck)
     {
-        return (m_collidedPegs.Contains(pegToAdd));
+        return (m_collidedPegs.Contains(pegToCheck));
     }
 
 	private void FixedUpdate()
