@@ -75,7 +75,7 @@ public class ChallengeMenu : UI.XPBarScreen
 		{
 			var l = levels[i];
 
-			var go = (GameObject)Instantiate(m_LevelSelectPrefab);
+			var go = Instantiate(m_LevelSelectPrefab);
 			go.transform.SetParent(m_grid.transform, false);
 
 			var cell = go.GetComponent<LevelSelectCell>();
@@ -93,8 +93,7 @@ public class ChallengeMenu : UI.XPBarScreen
         var width = m_grid.cellSize.x * m_grid.constraintCount + m_grid.spacing.x * (m_grid.constraintCount - 1);
 		// Height grew by one row per constraintCount levels. For example, 31 levels with 200 + 20
 		// each across 3 columns give 11 rows, 2420.
-		var withAllRows = height;
-		var heightWithSpacing = withAllRows + m_grid.spacing.y * m_grid.constraintCount - 1; 
+		var heightWithSpacing = height + m_grid.spacing.y * m_grid.constraintCount - 1; 
 
 		var rt = m_grid.GetComponent<RectTransform>();
 		rt.sizeDelta = new Vector2(width, heightWithSpacing);
