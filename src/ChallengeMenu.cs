@@ -40,9 +40,9 @@ public class ChallengeMenu : UI.XPBarScreen
 		GeneralEvents.SystemBackPressed += AndroidBackButtonPressed;
 		// Music starts only if channel 1 is silent, so coming back from another screen does not
 		// restart it.
-		if (!AudioManager.Instance.GetChannel(1).GetAudioSource().isPlaying)
+		if (!AudioManager.Instance.GetChannel((int)AudioManager.Channels.MENU).GetAudioSource().isPlaying)
 		{
-			AudioManager.Instance.Play(AudioClips.BALL_BLAST_MENU_BG, 1, 0, true, true);
+			AudioManager.Instance.Play(AudioClips.BALL_BLAST_MENU_BG, (int)AudioManager.Channels.MENU, 0, true, true);
 		}
 	}
 
@@ -59,7 +59,7 @@ public class ChallengeMenu : UI.XPBarScreen
 
 	public override void OnBackPressed()
 	{
-		AudioManager.Instance.PlayOneShot(AudioClips.MENU_BACK, 0, 1f);
+		AudioManager.Instance.PlayOneShot(AudioClips.MENU_BACK, (int)AudioManager.Channels.UI_EFFECTS, 1f);
 		PlinkoScreenManager.ReplaceScreen(PlinkoScreenManager.Screen.HOME_SCREEN, false);
 	}
 
@@ -135,8 +135,8 @@ public class ChallengeMenu : UI.XPBarScreen
 	public void LevelSelected(int levelIndex)
 	{
 		// Stops the menu music on channel 1 before the level loads.
-		AudioManager.Instance.Stop(1);
-		AudioManager.Instance.PlayOneShot(AudioClips.MENU_SELECT, 0, 1f);
+		AudioManager.Instance.Stop((int)AudioManager.Channels.MENU);
+		AudioManager.Instance.PlayOneShot(AudioClips.MENU_SELECT, (int)AudioManager.Channels.UI_EFFECTS, 1f);
 
 		var level = LevelManager.Instance.GetLevelFromIndex(levelIndex);
 
