@@ -18,7 +18,7 @@ public class PegSpinner : Peg
 	{
 		base.Start();
 
-		MonoSingleton<AudioManager>.Instance.Play(AudioClips.PEG_SPINNING_LOOP, 3, 0, false, true, null, null);
+		MonoSingleton<AudioManager>.Instance.Play(AudioClips.PEG_SPINNING_LOOP, (int)AudioManager.Channel.SFX_LOOP, 0, false, true, null, null);
 
 		GameEvents.ChallengeGameOver += this.ChallengeOver;
 		GameEvents.EndlessGameOver += this.StopSound;
@@ -71,12 +71,12 @@ public class PegSpinner : Peg
 
 	private void StopSound()
 	{
-		MonoSingleton<AudioManager>.Instance.Stop(3);
+		MonoSingleton<AudioManager>.Instance.Stop((int)AudioManager.Channel.SFX_LOOP);
 	}
 
 	private void ResumeSound()
 	{
-		MonoSingleton<AudioManager>.Instance.Play(AudioClips.PEG_SPINNING_LOOP, 3, 0, false, true, null, null);
+		MonoSingleton<AudioManager>.Instance.Play(AudioClips.PEG_SPINNING_LOOP, (int)AudioManager.Channel.SFX_LOOP, 0, false, true, null, null);
 	}
 
 	protected override void Update()
