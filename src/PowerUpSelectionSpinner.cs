@@ -189,7 +189,7 @@ public class PowerUpSelectionSpinner : PowerUpSelection
 
     void OnSpinFinished()
     {
-        AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_SPINNER_SELECTED, 2, 1.0f);
+        AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_SPINNER_SELECTED, (int)AudioManager.Channels.EFFECTS, 1.0f);
 
         // m_powerupNames must follow the PowerUpType order.
         string powerUpString = m_powerupNames[(int)m_chosenPowerUpType];
