@@ -55,16 +55,15 @@ public class PowerUpSelectionSpinner : PowerUpSelection
         int numUses = SaveDataManager.GetInt("power_up_num_uses");
         int numProbabilities = powerUpGameSettings.probabilities.Length;
         // Clamps the row to the last one. With 3 rows: 0 uses picks row 0, and 5 uses picks row 2.
-        int probability = Mathf.Min(numUses, numProbabilities - 1);
+        int probabilityRow = Mathf.Min(numUses, numProbabilities - 1);
 
-        float[] tempProbabilities = powerUpGameSettings.probabilities[probability].turnProbabilities;
+        float[] tempProbabilities = powerUpGameSettings.probabilities[probabilityRow].turnProbabilities;
         // Copying keeps the zeroing below out of the settings' own array.
         m_powerupProbabilities = new float[tempProbabilities.Length];
 
         for (int i = 0; i < tempProbabilities.Length; i++)
         {
-            float prob = tempProbabilities[i];
-            m_powerupProbabilities[i] = prob;
+            m_powerupProbabilities[i] = tempProbabilities[i];
         }
 
         ChoosePowerupAtRandom();
@@ -223,10 +222,10 @@ public class PowerUpSelectionSpinner : PowerUpSelection
         // frame, so the analytics below still run.
         m_selectedCallback(m_chosenPowerUpType);
 
-        string endScore = m_chosenPowerUpType.ToString();
-        endScore = endScore.ToLower();
+        string powerUpName = m_chosenPowerUpType.ToString();
+        powerUpName = powerUpName.ToLower();
 
-        SendAnalytics(endScore);
+        SendAnalytics(powerUpName);
     }
 
     public override void OnSpinAgainPressed()
