@@ -55,9 +55,9 @@ public class PowerUpSelectionSpinner : PowerUpSelection
         int numUses = SaveDataManager.GetInt("power_up_num_uses");
         int numProbabilities = powerUpGameSettings.probabilities.Length;
         // Clamps the row to the last one. With 3 rows: 0 uses picks row 0, and 5 uses picks row 2.
-        int probabilityRow = Mathf.Min(numUses, numProbabilities - 1);
+        int probabilityIndex = Mathf.Min(numUses, numProbabilities - 1);
 
-        float[] tempProbabilities = powerUpGameSettings.probabilities[probabilityRow].turnProbabilities;
+        float[] tempProbabilities = powerUpGameSettings.probabilities[probabilityIndex].turnProbabilities;
         // Copying keeps the zeroing below out of the settings' own array.
         m_powerupProbabilities = new float[tempProbabilities.Length];
 
@@ -222,10 +222,10 @@ public class PowerUpSelectionSpinner : PowerUpSelection
         // frame, so the analytics below still run.
         m_selectedCallback(m_chosenPowerUpType);
 
-        string powerUpName = m_chosenPowerUpType.ToString();
-        powerUpName = powerUpName.ToLower();
+        string powerUpTypeString = m_chosenPowerUpType.ToString();
+        powerUpTypeString = powerUpTypeString.ToLower();
 
-        SendAnalytics(powerUpName);
+        SendAnalytics(powerUpTypeString);
     }
 
     public override void OnSpinAgainPressed()
