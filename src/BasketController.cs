@@ -102,13 +102,13 @@ public class BasketController : PlinkoBaseBehaviour
                 // Reports the new type at once, though the basket itself swaps only when
                 // AnimEventChangeBucket runs.
                 m_basketType = BasketType.BUMPER;
-				MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_BUMPER_EQUIPPED, 2, 1f);
+				MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_BUMPER_EQUIPPED, (int)AudioManager.Channels.EFFECTS, 1f);
                 break;
             case GameManager.PowerUpType.BASKET_XL:
                 SetNewLevelForBonusRound(gameSettings.basketSettings.xlBasketActiveTurns);
                 ChangeBasketFromPowerUpSelection(m_prefabXLBasket);
                 m_basketType = BasketType.XL;
-				MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_XLBASKET_EQUIPPED, 2, 1f);
+				MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_XLBASKET_EQUIPPED, (int)AudioManager.Channels.EFFECTS, 1f);
                 break;
         }
     }
@@ -165,7 +165,7 @@ public class BasketController : PlinkoBaseBehaviour
 				bBucketWasChanged = true;
 				ChangeBasket(m_prefabBasketBonus);
 				m_basketType = BasketType.BONUS;
-				MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.B_BUCKET_APPEARS, 2, 1f);
+				MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.B_BUCKET_APPEARS, (int)AudioManager.Channels.EFFECTS, 1f);
             }
         }
         else

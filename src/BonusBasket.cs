@@ -38,13 +38,13 @@ public class BonusBasket : Basket
     {
         MonoSingleton<GameManager>.Instance.AwardNewGameBall();
         m_uiAnimator.PlayAnimation(ANIM_BASKETFULL);
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.B_BUCKET_REQUIREMENT_DONE, 2, 1);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.B_BUCKET_REQUIREMENT_DONE, (int)AudioManager.Channels.EFFECTS, 1);
         SaveDataManager.SetInt(BucketBasket.BONUS_BASKET_BALL_COUNT, -1);
     }
 
     protected override void BallInBasketSound()
     {
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.B_BUCKET_BALL_IN, 2, 1);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.B_BUCKET_BALL_IN, (int)AudioManager.Channels.EFFECTS, 1);
     }
     
     public override bool ShouldSpecialBasketBeRemoved()

@@ -119,7 +119,7 @@ public class CannonLaser : Cannon
 		// Clearing the reference lets the next volley's CreateBall instantiate a new laser.
 		m_prefabLaserGO = null;
 
-		AudioManager.Instance.PlayOneShot(AudioClips.P_LASER_FIRED, 2, 1f);
+		AudioManager.Instance.PlayOneShot(AudioClips.P_LASER_FIRED, (int)AudioManager.Channels.EFFECTS, 1f);
 	}
 
 	public override Vector3[] PlotSimulate(GameObject simulatedBall, Vector2 pos, Vector2 velocity, int steps)
@@ -151,6 +151,6 @@ public class CannonLaser : Cannon
 
 	public void AnimEventPlayChargingSound()
 	{
-		AudioManager.Instance.PlayOneShot(AudioClips.P_LASER_CHARGED, 2, 1f);
+		AudioManager.Instance.PlayOneShot(AudioClips.P_LASER_CHARGED, (int)AudioManager.Channels.EFFECTS, 1f);
 	}
 }

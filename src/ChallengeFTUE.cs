@@ -23,7 +23,7 @@ public class ChallengeFTUE : MonoBehaviour
 
 	public void OnContinuePressed()
 	{
-		Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, 2, 1f);
+		Core.Utils.MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, (int)Core.Audio.AudioManager.Channels.EFFECTS, 1f);
 
 		FTUEManager.Instance.RemoveChallengeFTUE();
 		// Also saves that this tutorial was seen.

@@ -64,7 +64,7 @@ public class ChallengeWonMenu : PopupBase
 		m_xpBar.InterruptBar(
 			() =>
 			{
-				AudioManager.Instance.PlayOneShot(AudioClips.MENU_BACK, 0, 1f);
+				AudioManager.Instance.PlayOneShot(AudioClips.MENU_BACK, (int)AudioManager.Channels.UI_EFFECTS, 1f);
 				GameManager.Instance.ShowChallengeMenu();
 			}, true);
 	}
@@ -76,7 +76,7 @@ public class ChallengeWonMenu : PopupBase
 		m_xpBar.InterruptBar(
 			() =>
 			{
-				AudioManager.Instance.PlayOneShot(AudioClips.MENU_START, 0, 1f);
+				AudioManager.Instance.PlayOneShot(AudioClips.MENU_START, (int)AudioManager.Channels.UI_EFFECTS, 1f);
 
 				// The next level loads inside the interstitial callback. The interstitial time is
 				// stored only when this call returns true.
@@ -101,7 +101,7 @@ public class ChallengeWonMenu : PopupBase
 
 		m_xpBar.InterruptBar(() =>
 		{
-			AudioManager.Instance.PlayOneShot(AudioClips.MENU_SELECT, 0, 1f);
+			AudioManager.Instance.PlayOneShot(AudioClips.MENU_SELECT, (int)AudioManager.Channels.UI_EFFECTS, 1f);
 			PlinkoScreenManager.PushScreen(PlinkoScreenManager.Screen.CUSTOMIZATION_SCREEN, false);
 		}, true);
 	}

@@ -102,7 +102,7 @@ public class CustomiseScreen : UI.XPBarScreen
         // Every row is refreshed, not only the one holding the equipped item.
         RefreshCategoryList();
 
-        MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AUDIO_ITEM_EQUIPPED, 2, 1f);
+        MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AUDIO_ITEM_EQUIPPED, (int)Core.Audio.AudioManager.Channels.EFFECTS, 1f);
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ public class CustomiseScreen : UI.XPBarScreen
 
     public void OnBackButtonPressed()
     {
-        MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AUDIO_BACK, 2, 1f);
+        MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AUDIO_BACK, (int)Core.Audio.AudioManager.Channels.EFFECTS, 1f);
 
         if (m_hasUserChangedItems)
         {

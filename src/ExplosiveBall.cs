@@ -41,7 +41,7 @@ public class ExplosiveBall : Ball
                 FindAllPegsWithinExplosiveDistance();
                 Explode();
 
-                MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.P_BOMB_HITANDEXPLODE, 2, 1f);
+                MonoSingleton<Core.Audio.AudioManager>.Instance.PlayOneShot(AudioClips.P_BOMB_HITANDEXPLODE, (int)Core.Audio.AudioManager.Channels.EFFECTS, 1f);
             }
         }
     }

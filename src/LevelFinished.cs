@@ -128,7 +128,7 @@ public class LevelFinished : PopupBase {
     /// InterruptBar so the bar sees the final amount.
     /// </summary>
     IEnumerator OnRetryLevelPressedCoroutine() {
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, 0, 1.0f);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, (int)AudioManager.Channels.UI_EFFECTS, 1.0f);
 
         yield return new WaitForSeconds(SFX_WAIT_TIME);
 
@@ -154,7 +154,7 @@ public class LevelFinished : PopupBase {
     }
 
     IEnumerator OnQuitPressedCoroutine() {
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_BACK, 0, 1.0f);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_BACK, (int)AudioManager.Channels.UI_EFFECTS, 1.0f);
 
         yield return new WaitForSeconds(SFX_WAIT_TIME);
 
@@ -175,7 +175,7 @@ public class LevelFinished : PopupBase {
     /// Unlike retry and home, there is no SFX wait and no interstitial before the customise screen.
     /// </summary>
     public void OnCustomisePressed() {
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, 0, 1.0f);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.MENU_SELECT, (int)AudioManager.Channels.UI_EFFECTS, 1.0f);
 
         // Analytics
         GameManager.Instance.SendGameOverEventAnalytic("failed", "game_over", "cosmetics");

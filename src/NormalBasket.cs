@@ -57,7 +57,7 @@ public class NormalBasket : Basket
 		// Only play the requirement sound if the game is not over.
 		if(!MonoSingleton<GameManager>.Instance.IsGameOver())
 		{
-			AudioManager.Instance.PlayOneShot(AudioClips.INGAME_BONUSBALL_REQUIREMENT_DONE, 2, 1.0f);
+			AudioManager.Instance.PlayOneShot(AudioClips.INGAME_BONUSBALL_REQUIREMENT_DONE, (int)AudioManager.Channels.EFFECTS, 1.0f);
 		}
 		
         if(MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.ENDLESS)

@@ -79,7 +79,7 @@ public class PauseMenu : PlinkoCore.PlinkoBaseBehaviour
 
 	public void OnRetryPressed()
 	{
-		AudioManager.Instance.PlayOneShot(AudioClips.MENU_START, 0);
+		AudioManager.Instance.PlayOneShot(AudioClips.MENU_START, (int)AudioManager.Channels.UI_EFFECTS);
 
         // Only endless games ask for confirmation before a restart; other modes restart at once.
         if(MonoSingleton<GameManager>.Instance.GetGameType() == GameManager.GameType.ENDLESS)
@@ -94,7 +94,7 @@ public class PauseMenu : PlinkoCore.PlinkoBaseBehaviour
 	
 	public void OnQuitPressed()
 	{
-		AudioManager.Instance.PlayOneShot(AudioClips.MENU_BACK, 0);
+		AudioManager.Instance.PlayOneShot(AudioClips.MENU_BACK, (int)AudioManager.Channels.UI_EFFECTS);
 		ConfirmQuit();
 	}
 	
@@ -102,7 +102,7 @@ public class PauseMenu : PlinkoCore.PlinkoBaseBehaviour
 	{
 		if(AudioManager.Instance.AudioEnabled)
 		{
-			AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, 0);
+			AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_OFF, (int)AudioManager.Channels.UI_EFFECTS);
 			AudioManager.Instance.SetAudioEnable(false, true, true);
 
 			m_audioOffObject.SetActive(true);
@@ -110,7 +110,7 @@ public class PauseMenu : PlinkoCore.PlinkoBaseBehaviour
 		}
 		else
 		{
-			AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, 0);
+			AudioManager.Instance.PlayOneShot(AudioClips.MENU_TOGGLE_ON, (int)AudioManager.Channels.UI_EFFECTS);
 			AudioManager.Instance.SetAudioEnable(true, true, true);
 
 			m_audioOffObject.SetActive(false);
@@ -127,7 +127,7 @@ public class PauseMenu : PlinkoCore.PlinkoBaseBehaviour
 
 	public void OnPauseClosedPressed()
 	{
-		AudioManager.Instance.PlayOneShot(AudioClips.MENU_BACK, 0);
+		AudioManager.Instance.PlayOneShot(AudioClips.MENU_BACK, (int)AudioManager.Channels.UI_EFFECTS);
 		MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowedFromPause(true);
 		MonoSingleton<GameManager>.Instance.UnPauseGame();
 	}

@@ -200,7 +200,7 @@ public class PegSpawner : PlinkoBaseBehaviour, Peg.IDelegate
 			// down.
 			this.m_CurrentBudgeRound = configurationData.basketSettings.noBudge;
 			MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(true);
-			MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_NOBUDGE_EQUIPPED, 2, 1.0f);
+			MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_NOBUDGE_EQUIPPED, (int)AudioManager.Channels.EFFECTS, 1.0f);
 		}
 	}
 
@@ -534,7 +534,7 @@ public class PegSpawner : PlinkoBaseBehaviour, Peg.IDelegate
 				this.m_CurrentBudgeRound--;
 				this.m_NoBudgeActive = true;
 				this.SendBudgeToPegs();
-				MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_NOBUDGE_PEGJAMMED, 2, 1.0f);
+				MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.P_NOBUDGE_PEGJAMMED, (int)AudioManager.Channels.EFFECTS, 1.0f);
 				MonoSingleton<GameManager>.Instance.SetCannonInteractionAllowed(true);
 			}
 			else
@@ -812,7 +812,7 @@ public class PegSpawner : PlinkoBaseBehaviour, Peg.IDelegate
 		// should we play audio on pegs advance
 		if (!instant)
 		{
-			MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.INGAME_PEGS_ADVANCE, 2, 1.0f);
+			MonoSingleton<AudioManager>.Instance.PlayOneShot(AudioClips.INGAME_PEGS_ADVANCE, (int)AudioManager.Channels.EFFECTS, 1.0f);
 		}
 
 		// Move pegs up the vertical grid

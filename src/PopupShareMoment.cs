@@ -45,7 +45,7 @@ public class PopupShareMoment : BaseBehaviour
     protected override void OnDestroy()
     {
         // Plays on every destruction, including the HidePopup that follows a share.
-        MonoSingleton<AudioManager>.Instance.PlayOneShot( MENU_CANCEL, 2 );
+        MonoSingleton<AudioManager>.Instance.PlayOneShot( MENU_CANCEL, (int)AudioManager.Channels.EFFECTS );
     }
 
     // Update is called once per frame
@@ -257,7 +257,7 @@ public class PopupShareMoment : BaseBehaviour
         {
             return;
         }
-        MonoSingleton<AudioManager>.Instance.PlayOneShot( BUTTON_PRESSED_AUDIO, 2 );
+        MonoSingleton<AudioManager>.Instance.PlayOneShot( BUTTON_PRESSED_AUDIO, (int)AudioManager.Channels.EFFECTS );
         ShareCell target = m_shareCells[index];
         var scrollRoot = m_scrollRect.content;
         var scrollViewport = m_scrollRect.viewport;

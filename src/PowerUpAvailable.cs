@@ -128,7 +128,7 @@ public class PowerUpAvailable : BaseBehaviour
         {
             ShowPowerUpAdvert();
 
-            AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_BUTTON_PRESSED, 2, 1.0f);
+            AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_BUTTON_PRESSED, (int)AudioManager.Channels.EFFECTS, 1.0f);
         }
     }
 

@@ -142,7 +142,7 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
 
     void HandleTimerFinished()
     {
-        AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_SPINNER_SELECTED, 2, 1.0f);
+        AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_SPINNER_SELECTED, (int)AudioManager.Channels.EFFECTS, 1.0f);
         
         PlayHighlightSelected(m_currentRandPowerUp);
     }
@@ -164,7 +164,7 @@ public class PowerUpSelectionRandomiser : PowerUpSelection
         UIAnimator animator = go.GetComponent<UIAnimator>();
         animator.PlayAnimation(HIGHLIGHT_ANIM_NAME, OnAnimFinished, 0.0f, false);
 
-        AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_RANDOMISER_MOVE, 2, 1.0f);
+        AudioManager.Instance.PlayOneShot(AudioClips.POWERUP_RANDOMISER_MOVE, (int)AudioManager.Channels.EFFECTS, 1.0f);
     }
 
     public void PlayHighlightSelected(GameObject go)

@@ -64,7 +64,7 @@ public class RatingWidget : PopupBase
         m_actionLaterTextButton.gameObject.SetActive(false);
         // This sound plays once, in Awake. Init only resets the texts, buttons and stars when the
         // widget is reused.
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(SFX_POPUP_APPEARS, 2, 1f);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(SFX_POPUP_APPEARS, (int)AudioManager.Channels.EFFECTS, 1f);
     }
 
     public void Init()
@@ -95,7 +95,7 @@ public class RatingWidget : PopupBase
             return;
         }
 
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(SFX_PRESSED_STAR, 2, 1f);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(SFX_PRESSED_STAR, (int)AudioManager.Channels.EFFECTS, 1f);
         PlinkoServerObject.PlinkoGameSettings gameSettings = PlinkoGameSettingsManager.Instance.GetGameSettings();
 
         // show next button
@@ -183,7 +183,7 @@ public class RatingWidget : PopupBase
         }
 
         // Destroy takes effect at the end of the frame, so this sound still plays.
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(SFX_NOT_NOW, 2, 1f);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(SFX_NOT_NOW, (int)AudioManager.Channels.EFFECTS, 1f);
     }
 
     public void SetDestroyOnRate(bool destroy)
@@ -201,7 +201,7 @@ public class RatingWidget : PopupBase
         PlinkoServerObject.PlinkoGameSettings gameSettings = PlinkoGameSettingsManager.Instance.GetGameSettings();
         if (m_rating > gameSettings.ratingsSettings.ratingReviewThreshold)
         {
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(SFX_CONFIRM, 2, 1f);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(SFX_CONFIRM, (int)AudioManager.Channels.EFFECTS, 1f);
             // Waits so the confirm sound is heard before the app hands off to the store.
             yield return new WaitForSeconds(SFX_WAIT_TIME);
 
@@ -211,7 +211,7 @@ public class RatingWidget : PopupBase
         }
         else
         {
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(SFX_LEAVE_FEEDBACK, 2, 1f);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(SFX_LEAVE_FEEDBACK, (int)AudioManager.Channels.EFFECTS, 1f);
             yield return new WaitForSeconds(SFX_WAIT_TIME);
             LeaveFeedback();
 
