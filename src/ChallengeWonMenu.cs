@@ -111,7 +111,7 @@ public class ChallengeWonMenu : PopupBase
         bool canShow = CrossPromotionManager.Instance.CanShowCrossPromotionAtLocation(CrossPromotionLocations.SETTINGS);
         if (m_crossPromoAmbientModel != null && canShow)
         {
-            var promo = (GameObject)Instantiate(m_crossPromoAmbientModel, m_crossPromoAmbientContainer.transform);
+            var promo = Instantiate(m_crossPromoAmbientModel, m_crossPromoAmbientContainer.transform);
             var cpa = promo.GetComponent<CrossPromotionAmbient>();
             cpa.Init(CrossPromotionLocations.SETTINGS, CROSS_PROMOLOCATION, null);
         }
