@@ -11,9 +11,9 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class MendTests : ServerTest
+public class RulesTests : ServerTest
 {
-	public MendTests()
+	public RulesTests()
 	{
 		TextManager.Initialize();
 	}
