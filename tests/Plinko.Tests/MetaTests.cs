@@ -167,7 +167,7 @@ public class MetaTests : ServerTest
 		{
 			Assert.DoesNotContain("LogAppEvent 3SessionsIn86400000Milliseconds", FB.Calls);
 			Restart();
-			StepUntil(() => PlinkoGameSettingsManager.Instance.GetGameSettings().userAdquisitionEventsSettings != null);
+			FetchSettings();
 		}
 		Assert.Contains("LogAppEvent 3SessionsIn86400000Milliseconds", FB.Calls);
 	}
@@ -180,5 +180,19 @@ public class MetaTests : ServerTest
 		FetchSettings();
 		EngineHost.ApplicationPause(true);
 		StepUntil(() => m_server.Analytics.ToJsonString().Contains("1TimeSpentIn86400000Milliseconds"), 300);
+	}
+
+	[Fact]
+	public void TimeSpentMilestoneUnderTheServersSettingsIsNotSentAgainAtTheNextLaunch()
+	{
+		m_server.SetSetting("user_acquisition_events_settings", System.Text.Json.Nodes.JsonNode.Parse("{\"YTimeSpentInXMilliseconds\":{\"Y\":1,\"X\":86400000}}"));
+		FB.Calls.Clear();
+		for (int launch = 1; launch <= 2; launch++)
+		{
+			RestartPastTutorial();
+			FetchSettings();
+			EngineHost.ApplicationPause(true);
+		}
+		Assert.Equal(1, FB.Calls.Count(c => c == "LogAppEvent 1TimeSpentIn86400000Milliseconds"));
 	}
 }

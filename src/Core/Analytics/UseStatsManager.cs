@@ -49,10 +49,11 @@ namespace Core.Analytics
 
 		// The session milestone and the time-spent period need the server's acquisition settings: a session
 		// that starts before they arrive counts and begins its period when they do, so the launch session
-		// counts too and a pause never ends a period that was not begun.
+		// counts too and a pause never ends a period that was not begun. The bundled document (version 0) is not theirs.
 		void BeginSessionEventsIfNeeded()
 		{
-			if (MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().userAdquisitionEventsSettings == null)
+			var settings = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings();
+			if (settings.version == 0 || settings.userAdquisitionEventsSettings == null)
 			{
 				return;
 			}
